@@ -1,0 +1,3 @@
+namespace Mivotor.DDK.V2.ALS7673.EditorPlugIn
+{
+}

@@ -1,0 +1,18 @@
+namespace Brimerel.LegacyMSDriver.Communication
+{
+    public enum VICommunicationResult
+    {
+        /// <summary>
+        /// -1 keeps a result that was never set apart from OK at 0.
+        /// </summary>
+        Undefined = -1,
+        OK = 0,
+        ControllerNotInstanciated = 1,
+        VIObjectNotInstanciated = 2,
+        FunctionNotSupported = 3,
+        WrongResultType = 4,
+        ExceptionOccurred = 5,
+
+
+    }
+}
