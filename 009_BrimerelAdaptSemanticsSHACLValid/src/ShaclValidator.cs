@@ -153,7 +153,7 @@ namespace Brimerel.AdaptSemantics.SHACL.Validator
         /// </summary>
         public static string GraphToString(IGraph g)
         {
-            TextWriter writer = new StringWriter();
+            TextWriter writer = new System.IO.StringWriter();
             CompressingTurtleWriter ttlwriter = new CompressingTurtleWriter();
             ttlwriter.Save(g, writer);
             return writer.ToString();
@@ -166,6 +166,8 @@ namespace Brimerel.AdaptSemantics.SHACL.Validator
             ShapesGraph sg = null;
             try
             {
+                this.DataGraph = new Graph();
+                this.DataGraph.Merge(this.ImportsGraph);
                 LoadJsonLDContent(jsonldContent);
                 if (this.ClientValidationYesOrNo == AdaptSemanticsConstants.CLIENT_VALIDATION_YES)
                 {

@@ -40,6 +40,29 @@ namespace Brimerel.Vanquish.VWD.Config
 
         #endregion Members
 
+        #region Names
+
+        // Device, parameter and value names of the configuration XML that the dialog reads and writes.
+        internal const string _MainDeviceName = "MainDevice";
+        internal const string _SubtypeMainNodeName = "Subtype";
+        internal const string _ModelTypeName = "ModelType";
+        internal const string _UVLampMainNodeName = "UVLamp";
+        internal const string _VISLampMainNodeName = "VISLamp";
+        internal const string _DACBoardMainNodeName = "DACBoard";
+        internal const string _BrowseForHardware = "BrowseForHardware";
+        internal const string _DownloadFirmware = "DownloadFirmware";
+        internal const string _DevicessNameName = "Name";
+        internal const string _DevicessEnabledName = "Enabled";
+        internal const string _DevicessTypeName = "Type";
+        internal const string _DevicessFactorName = "Factor";
+        internal const string _TrueValue = "true";
+        internal const string _FalseValue = "false";
+        internal const string _VirtualModeOff = "off";
+        internal const string _VirtualModeRead = "read";
+        internal const string _VirtualModeWrite = "write";
+
+        #endregion Names
+
         #region Constructors
 
         /// <summary>

@@ -61,7 +61,7 @@ namespace Brimerel.Vanquish.VWD.Config
         /// </summary>
         private VanquishUtilities.DialogState m_DialogState;
         private BackgroundWorker m_VirtualModeWorker = null;
-        private BindingList<VirtualFile> m_VirtualFileList = null;
+        private BindingList<VirtualFile> m_VirtualFileList = new BindingList<VirtualFile>();
         private string m_ModuleAddress = String.Empty;
         private string m_MainDeviceName = String.Empty;
         private int m_ConfigVersion = 1;
@@ -836,7 +836,7 @@ namespace Brimerel.Vanquish.VWD.Config
             {
                 // ModelType holds the enum value as text. "0" selects the "ModelType_0" channel
                 // nodes, and any other non-empty text selects "ModelType_1". An empty ModelType
-                // falls back to "ModelType_0".
+                // falls back to "ModelType_1", as in the report.
                 if (this.ModelType.Equals(((int)ModelSelectorModelType.DualChannelDetector).ToString()))
                 {
                     // two channel
@@ -851,7 +851,7 @@ namespace Brimerel.Vanquish.VWD.Config
             else
             {
                 Trace.WriteLine("Could not detect ModelType");
-                channelNodes = m_ConfigurationParser.GetChannelNodeListPattern("ModelType_0");
+                channelNodes = m_ConfigurationParser.GetChannelNodeListPattern("ModelType_1");
             }
 
             PropertyRepositoryHelpers.FillBindingList(channelNodes, m_SignalList, m_DebugMode);

@@ -14,7 +14,8 @@ namespace Mivotor.Chromeleon.ServiceHost
         #region Service Override Methods
         protected override void OnStart(string[] args)
         {
-            RequestAdditionalTime((int)this.MaxStartDuration.TotalMilliseconds);
+            // Under Mono (mono-service) there is no service control manager to ask: the request throws NotImplementedException.
+            try { RequestAdditionalTime((int)this.MaxStartDuration.TotalMilliseconds); } catch (NotImplementedException) { }
             Program.LogInfo(string.Format("{0} starting", this.ServiceName));
 
             // true tells the implementation it runs under the service control manager, so

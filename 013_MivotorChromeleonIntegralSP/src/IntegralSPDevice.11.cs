@@ -855,7 +855,7 @@ namespace Mivotor.Chromeleon.IntegralSP
                     }
                     if (m_LoadPumpDelayCount > 0)
                     {
-                        m_LoadPumpDelayCount = m_LoadPumpDelayCount - 1;
+                        m_LoadPumpDelayCount--;
                     }
                     // Check if PUMP Done
                     if (m_LoadPumpDelayCount == 0 && m_CheckLoadPumpVolumeFinish)
@@ -912,7 +912,7 @@ namespace Mivotor.Chromeleon.IntegralSP
                     }
                     if (m_DilutePumpDelayCount > 0)
                     {
-                        m_DilutePumpDelayCount = m_DilutePumpDelayCount - 1;
+                        m_DilutePumpDelayCount--;
                     }
                     // Check if PUMP Done
                     if (m_DilutePumpDelayCount == 0 && m_CheckDilutePumpVolumeFinish)

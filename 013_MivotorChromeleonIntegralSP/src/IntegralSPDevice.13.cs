@@ -724,15 +724,14 @@ internal partial class IntegralSPDevice
             // This is switched back before the data is read, so a later poll that still sees
             // direct control does not read and store the same values twice.
             this.m_OpMode = WellnessOperation.OPMODE_DIRECTCTRL; // exit calibration mode
+            // Back in direct control, the device has finished the calibration.
+            IsCalibrationDone = true;
             // After a failed run, nothing is read, so current, previous and factory values stay as
             // they were.
             if (!IsCalibrationFail)
                 GetCalibrationData();
 
             IsCalibrationFail = false;
-            // If IsCalibrationDone is still false here, WellnessCmd stays set and
-            // IsCalibrationRunning stays true. Later polls then stop at the m_OpMode check and do
-            // nothing more.
             if (IsCalibrationDone)
             {
                 SetCalibrationStatus(Properties.Resources.MSG_CAL_CALIBRATION_DONE, INVALID_COMMAND);
@@ -860,10 +859,10 @@ internal partial class IntegralSPDevice
 
         if (!found)
         {
-            // The message table is indexed from 1, so code 1 uses m_ErrorMessages[0]. Codes at or
-            // above m_MaxErrorCode are never tracked, so they are logged again on every poll that
-            // reports them.
-            if (errorCode < this.m_MaxErrorCode)
+            // The message table is indexed from 1, so code 1 uses m_ErrorMessages[0]. Code 0 and
+            // codes at or above m_MaxErrorCode are never tracked, so they are logged again on every
+            // poll that reports them.
+            if (errorCode > 0 && errorCode < this.m_MaxErrorCode)
             {
                 m_VecActiveErrors.Add(new ModuleErrorCount(errorCode,
                                                       this.m_ErrorMessages[errorCode - 1], 1u, serverity));

@@ -255,10 +255,12 @@ namespace Mivotor.Chromeleon.IntegralSP
 
                 m_FlowSensor1LLimitProperty = m_FlowSensor1_Struct.CreateProperty("Low_Limit", Resources.HID_FlowSensorLowFlowRate, doubleLowType);
                 m_FlowSensor1LLimitProperty.AuditLevel = AuditLevel.Status;
+                m_FlowSensor1LLimitProperty.OnSetProperty += OnSetPropertyFlowSensor;
                 m_FlowSensor1LLimitProperty.Update(0);
 
                 m_FlowSensor1HLimitProperty = m_FlowSensor1_Struct.CreateProperty("High_Limit", Resources.HID_FlowSensorHighFlowRate, doubleHighType);
                 m_FlowSensor1HLimitProperty.AuditLevel = AuditLevel.Status;
+                m_FlowSensor1HLimitProperty.OnSetProperty += OnSetPropertyFlowSensor;
                 // The high limit starts at the top of the 0 to 5 mL/min range and the low limit at
                 // the bottom, so a new sensor's limits span the whole range.
                 m_FlowSensor1HLimitProperty.Update(5.00);
@@ -277,10 +279,12 @@ namespace Mivotor.Chromeleon.IntegralSP
 
                 m_FlowSensor2LLimitProperty = m_FlowSensor2_Struct.CreateProperty("Low_Limit", Resources.HID_FlowSensorLowFlowRate, doubleLowType);
                 m_FlowSensor2LLimitProperty.AuditLevel = AuditLevel.Status;
+                m_FlowSensor2LLimitProperty.OnSetProperty += OnSetPropertyFlowSensor;
                 m_FlowSensor2LLimitProperty.Update(0);
 
                 m_FlowSensor2HLimitProperty = m_FlowSensor2_Struct.CreateProperty("High_Limit", Resources.HID_FlowSensorHighFlowRate, doubleHighType);
                 m_FlowSensor2HLimitProperty.AuditLevel = AuditLevel.Status;
+                m_FlowSensor2HLimitProperty.OnSetProperty += OnSetPropertyFlowSensor;
                 m_FlowSensor2HLimitProperty.Update(5.00);
 
                 m_FlowSensor2_Struct.DefaultGetProperty = m_FlowSensor2FlowRateProperty;

@@ -61,7 +61,7 @@ namespace Mivotor.Chromeleon.IntegralSP
         /// </summary>
         private static RetentionTime m_LastCmdTimeInPGM;
         private static RetentionTime m_OSPPGMTime;
-        private static ushort m_LastCmdInPGM;
+        private static int m_LastCmdInPGM;
         private static float m_LastCmdParameterInPGM;
         private static bool m_RunningStateInPGM;
         /// <summary>

@@ -605,7 +605,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
                 m_ListView.SelectedItems.Clear();
 
                 ListViewItem item = FindItemInList(currentStep);
-                if (currentStep != null)
+                if (item != null)
                 {
                     item.Selected = true;
                 }

@@ -197,6 +197,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
     /// </summary>
     void CheckConstraints()
     {
+      foreach (PropertyStepTextController controller in new[] { m_LowerLimitController, m_UpperLimitController, m_NominalValueController, m_MaxDeviationValueController })
+        if (controller.SymbolValue != null)
+          controller.SymbolValue.ConstraintError.ResetError();
       // In a run where the limit or deviation rule fails, the nominal value is not checked.
       if (CheckUpperLowerLimit())
         CheckNominalValue();

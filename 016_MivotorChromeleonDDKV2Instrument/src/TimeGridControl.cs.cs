@@ -75,11 +75,13 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
         /// <param name="properties">The <see cref="IProperty" /> objects containing the data values that should be displayed.</param>
         public void Init(IEditorComponent parentComponent, IEnumerable<IProperty> properties)
         {
-            // Unlike the other overload, this one creates a new grid and attaches handlers on
-            // every call.
-            InitGridControl();
+            // Like the other overload, only the first call creates the grid and attaches handlers.
+            bool isFirstInit = m_Grid == null;
+            if (isFirstInit)
+                InitGridControl();
             Grid.Init(parentComponent, properties);
-            AttachGrid();
+            if (isFirstInit)
+                AttachGrid();
         }
 
         /// <summary>

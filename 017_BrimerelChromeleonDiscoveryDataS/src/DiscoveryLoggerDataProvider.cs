@@ -119,7 +119,7 @@ namespace Brimerel.Chromeleon.Discovery.Data.SQLiteProvider
             // result with no flags set.
             if (System.IO.File.Exists(request?.RegionDbPath))
             {
-                var regionProvider = new RegionalProxyDataProvider(request.RegionDbPath);
+                var regionProvider = new RegionalProxyDataProvider(request.RegionDbPath, Microsoft.Extensions.Logging.Abstractions.NullLogger<RegionalProxyDataProvider>.Instance);
                 var fetchRegionsResult = await regionProvider.GetRegions(new FetchPagingRequest<FetchFilterParameter>(), cancellationToken);
                 var fetchRegionMembersResult = await regionProvider.GetRegionMembers(new FetchPagingRequest<FetchFilterParameter>(), cancellationToken);
                 var isSuccessful = true;

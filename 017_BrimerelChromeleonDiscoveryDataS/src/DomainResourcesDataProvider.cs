@@ -282,12 +282,10 @@ namespace Brimerel.Chromeleon.Discovery.Data.SQLiteProvider
                     // the .bak on the next load and puts the previous database back.
                     string operationBackupPath = backupLocation + BakFileExtension;
                     File.Copy(_settings.ResourcesConnectionString, operationBackupPath);
-                    using (FileStream fs = new FileStream(_settings.ResourcesConnectionString, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+                    using (FileStream fs = new FileStream(_settings.ResourcesConnectionString, FileMode.Truncate, FileAccess.ReadWrite, FileShare.ReadWrite))
                     using (FileStream reader = new FileStream(backupLocation, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
-                        byte[] byteArray = new byte[reader.Length];
-                        reader.Read(byteArray, 0, (int)reader.Length);
-                        await fs.WriteAsync(byteArray, 0, byteArray.Length);
+                        await reader.CopyToAsync(fs);
                     }
 
                     File.Delete(result);

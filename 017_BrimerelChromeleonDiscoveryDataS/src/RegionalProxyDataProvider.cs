@@ -117,12 +117,11 @@ namespace Brimerel.Chromeleon.Discovery.Data.SQLiteProvider
                     connection.UpdateAll(members);
                 }
                 
-                // The member row takes the region's own id as its key, so each region has one
-                // proxy row that InsertOrReplace overwrites when the proxy changes. For a new
-                // region this relies on the Insert above having filled in regionInfoTable.Id.
+                // A computer has one member row (ComputerId is unique), so InsertOrReplace turns
+                // the proxy's existing row into the proxy row. For a new region this relies on the
+                // Insert above having filled in regionInfoTable.Id.
                 connection.InsertOrReplace(new RegionMemberTable
                 {
-                    Id = regionInfoTable.Id,
                     IsProxy = true,
                     ComputerId = computerAlias.ComputerId,
                     RegionId = regionInfoTable.Id
@@ -600,6 +599,7 @@ namespace Brimerel.Chromeleon.Discovery.Data.SQLiteProvider
                     {
                         connection.Insert(new ComputerAliasTable
                         {
+                            Id = Guid.NewGuid().ToString(),
                             ComputerId = result,
                             Name = computerNameInvariant,
                             CaseSensitiveName = computer.Name,

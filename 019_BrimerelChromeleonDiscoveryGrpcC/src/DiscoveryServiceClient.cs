@@ -244,7 +244,7 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Client
                                      int totalServices = 0;
                                      var client = new DomainResourcesService.DomainResourcesServiceClient(channelRecord.Channel);
                                      var serviceConnectionInfosRange = request.ServiceConnectionInfos.Take(StreamPage).ToList();
-                                     using (var call = client.PublishProxyServices(GetCallHeaders(), GetCallDeadline(), cancellationToken))
+                                     using (var call = client.PublishProxyServices(GetCallHeaders(), GetCallDeadline(false), cancellationToken))
                                      {
                                          // !!! note that we loop through the service connection infos until we have all services sent
                                          // Not using the while (await response.ResponseStream.MoveNext()) option -> instead each time we consider the data ended
@@ -438,7 +438,7 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Client
 
                                                     var result = new GetComputersResponseProto { PageInfo = new PagingResponseProto() };
                                                     var client = new RegionalProxyService.RegionalProxyServiceClient(channelRecord.Channel);
-                                                    using (var response = client.GetComputers(request, GetCallHeaders(), GetCallDeadline(), cancellationToken))
+                                                    using (var response = client.GetComputers(request, GetCallHeaders(), GetCallDeadline(false), cancellationToken))
                                                     {
                                                         bool first = true;
                                                         while (await response.ResponseStream.MoveNext())
@@ -485,7 +485,7 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Client
                                                     // default page settings and no filters.
                                                     request ??= new GetMembersRequestProto { PageSettings = new PagingRequestProto() };
                                                     var client = new RegionalProxyService.RegionalProxyServiceClient(channelRecord.Channel);
-                                                    using (var response = client.GetMembers(request, GetCallHeaders(), GetCallDeadline(), cancellationToken))
+                                                    using (var response = client.GetMembers(request, GetCallHeaders(), GetCallDeadline(false), cancellationToken))
                                                     {
                                                         bool first = true;
                                                         while (await response.ResponseStream.MoveNext())
@@ -762,7 +762,7 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Client
             {
                 // Any failure switches to gRPC-Web, whether the cause is the server lacking HTTP/2
                 // or something else such as the server being unreachable.
-                httpHandlerToClose = new GrpcWebHandler(httpClientHandler);
+                httpHandlerToClose = new GrpcWebHandler(httpClientHandler) { HttpVersion = System.Net.HttpVersion.Version11 };
                 _logger.LogInformation("gRPC-Web protocol used because the check failed: " + ex.Message);
             }
 

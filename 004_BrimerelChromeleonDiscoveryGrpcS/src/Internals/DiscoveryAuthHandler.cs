@@ -44,7 +44,7 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Server.Internals
                 // Only NameIdentifier comes from the request. Email and Name are fixed text and
                 // are the same for every caller.
                 var claims = new[] {
-                    new Claim(ClaimTypes.NameIdentifier, callerId),
+                    new Claim(ClaimTypes.NameIdentifier, callerId ?? string.Empty),
                     new Claim(ClaimTypes.Email, "EmailAddress"),
                     new Claim(ClaimTypes.Name, "Name") };
 

@@ -101,13 +101,21 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Server.Internals
                 .BeforeMapping((src, dest) =>
                 {
                     // This mutates the incoming request so that the PageIndex and PageSize lambdas
-                    // below cannot dereference null. Absent settings give page index 0 and size 0.
+                    // below cannot dereference null. Absent settings give no page index and size.
                     src.PageSettings = src.PageSettings ?? new PagingRequestProto();
                 })
                 .Map(dest => dest.PageIndex, src => src.PageSettings.PageIndex)
                 .Map(dest => dest.PageSize, src => src.PageSettings.PageSize)
                 .Map(dest => dest.FilterParameters, src => src.FilterParameters)
                 .PreserveReference();
+
+            // GetComputers and GetMembers nest their page settings the same way.
+            config.NewConfig<GetComputersRequestProto, FetchPagingRequest<FetchFilterParameter>>()
+                .Map(dest => dest.PageIndex, src => src.PageSettings.PageIndex)
+                .Map(dest => dest.PageSize, src => src.PageSettings.PageSize);
+            config.NewConfig<GetMembersRequestProto, FetchPagingRequest<FetchFilterParameter>>()
+                .Map(dest => dest.PageIndex, src => src.PageSettings.PageIndex)
+                .Map(dest => dest.PageSize, src => src.PageSettings.PageSize);
 
             config.NewConfig<FilterParameterProto, FetchFilterParameter>()
                 .BeforeMapping((src, dest) =>

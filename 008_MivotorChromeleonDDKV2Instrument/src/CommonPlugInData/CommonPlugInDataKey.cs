@@ -53,15 +53,15 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions.CommonPlug
             }
 
             var other = (CommonPlugInDataKey)obj;
-            return this.DriverId.Equals(other.DriverId, StringComparison.InvariantCulture)
-                && this.Key.Equals(other.Key, StringComparison.InvariantCulture);
+            return string.Equals(this.DriverId, other.DriverId, StringComparison.InvariantCulture)
+                && string.Equals(this.Key, other.Key, StringComparison.InvariantCulture);
         }
 
         public override int GetHashCode()
         {
             // Swapping DriverId and Key gives the same hash, but Equals still tells such keys
             // apart.
-            return this.Key.GetHashCode() + this.DriverId.GetHashCode();
+            return (this.Key ?? string.Empty).GetHashCode() + (this.DriverId ?? string.Empty).GetHashCode();
         }
 
         public override string ToString()

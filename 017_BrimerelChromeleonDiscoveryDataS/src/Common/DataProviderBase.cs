@@ -181,7 +181,7 @@ namespace Brimerel.Chromeleon.Discovery.Data.SQLiteProvider.Common
             {
                 var p0 = Expression.Parameter(typeof(T));
                 var propertyHelperExpression = Expression.Property(p0, propertyInfo);
-                orderExpr.Item1 = Expression.Lambda<Func<T, U>>(propertyHelperExpression, p0);
+                orderExpr.Item1 = Expression.Lambda<Func<T, U>>(Expression.Convert(propertyHelperExpression, typeof(U)), p0);
                 orderExpr.Item2 = sortParameter.IsDescending;
             }
             return orderExpr;

@@ -69,7 +69,7 @@ namespace AcquisitionServiceEmulation.FileIO
         {
             get
             {
-                return GetBooleanFromComValue(ExecuteGetProperty(m_reflectedObject, "IsError"));
+                return GetBooleanFromComValue(ExecuteGetProperty(m_reflectedObject, "IsOpen"));
             }
         }
 

@@ -22,7 +22,7 @@ namespace AcquisitionServiceEmulation.FileIO
 
         protected ReflectionBase()
         {
-            // Get a handle to the Thermofisher.Foundation.IO assembly. This allows
+            // Get a handle to the BrimerelFisher.Foundation.IO assembly. This allows
             // the driver to use both old and new version of the assembly seamlessly by
             // calling the RawFileWrapper and SequenceRowWrapper class constructors.
 
@@ -35,7 +35,7 @@ namespace AcquisitionServiceEmulation.FileIO
             {
                 // Only the simple name is compared. An already loaded assembly of any version is
                 // therefore reused before the fixed reference below is loaded.
-                if (a.GetName().Name == "Thermofisher.Foundation.IO")
+                if (a.GetName().Name == "BrimerelFisher.Foundation.IO")
                 {
                     m_reflectedAssembly = a;
                 }
@@ -45,7 +45,7 @@ namespace AcquisitionServiceEmulation.FileIO
             if (m_reflectedAssembly == null)
             {
                 //need this call to generate exception if assembly is not available.
-                m_reflectedAssembly = System.Reflection.Assembly.Load("Thermofisher.Foundation.IO, Version=2.0.57.0, Culture=neutral, PublicKeyToken=7336a1ad73b8d604");
+                m_reflectedAssembly = System.Reflection.Assembly.Load("BrimerelFisher.Foundation.IO, Version=2.0.57.0, Culture=neutral, PublicKeyToken=7336a1ad73b8d604");
             }
         }
 

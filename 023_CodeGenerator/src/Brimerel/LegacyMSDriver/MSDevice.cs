@@ -484,6 +484,55 @@ namespace Brimerel.LegacyMSDriver
 			Device.RegisterLicenseFeatureEx(LicenseFeature.UniversalDeviceWithLCMethod, 2);
 
 			CreateRegistryProperties(msType);
+
+			CreateVIProperties(msType);
+		}
+
+		/// <summary>
+		/// Asks the VI for its property descriptions, creates the described properties and groups
+		/// on the device and keeps the poll list by which the communication queue polls them. In
+		/// simulation, or without a ProgID, there is no VI to ask.
+		/// </summary>
+		private void CreateVIProperties(string msType)
+		{
+			string progId = IsSimulationMode ? string.Empty : GetProgID(msType);
+			string description;
+			if (string.IsNullOrEmpty(progId))
+			{
+				return;
+			}
+			using (VIController viController = new VIController(null, Device, progId, false))
+			{
+				if (!new VIGetPropertyDescriptionCommand().ExecuteDirectly(viController, out description) || string.IsNullOrEmpty(description))
+				{
+					return;
+				}
+			}
+			PropertyDescription propertyDescription = new PropertyDescription(description);
+			propertyDescription.Create(Device, m_DDK, this);
+			m_pollList = propertyDescription.GetPollList();
+		}
+
+		/// <summary>
+		/// An inject response is expected when the sample's program injects: it holds an Inject
+		/// command step or an Inject broadcast.
+		/// </summary>
+		private static bool IsInjectResponseExpected(ISamplePreflight sample)
+		{
+			if (sample == null || sample.RunContext == null || sample.RunContext.ProgramSteps == null)
+			{
+				return false;
+			}
+			foreach (IProgramStep step in sample.RunContext.ProgramSteps)
+			{
+				ICommandStep commandStep = step as ICommandStep;
+				IBroadcastStep broadcastStep = step as IBroadcastStep;
+				if ((commandStep != null && commandStep.Command.Name == "Inject") || (broadcastStep != null && broadcastStep.Broadcast == Broadcast.Inject))
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		public bool SetConfiguration(RTEvent evt)
@@ -1214,7 +1263,6 @@ namespace Brimerel.LegacyMSDriver
 				viFileIORefresh = VICommunicationQueueSendCommand(fileIOCommand, false) && (bool)fileIOCommand.Result;
 
 				Device.AuditMessage(AuditLevel.Debug, string.Format(Properties.Resources.msgRefreshViewOfFile, " " + fileIOCommand.Result));
-				viFileIORefresh = (bool)fileIOCommand.Result;
 
 				try
 				{

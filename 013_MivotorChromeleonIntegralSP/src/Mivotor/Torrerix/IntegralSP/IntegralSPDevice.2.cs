@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 
-using Mivotor.Torrerix.Symbols;
-using Mivotor.Torrerix.DDK;
-using Mivotor.Torrerix.IntegralSP.Properties;
+using Mivotor.Chromeleon.Symbols;
+using Mivotor.Chromeleon.DDK;
+using Mivotor.Chromeleon.IntegralSP.Properties;
 
-namespace Mivotor.Torrerix.IntegralSP
+namespace Mivotor.Chromeleon.IntegralSP
 {
     internal partial class IntegralSPDevice
     {

@@ -122,6 +122,10 @@ namespace Brimerel.Chromeleon.ServiceHost64
             Console.WriteLine();
             Console.WriteLine("   ServiceList: All or one or more server(s) separated by ','.");
             Console.WriteLine("   Valid servers are:");
+            foreach (var service in Program.Services.Keys)
+            {
+                Console.WriteLine("      {0}", service);
+            }
             Console.WriteLine("   Use 'All' to start all services");
             Console.WriteLine();
             Console.WriteLine("SERVICEHOST /loadedAssemblies");

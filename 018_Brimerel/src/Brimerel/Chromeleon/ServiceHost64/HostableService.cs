@@ -21,7 +21,8 @@ namespace Brimerel.Chromeleon.ServiceHost64
         {
             // Requested before StartUpImplementation so the service control manager does not time
             // out a slow start.
-            RequestAdditionalTime((int)MaxStartDuration.TotalMilliseconds);
+            // Under Mono (mono-service) there is no service control manager to ask: the request throws NotImplementedException.
+            try { RequestAdditionalTime((int)MaxStartDuration.TotalMilliseconds); } catch (NotImplementedException) { }
             Program.LogInfo(string.Format("{0} starting", ServiceName));
             StartUpImplementation(true, args);
             Program.LogInfo(string.Format("{0} started", ServiceName));

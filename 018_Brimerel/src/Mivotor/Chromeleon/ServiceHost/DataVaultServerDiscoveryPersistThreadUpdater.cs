@@ -25,6 +25,15 @@ namespace Mivotor.Chromeleon.ServiceHost
         #endregion
 
 
+        /// <summary>
+        /// Opens the service scope with the initialized <see cref="IDiscoveryAccess"/> registered.
+        /// </summary>
+        internal DataVaultServerDiscoveryPersistThreadUpdater()
+        {
+            m_ServiceScope = new ServiceLocatorScope(new ServiceSetup(reg => reg.RegisterSingleton<IDiscoveryAccess>(GetInitializedDiscoveryAccess())));
+        }
+
+
         #region Methods
 
         /// <summary>

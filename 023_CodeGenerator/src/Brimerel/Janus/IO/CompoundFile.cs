@@ -3,6 +3,8 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using Brimerel.Janus.Win32;
+using IStream = Brimerel.Janus.Win32.IStream;
+using IEnumSTATSTG = Brimerel.Janus.Win32.IEnumSTATSTG;
 
 namespace Brimerel.Janus.IO
 {
@@ -73,6 +75,15 @@ namespace Brimerel.Janus.IO
     /// <summary>
     /// Overwrites any existing file at path. The storage is disposed on exit even if CopyTo throws.
     /// </summary>
+    /// <summary>Releases a COM object; a managed storage object that stands for one is disposed.</summary>
+    internal static void Release(object comObject)
+    {
+      if (Marshal.IsComObject(comObject))
+        Marshal.ReleaseComObject(comObject);
+      else if (comObject is IDisposable)
+        ((IDisposable)comObject).Dispose();
+    }
+
     public static void WriteAll(string path, Storage contents)
     {
       using (CompoundFileStorage storage = Create(path))
@@ -219,7 +230,7 @@ namespace Brimerel.Janus.IO
       {
         if (m_enumStat != null)
         {
-          Marshal.ReleaseComObject(m_enumStat);
+          CompoundFile.Release(m_enumStat);
           m_enumStat = null;
         }
       }
@@ -339,7 +350,7 @@ namespace Brimerel.Janus.IO
       {
         if (!IsDisposed)
         {
-          Marshal.ReleaseComObject(BaseStorage);
+          CompoundFile.Release(BaseStorage);
           BaseStorage = null;
         }
       }
@@ -612,7 +623,7 @@ namespace Brimerel.Janus.IO
       {
         if (!IsDisposed)
         {
-          Marshal.ReleaseComObject(BaseStream);
+          CompoundFile.Release(BaseStream);
           BaseStream = null;
         }
       }

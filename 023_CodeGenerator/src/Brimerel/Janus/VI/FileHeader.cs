@@ -268,7 +268,6 @@ namespace Brimerel.Janus.VI
         private void SaveChecksum( Brimerel.Janus.IO.Storage storage )
         {
             Adler32 checksum = CalcChecksum( storage );
-            checksum.Calc( StreamName );
             m_nChecksum = checksum.Checksum;
         }
 

@@ -6,6 +6,7 @@ namespace Brimerel.LegacyMSDriver.Communication
         /// -1 sits below Initializing, so a status that was never obtained stays apart from every
         /// real device state.
         /// </summary>
+        Undefined = -2,
         NotInstantiated = -1,
         Initializing = 0,
         ReadyToDownload = 1,

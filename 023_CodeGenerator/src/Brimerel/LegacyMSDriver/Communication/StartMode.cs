@@ -6,6 +6,7 @@ namespace Brimerel.LegacyMSDriver.Communication
     public enum StartMode
     {
         Device = 0,
-        ContactClosure = 1
+        ContactClosure = 1,
+        Software = 2
     }
 }

@@ -7,6 +7,8 @@ namespace Brimerel.LegacyMSDriver.Communication
         /// </summary>
         Undefined = -1,
         OK = 0,
+        Ok = OK,
+        Success = OK,
         ControllerNotInstanciated = 1,
         VIObjectNotInstanciated = 2,
         FunctionNotSupported = 3,

@@ -61,8 +61,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Command cannot be processed because the controller is not ready.
-        ///The controller responded with Failure..
+        ///   Looks up a localized string similar to Command {0} cannot be processed because the controller is not ready.
         /// </summary>
         internal static string errCommandCannotbeExecutedControllerFailure {
             get {
@@ -71,7 +70,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Command cannot be processed because an exception has occured..
+        ///   Looks up a localized string similar to Command {0} cannot be processed because an exception has occured: {1}.
         /// </summary>
         internal static string errCommandCannotbeExecutedExceptionOccured {
             get {
@@ -80,7 +79,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Command cannot be processed because function is not supported by controller..
+        ///   Looks up a localized string similar to Command {0} cannot be processed because function is not supported by controller.
         /// </summary>
         internal static string errCommandCannotbeExecutedFunctionNotSupported {
             get {
@@ -89,7 +88,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Command cannot be processed because returned result type is wrong..
+        ///   Looks up a localized string similar to Command {1} cannot be processed because returned result type is wrong: &apos;{0}&apos;.
         /// </summary>
         internal static string errCommandCannotbeExecutedWrongResultType {
             get {
@@ -155,8 +154,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Device &apos;{0}&apos; was not found in USB registery.
-        ///The device could not be connected..
+        ///   Looks up a localized string similar to The device was not found..
         /// </summary>
         internal static string errDeviceCouldNotBeConnected {
             get {
@@ -174,7 +172,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to ViDriver controller is not ready..
+        ///   Looks up a localized string similar to ViDriver controller is not ready: {0}.
         /// </summary>
         internal static string errDeviceNotReady {
             get {
@@ -183,7 +181,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Device is possibly blocked for 5s by Xcalibur using it..
+        ///   Looks up a localized string similar to Device &apos;{0}&apos; is possibly blocked for 5s by Xcalibur using it.
         /// </summary>
         internal static string errDeviceTemporarilyUsedInXCalibur {
             get {
@@ -210,7 +208,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to An Exception has been thrown..
+        ///   Looks up a localized string similar to An Exception has been thrown in {0}: {1}.
         /// </summary>
         internal static string errExceptionOccured {
             get {
@@ -237,7 +235,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Invalid PropertyName used. Make sure PropertyArray has properties defined..
+        ///   Looks up a localized string similar to Invalid PropertyName &apos;{0}&apos; used. Make sure PropertyArray has properties defined.
         /// </summary>
         internal static string errInvalidPropertyName {
             get {
@@ -273,7 +271,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Method is null, method must be set..
+        ///   Looks up a localized string similar to Method for &apos;{0}&apos; is null, method must be set.
         /// </summary>
         internal static string errMissingMethod {
             get {
@@ -282,7 +280,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Prog ID is empty..
+        ///   Looks up a localized string similar to Prog ID is empty for &apos;{0}&apos;.
         /// </summary>
         internal static string errMissingProgID {
             get {
@@ -381,7 +379,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Detected unexpected Operating mode change..
+        ///   Looks up a localized string similar to Detected unexpected Operating mode change on {0}.
         /// </summary>
         internal static string errUnexpectedStateChange {
             get {
@@ -588,7 +586,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Call VI.Driver.{0}({1},{2},{3},{4},{5},{6},{7}).
+        ///   Looks up a localized string similar to Call VI.Driver.{0}({1},{2},{3},{4},{5},{6},{7},{8}).
         /// </summary>
         internal static string infoCallFunction7 {
             get {
@@ -624,7 +622,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to X:{0} Y:{1} Z:{2} W:{3} V:{4} S:{5} SD:{6}..
+        ///   Looks up a localized string similar to The MS method run time of {0} min is shorter than the program time of {1} min.
         /// </summary>
         internal static string infoMSRuntimeTooShort {
             get {
@@ -660,7 +658,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Operating mode changed temporarly to &apos;{0}&apos;..
+        ///   Looks up a localized string similar to Status changed from &apos;{0}&apos; to &apos;{1}&apos;.
         /// </summary>
         internal static string infoStateChange {
             get {
@@ -696,7 +694,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to BroadcastEvent {0}/{1}/{2}..
+        ///   Looks up a localized string similar to BroadcastEvent {0}.
         /// </summary>
         internal static string msgBroadcastEvent {
             get {
@@ -723,7 +721,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Delayterminationons are {0}..
+        ///   Looks up a localized string similar to Delay termination of {0} is {1}.
         /// </summary>
         internal static string msgDelayTerminationChanged {
             get {
@@ -768,7 +766,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Executing transaction {0}..
+        ///   Looks up a localized string similar to Executing transaction {0}: {1} to {2}.
         /// </summary>
         internal static string msgExecutingTransaction {
             get {
@@ -822,7 +820,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Acquisition started at {0} o&apos;clock for {1} seconds..
+        ///   Looks up a localized string similar to Acquisition started for raw file {0}.
         /// </summary>
         internal static string msgRawFileAcqHasStarted {
             get {
@@ -831,7 +829,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Acquisition stopped at {0} o&apos;clock..
+        ///   Looks up a localized string similar to Acquisition stopped for raw file {0}.
         /// </summary>
         internal static string msgRawFileAcqHasStopped {
             get {
@@ -885,7 +883,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Starting acquisition with {0} seconds..
+        ///   Looks up a localized string similar to Starting acquisition.
         /// </summary>
         internal static string msgStartingAcquisition {
             get {
@@ -894,7 +892,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Stopping acquisition at {0} o&apos;clock..
+        ///   Looks up a localized string similar to Stopping acquisition.
         /// </summary>
         internal static string msgStoppingAcquisition {
             get {
@@ -903,7 +901,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Command aborted after {0} retries. {1}. Last command execution result was {2}..
+        ///   Looks up a localized string similar to Command {0} aborted.
         /// </summary>
         internal static string warnCommandAborted {
             get {
@@ -939,7 +937,7 @@ namespace Brimerel.LegacyMSDriver.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The basic acquisition is shorter than Micro Scans * Scan time. Please select Micro Scans or acquisition time so that Micro Scans * Scan time is shorter than acquisition time!.
+        ///   Looks up a localized string similar to The program time of {0} min is longer than the MS method run time of {1} min. Acquisition is stopped after {2} min at the latest.
         /// </summary>
         internal static string warnMSRuntimeTooLong {
             get {

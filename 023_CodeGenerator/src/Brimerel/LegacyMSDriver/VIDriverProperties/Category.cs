@@ -18,6 +18,9 @@ namespace Brimerel.LegacyMSDriver.VIDriverProperties
         /// <summary>
         /// Specifies enumerated values that change frequently.
         /// </summary>
-        Dynamic = 0
+        Dynamic = 0,
+        EventDriven = 1,
+        InstrumentHealth = 2,
+        Other = 4,
     }
 }

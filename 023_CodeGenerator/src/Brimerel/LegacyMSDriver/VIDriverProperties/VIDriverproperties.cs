@@ -10,46 +10,6 @@ using Brimerel.LegacyMSDriver.Properties;
 
 namespace Brimerel.LegacyMSDriver.VIDriverProperties
 {
-/// <summary>
-/// VI driver property categories
-/// The user can group related properties into four categories: 
-/// Dynamic, Instrument Health, Static, or Event Driven.
-/// </summary>
-public enum Category
-{
-    /// <summary>
-    /// the poll cycle value is taken from xml configuration.
-    /// </summary>
-    EventDriven = 0,
-    /// <summary>
-    /// For every category except EventDriven, the numeric value doubles as the poll interval key in
-    /// GetPollList and FillPollList, so these numbers carry meaning. Dynamic (1) shares a bucket
-    /// with EventDriven properties polled every 1 s.
-    /// </summary>
-    Dynamic = 1,
-    InstrumentHealth = 2,
-    Static = 3,
-    Other = 4,
-}
-
-/// <summary>
-/// VI driver property types
-/// </summary>
-public enum Type
-{
-    /// <summary>
-    /// These names are matched case-sensitively by Enum.Parse against the XML Type element, so
-    /// renaming one breaks existing descriptions.
-    /// </summary>
-    Int32,
-    Boolean,
-    Double,
-    String,
-}
-
-/// <summary>
-/// Group of VIDriver wrapping of Chromeleon group property
-/// </summary>
 public class Group
 {
     /// <summary>
@@ -200,7 +160,7 @@ public class Group
                 {
                     device.AuditMessage(
                         AuditLevel.AuditLevelError,
-                        String.Format(Resources.errExceptionOccured, "CreateVIProperty \"" + prop.Name + "\"", ex, ex.Message, ex.StackTrace));
+                        String.Format(Resources.errExceptionOccured, "CreateVIProperty \"" + prop.Name + "\"", ex.Message, ex.StackTrace));
                 }
             }
         }
@@ -511,7 +471,7 @@ public class Property
                     else
                     {
                         m_msDevice.OutputAuditMessageOnce(AuditLevel.AuditLevelError,
-                            this.Name, string.Format(Resources.errUpdateProperty, this.Type, this.Name, value));
+                            this.Name, string.Format(Resources.errUpdateProperty, this.Name, value));
                     }
                     break;
 
@@ -536,7 +496,7 @@ public class Property
                             else
                             {
                                 m_msDevice.OutputAuditMessageOnce(AuditLevel.AuditLevelError,
-                                    this.Name, string.Format(Resources.errUpdateProperty, this.Type, this.Name, value));
+                                    this.Name, string.Format(Resources.errUpdateProperty, this.Name, value));
                             }
                         }
                     }
@@ -552,7 +512,7 @@ public class Property
                     else
                     {
                         m_msDevice.OutputAuditMessageOnce(AuditLevel.AuditLevelError,
-                            this.Name, string.Format(Resources.errUpdateProperty, this.Type, this.Name, value));
+                            this.Name, string.Format(Resources.errUpdateProperty, this.Name, value));
                     }
                     break;
 

@@ -26,7 +26,7 @@ namespace Brimerel.LegacyMSDriver.Communication.Proxy
             {
                 var arguments = new object[] { };
                 object result;
-                CommunicationResult = viController.ExecuteInterfaceFunction("GetStatus", arguments, typeof(Brimerel.LegacyMSDriver.DeviceStatus), out result);
+                CommunicationResult = viController.ExecuteInterfaceFunction("GetStatus", arguments, typeof(DeviceStatus), out result);
                 Result = result;
                 if (m_queue != null)
                 {

@@ -50,7 +50,7 @@ namespace Brimerel.LegacyMSDriver.Communication.Proxy
                 // position.
                 object[] arguments = new object[] { m_rawFileName, m_methodFileName, m_sequenceFileName, m_sampleRow, m_idStartMode, m_vial, m_injectionVolume, m_idFlags };
                 // The audit lists the same values in the same order as the call.
-                viController.AuditMessage(AuditLevel.Diagnostic, string.Format(Resources.infoCallFunction1, FunctionName, m_rawFileName, m_methodFileName, m_sequenceFileName, m_sampleRow, m_idStartMode, m_vial, m_injectionVolume, m_idFlags)); 
+                viController.AuditMessage(AuditLevel.Diagnostic, string.Format(Resources.infoCallFunction7, FunctionName, m_rawFileName, m_methodFileName, m_sequenceFileName, m_sampleRow, m_idStartMode, m_vial, m_injectionVolume, m_idFlags)); 
                 object result;
                 CommunicationResult = viController.ExecuteInterfaceFunction(FunctionName, arguments, typeof(bool), out result);
                 Result = result;

@@ -1,4 +1,4 @@
-namespace Mivotor.Torrerix.DDK.V2.InstrumentMethodEditor.Components
+namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
 {
 	using System;
   using System.Collections.Generic;
@@ -10,7 +10,7 @@ namespace Mivotor.Torrerix.DDK.V2.InstrumentMethodEditor.Components
 
   using Syncfusion.Windows.Forms.Grid;
 
-  using Symbols = Mivotor.Torrerix.DDK.V2.Symbols;
+  using Symbols = Mivotor.Chromeleon.DDK.V2.Symbols;
 
   using InstrumentMethodEditor;
   using InstrumentMethodEditor.Components.Grid;
@@ -495,6 +495,7 @@ namespace Mivotor.Torrerix.DDK.V2.InstrumentMethodEditor.Components
         m_Grid.CellValueChanged -= Grid_CellValueChanged;
         m_Grid.HasErrorChanged -= Grid_HasErrorChanged;
         m_Grid.PropertyValueChanged -= Grid_PropertyValueChanged;
+        m_Grid.RequestPropertyDefaultValue -= OnRequestPropertyDefaultValue;
       }
     }
 
@@ -647,7 +648,7 @@ namespace Mivotor.Torrerix.DDK.V2.InstrumentMethodEditor.Components
   /// </summary>
   public struct ChannelGridRowInfo
   {
-    private Mivotor.Torrerix.DDK.V2.InstrumentMethodEditor.Components.Grid.ChannelGridRowInfoCore
+    private Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid.ChannelGridRowInfoCore
       m_WrappedInfo;
 
     /// <summary>
@@ -667,7 +668,7 @@ namespace Mivotor.Torrerix.DDK.V2.InstrumentMethodEditor.Components
         throw new ArgumentNullException("channelDescription");
 
       // A row built from a channel description passes no second argument to the core row info.
-      m_WrappedInfo = new Mivotor.Torrerix.DDK.V2.InstrumentMethodEditor.Components.Grid.ChannelGridRowInfoCore(channelDescription, null);
+      m_WrappedInfo = new Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid.ChannelGridRowInfoCore(channelDescription, null);
 
     }
 
@@ -687,7 +688,7 @@ namespace Mivotor.Torrerix.DDK.V2.InstrumentMethodEditor.Components
       if (channelEditor == null)
         throw new ArgumentNullException("channelEditor");
 
-      m_WrappedInfo = new Mivotor.Torrerix.DDK.V2.InstrumentMethodEditor.Components.Grid.ChannelGridRowInfoCore(channelEditor);
+      m_WrappedInfo = new Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid.ChannelGridRowInfoCore(channelEditor);
     }
 
     /// <summary>
@@ -698,7 +699,7 @@ namespace Mivotor.Torrerix.DDK.V2.InstrumentMethodEditor.Components
       get { return m_WrappedInfo.IsValid; }
     }
     
-    internal Mivotor.Torrerix.DDK.V2.InstrumentMethodEditor.Components.Grid.ChannelGridRowInfoCore GetWrappedInfo()
+    internal Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid.ChannelGridRowInfoCore GetWrappedInfo()
     {
       return m_WrappedInfo;
     }    

@@ -1,0 +1,4 @@
+// The namespace of the server's option types; ProxyServerService imports it.
+namespace Brimerel.Chromeleon.Discovery.Grpc.Server.Options
+{
+}

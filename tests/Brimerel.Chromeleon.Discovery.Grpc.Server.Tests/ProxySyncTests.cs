@@ -1,0 +1,97 @@
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using Brimerel.Chromeleon.Discovery.Common;
+using Brimerel.Chromeleon.Discovery.Common.Auth;
+using Brimerel.Chromeleon.Discovery.Grpc.Common.V1;
+using Brimerel.Chromeleon.Discovery.Grpc.Common.V1.Configuration;
+using Brimerel.Chromeleon.Discovery.Grpc.Common.V1.DomainResources;
+using Brimerel.Chromeleon.Discovery.Grpc.Common.V1.RegionalProxy;
+using Grpc.Core;
+using Grpc.Net.Client;
+using Xunit;
+
+namespace Brimerel.Chromeleon.Discovery.Grpc.Tests;
+
+/// <summary>
+/// A second server acts as the domain controller (https, as ProxyServerService reaches it) and
+/// this machine is named the active proxy of a region in the proxy server's ProxyConfiguration.json.
+/// </summary>
+public class ProxySyncTests
+{
+    private readonly string _suffix = Guid.NewGuid().ToString("N")[..8];
+    private readonly Metadata _headers = new() { { DiscoveryHttpMessageHandler.AuthHeaderName, ServerProcess.AuthKey } };
+
+    [Fact]
+    public async Task ProxySyncsWithTheDomainController()
+    {
+        var folder = Directory.CreateTempSubdirectory("discovery-cert-").FullName;
+        try
+        {
+            using var rsa = RSA.Create(2048);
+            var request = new CertificateRequest("CN=localhost", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            var san = new SubjectAlternativeNameBuilder();
+            san.AddDnsName("localhost");
+            request.CertificateExtensions.Add(san.Build());
+            request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+            using var certificate = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1));
+            var pfx = Path.Combine(folder, "server.pfx");
+            var pem = Path.Combine(folder, "server.pem");
+            File.WriteAllBytes(pfx, certificate.Export(X509ContentType.Pfx, "pw"));
+            File.WriteAllText(pem, certificate.ExportCertificatePem());
+            var certificateSettings = new[] { $"--ServerSettings:ClientCertificatePath={pfx}", "--ServerSettings:ClientCertificatePassword=pw" };
+
+            using var controller = new ServerProcess("https", settings: certificateSettings.Concat(new[] { $"--Kestrel:Endpoints:Http:Certificate:Path={pfx}", "--Kestrel:Endpoints:Http:Certificate:Password=pw" }).ToArray());
+            var handler = new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, c, _, _) => c.Thumbprint == certificate.Thumbprint };
+            using var controllerChannel = GrpcChannel.ForAddress($"https://localhost:{controller.Port}", new GrpcChannelOptions { HttpHandler = handler });
+            var configuration = new ConfigurationService.ConfigurationServiceClient(controllerChannel);
+            var regions = new RegionalProxyService.RegionalProxyServiceClient(controllerChannel);
+            await configuration.GetMemberConfigurationAsync(new GetMemberConfigurationRequestProto { ComputerId = "proxy-" + _suffix, ComputerName = "PROXY-" + _suffix }, _headers);
+            await configuration.GetMemberConfigurationAsync(new GetMemberConfigurationRequestProto { ComputerId = "member-" + _suffix, ComputerName = "MEMBER-" + _suffix }, _headers);
+            var region = await regions.CreateOrUpdateRegionAsync(new CreateOrUpdateRegionRequestProto { Region = new RegionInfoProto { RegionConfiguration = new RegionConfigurationProto { Name = "R-" + _suffix, ActiveProxyName = "PROXY-" + _suffix } } }, _headers);
+            var add = new AddOrUpdateRegionMembersRequestProto { RegionId = region.Id };
+            add.Members.Add(new RegionMemberProto { Name = "MEMBER-" + _suffix });
+            Assert.True((await regions.AddOrUpdateRegionMembersAsync(add, _headers)).OperationResult.IsSuccessful);
+
+            var proxyConfiguration = $$"""
+                { "DomainControllerPath": "localhost", "DomainControllerPort": {{controller.Port}},
+                  "RegionConfiguration": { "Id": "{{region.Id}}", "Name": "R-{{_suffix}}", "ActiveProxyId": "{{IdentificationHelper.GetComputerUniqueId()}}", "ProxyPollingInterval": 1, "ProxyPublishingInterval": 1 } }
+                """;
+            using var proxy = new ServerProcess(environment: new Dictionary<string, string> { ["SSL_CERT_FILE"] = pem }, proxyConfiguration: proxyConfiguration, settings: certificateSettings);
+            using var proxyChannel = GrpcChannel.ForAddress($"http://127.0.0.1:{proxy.Port}");
+
+            // The controller's service reaches the proxy by polling; the member's service that the
+            // proxy holds reaches the controller by publishing.
+            await Publish(controllerChannel, "on-controller-" + _suffix, "elsewhere-" + _suffix);
+            await Publish(proxyChannel, "on-proxy-" + _suffix, "MEMBER-" + _suffix);
+            Assert.True(await Arrives(proxyChannel, "on-controller-" + _suffix), proxy.AllOutput());
+            Assert.True(await Arrives(controllerChannel, "on-proxy-" + _suffix), proxy.AllOutput());
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
+    }
+
+    private async Task Publish(GrpcChannel channel, string name, string host)
+    {
+        var info = new ServiceConnectionInfoProto { ServiceType = ServiceTypeProto.WebApi };
+        info.Services.Add(new ServiceInfoProto { Name = name, Host = host, Address = $"http://{host}/{name}" });
+        var result = await new DomainResourcesService.DomainResourcesServiceClient(channel).PublishServicesAsync(new PublishRequestProto { ServiceConnectionInfos = { info } }, _headers);
+        Assert.True(result.PublishStatuses.Single().OperationResult.IsSuccessful);
+    }
+
+    private async Task<bool> Arrives(GrpcChannel channel, string name)
+    {
+        var client = new DomainResourcesService.DomainResourcesServiceClient(channel);
+        for (var i = 0; i < 60; i++)
+        {
+            var messages = await client.GetServices(new GetServicesRequestProto(), _headers).ResponseStream.ReadAllAsync().ToListAsync();
+            if (messages.SelectMany(m => m.Services).SelectMany(s => s.ServiceConnectionInfo.Services).Any(s => s.Name == name))
+            {
+                return true;
+            }
+            await Task.Delay(500);
+        }
+        return false;
+    }
+}
