@@ -90,13 +90,15 @@ namespace Mivotor.DDK.V2.VPump.SmartXPlugIn
             IEnumerable<IDevice> flowDevices)
         {
             return (from flowDevice in flowDevices
-                    select new SmartStartupFlowDevice(plugIn, flowDevice)).ToList();
+                    select new SmartStartupFlowDevice(plugIn, flowDevice,
+                        node => new StartupPumpFlowDeviceComponent(plugIn.SmartStartup, flowDevice, node))).ToList();
         }
 
         public static IList<ShutdownFlowDevice> CreateShutdownFlowDevices(ISmartXPlugIn plugIn,
             IEnumerable<IDevice> flowDevices)
         {
-            return (from flowDevice in flowDevices select new ShutdownFlowDevice(plugIn, flowDevice)).ToList();
+            return (from flowDevice in flowDevices select new ShutdownFlowDevice(plugIn, flowDevice, (shutdownNode, standbyNode) =>
+                new ShutdownStandbyPumpFlowDeviceComponent(plugIn, flowDevice, shutdownNode, standbyNode))).ToList();
         }
         /// <summary>
         /// Expects a numeric ModelVariant child with a value, otherwise this throws. Rounding

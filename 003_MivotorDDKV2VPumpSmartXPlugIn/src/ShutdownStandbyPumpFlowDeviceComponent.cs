@@ -3,6 +3,7 @@ using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX.ShutdownComponents;
 using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+using DeviceHelper = Mivotor.Chromeleon.DDK.V2.Symbols.DeviceHelper;
 using Mivotor.DDK.V2.VPump.SmartXPlugIn.Properties;
 
 namespace Mivotor.DDK.V2.VPump.SmartXPlugIn

@@ -8,6 +8,7 @@ using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX.Components;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX.StartupComponents;
 using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+using DeviceHelper = Mivotor.Chromeleon.DDK.V2.Symbols.DeviceHelper;
 using Mivotor.Chromeleon.DDK.V2.Symbols.TypeHelper;
 using Mivotor.DDK.V2.VPump.SmartXPlugIn.Properties;
 

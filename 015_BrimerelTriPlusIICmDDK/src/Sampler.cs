@@ -123,7 +123,7 @@ namespace Brimerel.TriPlusII.CmDDK
             {
                 // Each vial name is paired with its position, offset by MinVial, so the first list
                 // entry names position MinVial.
-                for (int i = m_ConfigurationSettingsValue.MinVial; i < m_ConfigurationSettingsValue.VialList.Count;
+                for (int i = m_ConfigurationSettingsValue.MinVial; i < m_ConfigurationSettingsValue.MinVial + m_ConfigurationSettingsValue.VialList.Count;
                     i++)
                 {
                     positionType.AddNamedValue(m_ConfigurationSettingsValue.VialList[i - m_ConfigurationSettingsValue.MinVial], i);
@@ -1469,7 +1469,7 @@ namespace Brimerel.TriPlusII.CmDDK
                             {
                                 int runningSampleNumber = m_CurrentSequence.RunningSample.Number;
                                 TriPlusIIMethodData methodData = null;
-                                methodData = MethodUtility.Deserialize<TriPlusIIMethodData>(m_SequenceInfo.InstrumentMethodData[(int)runningSampleNumber]);
+                                methodData = MethodUtility.Deserialize<TriPlusIIMethodData>(m_SequenceInfo.InstrumentMethodData[m_SequenceInfo.RowNumbers.IndexOf(runningSampleNumber)]);
                                 if (methodData != null)
                                 {
                                     if ((methodData.WorkingMode == eWorkingMode.HS)

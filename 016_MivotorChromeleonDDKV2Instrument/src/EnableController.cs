@@ -92,8 +92,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
     }
 
     /// <summary>
-    /// Raises <see cref="OnCheckConstraints"/> whenever one of the values of a set of controllers is
-    /// checked while the page is shown, and when the page is validated, so that a controller of
+    /// Raises <see cref="OnCheckConstraints"/> whenever one of the values of a set of controllers
+    /// changes while the page is shown, and when the page is validated, so that a controller of
     /// several values can check how they fit together.
     /// </summary>
     public class PropertyStepConstraintChecker
@@ -119,16 +119,16 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
 
         private void Controller_PropertyStepConnected(object sender, EventArgs e)
         {
-            ((PropertyStepController)sender).SymbolValue.OnValidation += SymbolValue_OnValidation;
+            ((PropertyStepController)sender).SymbolValue.PropertyChanged += SymbolValue_PropertyChanged;
             RaiseCheckConstraints();
         }
 
         private void Controller_PropertyStepDisconnecting(object sender, EventArgs e)
         {
-            ((PropertyStepController)sender).SymbolValue.OnValidation -= SymbolValue_OnValidation;
+            ((PropertyStepController)sender).SymbolValue.PropertyChanged -= SymbolValue_PropertyChanged;
         }
 
-        private void SymbolValue_OnValidation(object sender, ValidationEventArgs e)
+        private void SymbolValue_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             RaiseCheckConstraints();
         }

@@ -138,25 +138,13 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
             SymbolValue.BindingValue = text;
         }
 
-        private IPropertyStep FindOrCreateStep()
-        {
-            ITimeStep timeStep = m_Component.EditMethod.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.InitialConditions, true);
-            IPropertyStep step = timeStep.SymbolSteps.OfType<IPropertyStep>().FirstOrDefault(s => s.Symbol == m_Property);
-            if (step == null)
-            {
-                step = (IPropertyStep)m_Component.CreateStep(m_Property);
-                timeStep.SymbolSteps.Add(step);
-            }
-            return step;
-        }
-
         private void Component_PageEnterEvent(object sender, PageEnterArgs e)
         {
             if (m_PropertyStep != null && !m_PropertyStep.Removed)
                 return;
             if (m_PropertyStep != null)
                 Component_PageLeaveEvent(sender, null);
-            m_PropertyStep = FindOrCreateStep();
+            m_PropertyStep = Components.Grid.GridSteps.GetInitialStep(m_Component, m_Property);
             SymbolValue.PropertyChanged += SymbolValue_PropertyChanged;
             SymbolValue.OnValidation += SymbolValue_OnValidation;
             ShowValue();

@@ -149,10 +149,17 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
 
         protected override void AttachControl(bool attach)
         {
+            // Both events: not every toolkit raises CheckStateChanged when Checked is set.
             if (attach)
+            {
                 CheckBox.CheckStateChanged += CheckBox_CheckStateChanged;
+                CheckBox.CheckedChanged += CheckBox_CheckStateChanged;
+            }
             else
+            {
                 CheckBox.CheckStateChanged -= CheckBox_CheckStateChanged;
+                CheckBox.CheckedChanged -= CheckBox_CheckStateChanged;
+            }
         }
 
         private void CheckBox_CheckStateChanged(object sender, EventArgs e)

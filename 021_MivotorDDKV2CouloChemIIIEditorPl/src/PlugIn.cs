@@ -1,6 +1,7 @@
 using Mivotor.Chromeleon.DDK.V2.Driver;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 
 namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn

@@ -193,7 +193,7 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Please choose a delay of 5 s or larger..
+        ///   Looks up a localized string similar to Please choose an E1 pulse width at least 5 s larger than the acquisition delay..
         /// </summary>
         internal static string ErrorPulseModeAcquisitionDelay {
             get {
@@ -259,13 +259,10 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The recommended value is {RV}..
+        ///   Looks up a localized string similar to The recommended value is {0}..
         /// </summary>
         internal static string RecommendedValue {
             get {
-                // As summarized, {RV} is not a numeric format item, so passing this text to
-                // string.Format would throw FormatException. The token has to be replaced by text
-                // substitution.
                 return ResourceManager.GetString("RecommendedValue", resourceCulture);
             }
         }

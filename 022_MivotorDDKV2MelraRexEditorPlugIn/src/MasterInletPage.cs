@@ -145,7 +145,7 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn
       UpperPanel().SuspendLayout();
       LowerPanel().SuspendLayout();
 
-      var ctrl = AdvancedControlFactory.CreateControlledPropertyControl(m_Inlet, InletProperties.TempCtrl,
+      Control ctrl = AdvancedControlFactory.CreateControlledPropertyControl(m_Inlet, InletProperties.TempCtrl,
                                                                          InletProperties.Temperature,
                                                                          Properties.InletLabels.TempCtrl,
                                                                          Properties.InletLabels.TemperatureNominal);

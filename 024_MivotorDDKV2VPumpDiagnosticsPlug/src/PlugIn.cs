@@ -359,9 +359,9 @@ namespace Mivotor.DDK.V2.VPump.DiagnosticsPlugIn
 
         private static IEnumerable<IDevice> GetFlowUnitSymbolsFromPumpModule(IDiagnosticsPlugIn plugIn)
         {
-            // A flow unit is a struct child whose "Flow" is either a numeric property or a struct
+            // A flow unit is a device child whose "Flow" is either a numeric property or a struct
             // with a numeric "Value".
-            foreach (IDevice device in plugIn.Symbol.ChildrenOfType(SymbolType.Struct))
+            foreach (IDevice device in plugIn.Symbol.ChildrenOfType(SymbolType.Device))
             {
                 if (device != null)
                 {

@@ -33,7 +33,7 @@ namespace DriverHost
             if (ok)
             {
                 output.WriteLine("Configuration:");
-                output.WriteLine(plugin.Configuration);
+                output.WriteLine(System.Xml.Linq.XDocument.Parse(plugin.Configuration).ToString());
             }
             return ok ? 0 : 1;
         }

@@ -83,7 +83,7 @@ namespace Brimerel.Vanquish.Utils
         }
     }
 
-    internal class PropertyRepositoryTypeProvider : TypeDescriptionProvider
+    internal partial class PropertyRepositoryTypeProvider : TypeDescriptionProvider
     {
         public PropertyRepositoryTypeProvider() : base(TypeDescriptor.GetProvider(typeof(object))) { }
 

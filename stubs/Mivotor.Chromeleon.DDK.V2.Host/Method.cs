@@ -32,7 +32,6 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
         public IStageCollection Stages { get; private set; }
         public IMethodQueries Queries { get; private set; }
         public bool IsDeviceViewSessionOpen { get; set; }
-        public IEnumerable<ICommand> AvailableCommands { get { return SymbolTableRoot.Descendants().OfType<ICommand>(); } }
 
         /// <summary>Fires after every change of the method's steps or values.</summary>
         public event EventHandler Changed;
@@ -171,15 +170,18 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
 
     public partial class Stage : IStage
     {
-        public Stage(EditMethod method, SeparationMethodStage name)
+        public Stage(EditMethod method, SeparationMethodStage stage)
         {
             Method = method;
-            Name = name;
+            SeparationStage = stage;
             TimeSteps = new TimeStepCollection(this);
+            // Every stage starts with one (empty) time step at 0 min.
+            TimeSteps.GetOrCreateTimeStep(MethodTime.Zero);
         }
 
         public EditMethod Method { get; private set; }
-        public SeparationMethodStage Name { get; private set; }
+        public SeparationMethodStage SeparationStage { get; private set; }
+        public string Name { get { return SeparationStage.ToString(); } }
         public ITimeStepCollection TimeSteps { get; private set; }
     }
 
@@ -464,6 +466,9 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
         }
 
         public ExpressionKind Kind { get; private set; }
+
+        /// <summary>The property or parameter the expression gives a value.</summary>
+        public ISymbol Target { get { return m_Target; } }
 
         /// <summary>The numeric type of the property or parameter, or null.</summary>
         public NumericType NumericType

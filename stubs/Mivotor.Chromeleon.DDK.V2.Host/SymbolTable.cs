@@ -6,6 +6,7 @@
 //   type="string" value="Water"/> <Struct name="Pressure" default="Value"> ... </Struct> <Channel name="UV1"> ...
 //   </Channel> <NumericChannel .../> <Command name="Inject"> <Parameter name="Volume" min="0" max="100"/> </Command>
 //   </Device> <Command name="Wait"/> </Instrument>
+// A property may hold properties of its own (e.g. <Property name="%A"> <Property name="Equate" type="string"/>).
 // Optional attribute on any element: auditLevel="Information" (an AuditLevel name).
 using System;
 using System.Collections.Generic;
@@ -321,7 +322,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
                 var symbol = Create(child);
                 foreach (var attribute in child.Attributes()) symbol.Attributes[attribute.Name.LocalName] = attribute.Value;
                 parent.AddChild(symbol);
-                if (!(symbol is IProperty) && !(symbol is IParameter)) AddChildren(symbol, child);
+                if (!(symbol is IParameter)) AddChildren(symbol, child);
             }
         }
 

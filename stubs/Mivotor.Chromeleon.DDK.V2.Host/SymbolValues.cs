@@ -37,7 +37,13 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
             Expression = expression;
             ValidationState = ValidationState.Succeeded;
             ConstraintError = new ConstraintError();
-            expression.Changed += (s, e) => OnPropertyChanged(null);
+            expression.Changed += (s, e) =>
+            {
+                OnPropertyChanged("BindingValue");
+                OnPropertyChanged("Value");
+                var handler = BindingValueChanged;
+                if (handler != null) handler(this, EventArgs.Empty);
+            };
         }
 
         public static SymbolValueBase Create(ISymbol symbol, ValueExpression expression)
@@ -53,6 +59,9 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
         public event PropertyChangedEventHandler PropertyChanged;
         public event EventHandler<ValidationEventArgs> OnValidation;
 
+        /// <summary>Fires when the value changes (WinForms data binding, under Mono too, listens to "(Property)Changed").</summary>
+        public event EventHandler BindingValueChanged;
+
         public string BindingValue
         {
             get { return Expression.Format(false); }
@@ -61,21 +70,18 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
 
         protected abstract void SetFromText(string text);
 
-        /// <summary>Runs the checks; applies the value when all pass, else keeps the old value and records why.</summary>
+        /// <summary>Applies the value when its type accepts it, else keeps the old value and records why; then
+        /// raises OnValidation, whose handlers see the new state and may still fail it.</summary>
         protected bool Validate(object value, string typeError, Action apply)
         {
-            string error = typeError;
-            if (error == null)
-            {
-                var args = new ValidationEventArgs(value);
-                var handler = OnValidation;
-                if (handler != null) handler(this, args);
-                if (args.Failed) error = args.ErrorMessage;
-            }
-            if (error == null) apply();
-            ValidationState = error == null ? ValidationState.Succeeded : new ValidationState(error);
+            if (typeError == null) apply();
+            ValidationState = typeError == null ? ValidationState.Succeeded : new ValidationState(typeError);
+            var args = new ValidationEventArgs(value);
+            var handler = OnValidation;
+            if (handler != null) handler(this, args);
+            if (typeError == null && args.Failed) ValidationState = new ValidationState(args.ErrorMessage);
             OnPropertyChanged("ValidationState");
-            return error == null;
+            return !ValidationState.Failed;
         }
 
         protected void OnPropertyChanged(string name)

@@ -150,7 +150,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
 
     public partial interface IStage
     {
-        SeparationMethodStage Name { get; }
+        /// <summary>The stage's name (the SeparationMethodStage member, e.g. "Pretreatment").</summary>
+        string Name { get; }
         ITimeStepCollection TimeSteps { get; }
     }
 
@@ -188,7 +189,6 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         IMethodQueries Queries { get; }
         /// <summary>True while the editor shows one device view (not the whole method).</summary>
         bool IsDeviceViewSessionOpen { get; }
-        IEnumerable<ICommand> AvailableCommands { get; }
         /// <summary>A new step for a property or command, owned by the component; not yet in the method.</summary>
         ISymbolStep CreateStep(ISymbol symbol, IEditorComponent component);
         IStepLink CreateStepLink(ISymbol symbol, IEditorComponent component, SeparationMethodStage stage);

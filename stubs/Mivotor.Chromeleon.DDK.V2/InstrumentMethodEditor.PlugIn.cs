@@ -108,11 +108,15 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         public DeviceSelectionChangeContext Context { get; private set; }
     }
 
-    public partial class InjectorSelectionChangeArgs : EventArgs
+    public partial class InjectorSelectionChangeArgs : DeviceSelectionChangeArgs
     {
-        public InjectorSelectionChangeArgs(IInjectorDevice selectedInjector, DeviceSelectionChangeContext context) { SelectedInjector = selectedInjector; Context = context; }
+        public InjectorSelectionChangeArgs(IInjectorDevice selectedInjector, bool updateScript, DeviceSelectionChangeContext context)
+            : base(updateScript, context)
+        {
+            SelectedInjector = selectedInjector;
+        }
+
         public IInjectorDevice SelectedInjector { get; private set; }
-        public DeviceSelectionChangeContext Context { get; private set; }
     }
 
     public partial class DetectorSelectionChangedArgs : EventArgs
@@ -306,7 +310,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         ISymbol Symbol { get; }
         IChannelDescriptionCollection Channels { get; }
         bool Selected { get; set; }
-        event EventHandler SelectedChanged;
+        event EventHandler<EventArgs> SelectedChanged;
         event EventHandler<DetectorSelectionChangedArgs> OnApplyDetectorSelection;
     }
 

@@ -89,7 +89,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols
     /// <summary>How numbers are turned into text.</summary>
     public partial class NumericFormatInfo
     {
-        public NumericFormatInfo() { UseUnits = true; DecimalPlaces = -1; }
+        public NumericFormatInfo() { DecimalPlaces = -1; }
 
         public static NumericFormatInfo DefaultFormat { get { return new NumericFormatInfo(); } }
 

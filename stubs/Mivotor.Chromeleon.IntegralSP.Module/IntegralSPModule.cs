@@ -45,6 +45,10 @@ namespace Mivotor.Chromeleon.IntegralSP.Module
             foreach (ushort first in new ushort[] { 71, 82, 91, 100, 128, 143, 150, 157, 164, 196, 202 })
                 for (int slot = 0; slot < 6; slot++)
                     SetCalibration((ushort)(first + slot), slot % 2 == 0 ? 0.0f : first >= 143 && first <= 164 ? AnalogInputSlope : 1.0f, date);
+            // The result registers hold the last result, at first the current values.
+            ushort[] currentSlots = { 50, 59, 71, 72, 82, 83, 128, 129, 91, 92, 100, 101, 143, 144, 150, 151, 157, 158, 164, 165, 196, 197, 202, 203 };
+            for (int i = 0; i < currentSlots.Length; i++)
+                m_Registers[(ushort)(227 + i)] = m_Registers[currentSlots[i]];
         }
 
         private void SetCalibration(ushort register, float value, uint date)
@@ -322,6 +326,8 @@ namespace Mivotor.Chromeleon.IntegralSP.Module
         /// </summary>
         private bool StartCalibration(ushort code, byte[] data)
         {
+            if (code != 306 && code != 315 && (code < 513 || code > 540 || (code > 520 && code < 529)))
+                return false;
             m_PendingResults.Clear();
             m_PendingValues.Clear();
             float reference = data.Length >= 4 ? BitConverter.ToSingle(data, 0) : 0;

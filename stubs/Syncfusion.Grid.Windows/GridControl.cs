@@ -259,9 +259,7 @@ namespace Syncfusion.Windows.Forms.Grid
                         : m_SelectedRows.Contains(r) ? SystemColors.Highlight
                         : style.BackColor.IsEmpty ? BackColor : style.BackColor;
                     using (var brush = new SolidBrush(back)) g.FillRectangle(brush, rect);
-                    string text = style.Text;
-                    if (string.IsNullOrEmpty(text) && r == 0 && c > 0 && NumberedColHeaders) text = c.ToString();
-                    if (string.IsNullOrEmpty(text) && c == 0 && r > 0 && NumberedRowHeaders) text = r.ToString();
+                    string text = DisplayText(r, c);
                     Color fore = !style.Enabled ? SystemColors.GrayText : m_SelectedRows.Contains(r) && r > 0 && c > 0 ? SystemColors.HighlightText
                         : style.TextColor.IsEmpty ? ForeColor : style.TextColor;
                     TextRenderer.DrawText(g, text ?? string.Empty, Font, rect, fore, TextFormatFlags.VerticalCenter | TextFormatFlags.Left | TextFormatFlags.EndEllipsis);
@@ -272,9 +270,17 @@ namespace Syncfusion.Windows.Forms.Grid
             }
         }
 
+        private string DisplayText(int row, int col)
+        {
+            string text = this[row, col].Text;
+            if (string.IsNullOrEmpty(text) && row == 0 && col > 0 && NumberedColHeaders) text = col.ToString();
+            if (string.IsNullOrEmpty(text) && col == 0 && row > 0 && NumberedRowHeaders) text = row.ToString();
+            return text ?? string.Empty;
+        }
+
         internal int MeasureCell(int row, int col, bool width)
         {
-            Size size = TextRenderer.MeasureText(this[row, col].Text ?? string.Empty, Font);
+            Size size = TextRenderer.MeasureText(DisplayText(row, col), Font);
             return width ? size.Width + 8 : size.Height + 6;
         }
     }
@@ -330,7 +336,7 @@ namespace Syncfusion.Windows.Forms.Grid
                 for (int c = (options & GridResizeToFitOptions.IncludeHeaders) != 0 ? 0 : 1; c <= m_Grid.ColCount; c++)
                 {
                     int size = 0;
-                    for (int r = firstRow; r <= lastRow; r++) size = Math.Max(size, m_Grid.MeasureCell(r, c, true));
+                    for (int r = c == 0 ? 0 : firstRow; r <= (c == 0 ? m_Grid.RowCount : lastRow); r++) size = Math.Max(size, m_Grid.MeasureCell(r, c, true));
                     Fit(c, size, options);
                 }
             }

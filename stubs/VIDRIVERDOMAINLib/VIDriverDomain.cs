@@ -19,7 +19,7 @@ namespace VIDRIVERDOMAINLib
     public class VIDriver : IVIDriverDomain, IDisposable
     {
         // The VI's status codes.
-        private const int Initializing = 0, ReadyToDownload = 1, ReadyForRun = 4, WaitingForContactClosure = 5, Running = 6, Standby = 11, Off = 12;
+        private const int Initializing = 0, ReadyToDownload = 1, ReadyForRun = 4, WaitingForContactClosure = 5, Running = 6, NotConnected = 10, Standby = 11, Off = 12;
         private const int ContactClosure = 1;
 
         private readonly object m_lock = new object();
@@ -76,9 +76,31 @@ namespace VIDRIVERDOMAINLib
             }
         }
 
+        /// <summary>False while the instrument is unplugged: the VI then reports NotConnected and an error record.</summary>
+        public static bool InstrumentConnected = true;
+
         public long GetStatus()
         {
+            if (!InstrumentConnected && m_status != NotConnected)
+            {
+                SetStatus(NotConnected);
+                SendErrorRecord("error", "Instrument connection lost");
+            }
             return m_status;
+        }
+
+        private void SendErrorRecord(string severity, string message)
+        {
+            string xml = string.Format("<addErrorRecords><errorRecord seqNo=\"1\" time=\"{0:HH:mm:ss}\" severity=\"{1}\"><errorMsg>{2}</errorMsg></errorRecord></addErrorRecords>", DateTime.Now, severity, System.Security.SecurityElement.Escape(message));
+            object[] sinks;
+            lock (m_lock)
+            {
+                sinks = m_sinks.ToArray();
+            }
+            foreach (object sink in sinks)
+            {
+                sink.GetType().GetInterface("IVirEvent").GetMethod("VIAddErrorRecords").Invoke(sink, new object[] { xml });
+            }
         }
 
         public bool Initialize()

@@ -6,7 +6,9 @@ using Brimerel.Chromeleon.Discovery.Grpc.Common.V1;
 using Brimerel.Chromeleon.Discovery.Grpc.Common.V1.Configuration;
 using Brimerel.Chromeleon.Discovery.Grpc.Common.V1.DomainResources;
 using Brimerel.Chromeleon.Discovery.Grpc.Common.V1.RegionalProxy;
+using Brimerel.Chromeleon.Discovery.Grpc.Client;
 using Grpc.Core;
+using Microsoft.Extensions.Logging.Abstractions;
 using Grpc.Net.Client;
 using Xunit;
 
@@ -56,8 +58,11 @@ public class ProxySyncTests
                 { "DomainControllerPath": "localhost", "DomainControllerPort": {{controller.Port}},
                   "RegionConfiguration": { "Id": "{{region.Id}}", "Name": "R-{{_suffix}}", "ActiveProxyId": "{{IdentificationHelper.GetComputerUniqueId()}}", "ProxyPollingInterval": 1, "ProxyPublishingInterval": 1 } }
                 """;
-            using var proxy = new ServerProcess(environment: new Dictionary<string, string> { ["SSL_CERT_FILE"] = pem }, proxyConfiguration: proxyConfiguration, settings: certificateSettings);
+            // The proxy starts as a domain controller of its own and turns proxy when the file
+            // appears.
+            using var proxy = new ServerProcess(environment: new Dictionary<string, string> { ["SSL_CERT_FILE"] = pem }, settings: certificateSettings);
             using var proxyChannel = GrpcChannel.ForAddress($"http://127.0.0.1:{proxy.Port}");
+            File.WriteAllText(Path.Combine(proxy.Folder, "ProxyConfiguration.json"), proxyConfiguration);
 
             // The controller's service reaches the proxy by polling; the member's service that the
             // proxy holds reaches the controller by publishing.
@@ -65,6 +70,21 @@ public class ProxySyncTests
             await Publish(proxyChannel, "on-proxy-" + _suffix, "MEMBER-" + _suffix);
             Assert.True(await Arrives(proxyChannel, "on-controller-" + _suffix), proxy.AllOutput());
             Assert.True(await Arrives(controllerChannel, "on-proxy-" + _suffix), proxy.AllOutput());
+
+            // The self-signed certificate passes only when certificate errors are ignored.
+            foreach (var ignoreErrors in new[] { true, false })
+            {
+                using var client = new DiscoveryServiceClient(new DiscoveryServiceClientSettings(controller.Port) { ClientAuthKey = ServerProcess.AuthKey, IgnoreCertificateErrors = ignoreErrors }, NullLogger<DiscoveryServiceClient>.Instance);
+                var call = client.GetVersionInfo(new GetVersionInfoRequestProto());
+                if (ignoreErrors)
+                {
+                    Assert.NotEmpty((await call).ServerId);
+                }
+                else
+                {
+                    await Assert.ThrowsAsync<RpcException>(() => call);
+                }
+            }
         }
         finally
         {

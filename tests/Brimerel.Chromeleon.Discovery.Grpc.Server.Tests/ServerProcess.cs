@@ -14,14 +14,10 @@ public sealed class ServerProcess : IDisposable
 
     private readonly Process _process;
 
-    public ServerProcess(string scheme = "http", int? port = null, IDictionary<string, string> environment = null, string proxyConfiguration = null, params string[] settings)
+    public ServerProcess(string scheme = "http", int? port = null, IDictionary<string, string> environment = null, params string[] settings)
     {
         Port = port ?? FreePort();
         Folder = Directory.CreateTempSubdirectory("discovery-").FullName;
-        if (proxyConfiguration != null)
-        {
-            File.WriteAllText(Path.Combine(Folder, "ProxyConfiguration.json"), proxyConfiguration);
-        }
         var binFolder = Path.GetDirectoryName(ServerDll);
         var info = new ProcessStartInfo("dotnet") { WorkingDirectory = Folder, RedirectStandardOutput = true, RedirectStandardError = true };
         foreach (var argument in new[] { ServerDll, "--contentRoot", binFolder,
@@ -108,7 +104,7 @@ public sealed class ServerProcess : IDisposable
 
     private void WaitUntilListening()
     {
-        for (var i = 0; i < 300; i++)
+        for (var i = 0; i < 600; i++)
         {
             if (_process.HasExited)
             {

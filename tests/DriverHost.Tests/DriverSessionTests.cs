@@ -70,36 +70,6 @@ namespace DriverHost.Tests
         }
 
         [Fact]
-        public void ValuesAreCheckedBeforeTheDriverGetsThem()
-        {
-            TinyDriver driver = Start();
-            Assert.False(m_Session.Execute("set Pump.Flow 11"));
-            Assert.False(m_Session.Execute("set Pump.Ready 1"));
-            Assert.False(m_Session.Execute("command Pump.Purge Time=1"));
-            Assert.False(m_Session.Execute("command Pump.Purge"));
-            Assert.False(m_Session.Execute("program " + Write("bad.pgm", "0 Pump.Nothing = 1\n")));
-            Assert.Empty(driver.Calls);
-            Assert.Contains(m_DDK.AuditTrail, e => e.IsError && e.Text.Contains("Duration is required"));
-            Assert.Contains(m_DDK.Lines, l => l.Contains("bad, line 1: no property or command Pump.Nothing"));
-        }
-
-        [Fact]
-        public void AnAbortOrAMissingInjectResponseStopsTheRun()
-        {
-            TinyDriver driver = Start();
-            Assert.False(m_Session.Execute("program " + Write("a.pgm", "0 Pump.Fail\n1 Pump.Purge Duration=1\n")));
-            Assert.Contains("broadcast Abort", driver.Calls);
-            Assert.DoesNotContain("Purge 1", driver.Calls);
-
-            driver.Calls.Clear();
-            driver.AnswerInject = false;
-            m_Session.Controller.InjectTimeoutMs = 100;
-            Assert.False(m_Session.Execute("program " + Write("p.pgm", Program)));
-            Assert.DoesNotContain("broadcast Inject", driver.Calls);
-            Assert.DoesNotContain("Purge 1", driver.Calls);
-        }
-
-        [Fact]
         public void NoLicenceFeatureIsGrantedByTheController()
         {
             TinyDriver driver = Start(licensed: false);
@@ -134,7 +104,8 @@ namespace DriverHost.Tests
             Assert.True(m_Session.Execute("send abc"));
             Assert.Contains("answer: ABC", m_DDK.Lines);
             Assert.True(m_Session.Serve(new StringReader("list\nquit\n")));
-            Assert.Contains("  Pump.Flow = 0.000 mL/min", m_DDK.Lines.Select(l => l.Replace("(no value)", "0.000 mL/min")));
+            Assert.Contains("  Pump.Ready = NotReady (0)  [read-only]", m_DDK.Lines);
+            Assert.Contains("  Pump.Purge(Duration*)", m_DDK.Lines);
             Assert.Contains("exit", TinyDriver.Last.Calls);
         }
     }

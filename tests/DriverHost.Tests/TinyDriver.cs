@@ -17,7 +17,6 @@ namespace DriverHost.Tests
         public IInjectHandler Injector;
         public ICommand Purge;
         public ISequencePreflight Sequence;
-        public bool AnswerInject = true;
         public bool WantUpdates = true;
         public string ConfigurationFile;
 
@@ -43,8 +42,6 @@ namespace DriverHost.Tests
             Purge = Device.CreateCommand("Purge", "Purges");
             Purge.AddParameter("Duration", "min", ddk.CreateDouble(0, 60, 1)).Required = true;
             Purge.OnCommand += a => Calls.Add("Purge " + ((IDoubleParameterValue)a.ParameterValue(Purge.FindParameter("Duration"))).Value);
-            ICommand fail = Device.CreateCommand("Fail", "Aborts the run");
-            fail.OnCommand += a => Device.AuditMessage(AuditLevel.Abort, "failed");
 
             Injector = Device.CreateInjectHandler(ddk.CreateDouble(0.1, 100, 1), ddk.CreateInt(1, 10));
             Injector.PositionProperty.OnSetProperty += a => Injector.PositionProperty.Update(((SetIntPropertyEventArgs)a).NewValue);
@@ -52,7 +49,7 @@ namespace DriverHost.Tests
             Injector.InjectCommand.OnCommand += a =>
             {
                 Calls.Add("Inject " + Injector.PositionProperty.Value + " " + Injector.VolumeProperty.Value);
-                if (AnswerInject) Injector.NotifyInjectResponse();
+                Injector.NotifyInjectResponse();
             };
 
             Device.OnBroadcast += a => Calls.Add("broadcast " + a.Broadcast);

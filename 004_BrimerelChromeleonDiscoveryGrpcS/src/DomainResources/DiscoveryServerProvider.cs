@@ -53,6 +53,9 @@ namespace Brimerel.Chromeleon.Discovery.DomainResources.Server
                     foreach (var service in sci.Services)
                     {
                         service.LastUpdated ??= DateTimeOffset.UtcNow;
+                        // The storage keeps a service's computer by its machine id, which is its
+                        // host name when the publisher gave no id.
+                        service.Host ??= service.MachineId;
                         Upsert(entry, service, service.IsDeleted);
                     }
                 }

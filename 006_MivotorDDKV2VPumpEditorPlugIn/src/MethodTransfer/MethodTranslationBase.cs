@@ -1060,7 +1060,7 @@ namespace Mivotor.DDK.V2.VPump.EditorPlugIn.MethodTransfer
         protected void AssignGradientStep(IMethodTransferPage page, ISymbol targetDevice, IStage stage, MethodTime methodTime, TrackedProperties trackedProperties, int countSourceConfiguredSolvents, ref SelectorIndex selectorA, ref SelectorIndex selectorB, bool bShowUiDescription)
         {
             var textLogMessage = "";
-            if (stage.Equals(SeparationMethodStage.Pretreatment.ToString()))
+            if (stage.Name.Equals(SeparationMethodStage.Pretreatment.ToString()))
             {
                 textLogMessage = string.Format(Resources.TransferGradientStepActionStage,
                     stage.Name);

@@ -120,7 +120,7 @@ namespace Mivotor.DDK.V2.VPump.EditorPlugIn.MethodTransfer
                 if (pomDevice == rootDevice)
                 {
                     // The root device itself maps to the target main device.
-                    queryArgs.DefaultTargetDevicePath = MethodTranslationBase.TargetMainDeviceName;
+                    queryArgs.DefaultTargetDevicePath = TargetMainDeviceName;
                     return;
                 }
                 // Wellness
@@ -129,13 +129,13 @@ namespace Mivotor.DDK.V2.VPump.EditorPlugIn.MethodTransfer
                     // A wellness or service device directly under the root is named root name plus
                     // suffix. Its target path is built the same way from the target main device
                     // name.
-                    queryArgs.DefaultTargetDevicePath = MethodTranslationBase.TargetMainDeviceName + "." + MethodTranslationBase.TargetMainDeviceName + MethodTranslationBase.Wellness;
+                    queryArgs.DefaultTargetDevicePath = TargetMainDeviceName + "." + TargetMainDeviceName + MethodTranslationBase.Wellness;
                     return;
                 }
                 // Service
                 else if (pomDevice.Name == rootDevice.Name + MethodTranslationBase.Service)
                 {
-                    queryArgs.DefaultTargetDevicePath = MethodTranslationBase.TargetMainDeviceName + "." + MethodTranslationBase.TargetMainDeviceName + MethodTranslationBase.Service;
+                    queryArgs.DefaultTargetDevicePath = TargetMainDeviceName + "." + TargetMainDeviceName + MethodTranslationBase.Service;
                     return;
                 }
                 else
@@ -152,19 +152,19 @@ namespace Mivotor.DDK.V2.VPump.EditorPlugIn.MethodTransfer
                         {
                             queryArgs.IncompatibilityWarning = Resources.IncompatibilityPumpDevices;
                         }
-                        queryArgs.DefaultTargetDevicePath = MethodTranslationBase.SymbolTargetPumpDevice.Path;
+                        queryArgs.DefaultTargetDevicePath = SymbolTargetPumpDevice.Path;
                         return;
                     }
                     // the Pressure channel
                     else if (this.IsPumpPressureChannel(pomDevice))
                     {
-                        queryArgs.DefaultTargetDevicePath = MethodTranslationBase.TargetPressureChannel;
+                        queryArgs.DefaultTargetDevicePath = TargetPressureChannel;
                         return;
                     }
                     // the Wellness structure
                     else if (this.IsPumpWellnessDevice(pomDevice))
                     {
-                        queryArgs.DefaultTargetDevicePath = MethodTranslationBase.SymbolTargetPumpDevice.Path + "." + MethodTranslationBase.TargetPumpDeviceName + MethodTranslationBase.Wellness;
+                        queryArgs.DefaultTargetDevicePath = SymbolTargetPumpDevice.Path + "." + TargetPumpDeviceName + MethodTranslationBase.Wellness;
                         return;
                     }
                     // the Wellness structure to the consecutive devices, matching both results
@@ -172,22 +172,22 @@ namespace Mivotor.DDK.V2.VPump.EditorPlugIn.MethodTransfer
                     {
                         // A block device maps to the left block by default, and the right block is
                         // added as a further match.
-                        queryArgs.DefaultTargetDevicePath = MethodTranslationBase.SymbolTargetPumpDevice.Path + "." + MethodTranslationBase.TargetPumpDeviceName + MethodTranslationBase.Wellness_LeftBlock;
-                        queryArgs.MatchingTargetDevicePaths.Add(MethodTranslationBase.SymbolTargetPumpDevice.Path + "." + MethodTranslationBase.TargetPumpDeviceName + MethodTranslationBase.Wellness_RightBlock);
+                        queryArgs.DefaultTargetDevicePath = SymbolTargetPumpDevice.Path + "." + TargetPumpDeviceName + MethodTranslationBase.Wellness_LeftBlock;
+                        queryArgs.MatchingTargetDevicePaths.Add(SymbolTargetPumpDevice.Path + "." + TargetPumpDeviceName + MethodTranslationBase.Wellness_RightBlock);
                         queryArgs.DefaultTargetDevicePath = queryArgs.DefaultTargetDevicePath;
                         return;
                     }
                     // the Service structure
                     else if (this.IsPumpServiceDevice(pomDevice))
                     {
-                        queryArgs.DefaultTargetDevicePath = MethodTranslationBase.SymbolTargetPumpDevice.Path + "." + MethodTranslationBase.TargetPumpDeviceName + MethodTranslationBase.Service;
+                        queryArgs.DefaultTargetDevicePath = SymbolTargetPumpDevice.Path + "." + TargetPumpDeviceName + MethodTranslationBase.Service;
                         return;
                     }
                     // the Service structure to the consecutive devices, matching both results
                     else if (this.IsPumpBlockServiceDevice(pomDevice))
                     {
-                        queryArgs.DefaultTargetDevicePath = MethodTranslationBase.SymbolTargetPumpDevice.Path + "." + MethodTranslationBase.TargetPumpDeviceName + MethodTranslationBase.Service_LeftBlock;
-                        queryArgs.MatchingTargetDevicePaths.Add(MethodTranslationBase.SymbolTargetPumpDevice.Path + "." + MethodTranslationBase.TargetPumpDeviceName + MethodTranslationBase.Service_RightBlock);
+                        queryArgs.DefaultTargetDevicePath = SymbolTargetPumpDevice.Path + "." + TargetPumpDeviceName + MethodTranslationBase.Service_LeftBlock;
+                        queryArgs.MatchingTargetDevicePaths.Add(SymbolTargetPumpDevice.Path + "." + TargetPumpDeviceName + MethodTranslationBase.Service_RightBlock);
                         queryArgs.DefaultTargetDevicePath = queryArgs.DefaultTargetDevicePath;
                         return;
                     }

@@ -240,6 +240,10 @@ namespace Mivotor.DDK.V2.VPump.EditorPlugIn.MethodTransfer
 
             //finally we collect warnings for step or command removal
             CheckMethodForWarnings(page, editMethod, sourceDeviceSymbol, ref m_WarnErrorFlags);
+            if (m_WarnErrorFlags.WarnServiceLevelAssignmentsToBeRemoved)
+                page.Messages.AddMessage(AuditLevel.Warning, Resources.Warn_ServiceLevelAssignments_WillBeRemoved);
+            if (m_WarnErrorFlags.WarnServiceLevelCommandsToBeRemoved)
+                page.Messages.AddMessage(AuditLevel.Warning, Resources.Warn_ServiceLevelCommands_WillBeRemoved);
         }
         #endregion
 

@@ -619,7 +619,7 @@ namespace Mivotor.Chromeleon.IntegralSP.Properties
         /// <summary>Looks up a localized string similar to The program has no EndSPSamplePrep command.</summary>
         internal static string MSG_Error_EndSP_Not_In_Pgm => ResourceManager.GetString("MSG_Error_EndSP_Not_In_Pgm", Culture);
 
-        /// <summary>Looks up a localized string similar to BeginSPSamplePrep and EndSPSamplePrep must not be at the same time.</summary>
+        /// <summary>Looks up a localized string similar to BeginSPSamplePrep and EndSPSamplePrep must be at the same program time.</summary>
         internal static string MSG_Error_Incorrect_Pgm_Time => ResourceManager.GetString("MSG_Error_Incorrect_Pgm_Time", Culture);
 
         /// <summary>Looks up a localized string similar to The program has more than one sample preparation block.</summary>

@@ -41,9 +41,10 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
     }
 
     /// <summary>One row of a channel grid: a channel, with the editor of its activation and acquisition times.</summary>
-    internal class ChannelGridRowInfoCore
+    internal struct ChannelGridRowInfoCore
     {
         public ChannelGridRowInfoCore(IChannelDescription channelDescription, IChannelEditor channelEditor)
+            : this()
         {
             ChannelDescription = channelDescription;
             ChannelEditor = channelEditor;
@@ -56,7 +57,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
 
         public IChannelDescription ChannelDescription { get; private set; }
         /// <summary>The editor of the channel; null lets the grid create one.</summary>
-        public IChannelEditor ChannelEditor { get; internal set; }
+        public IChannelEditor ChannelEditor { get; private set; }
 
         public bool IsValid
         {
@@ -130,6 +131,13 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
             if (step == null)
             {
                 step = (IPropertyStep)component.CreateStep(property);
+                // A new step starts with the value the instrument has now.
+                INumericProperty numeric = property as INumericProperty;
+                IStringProperty text = property as IStringProperty;
+                if (numeric != null && numeric.Value.HasValue && step.SymbolValue is INumericSymbolValue)
+                    ((INumericSymbolValue)step.SymbolValue).Value = numeric.Value;
+                else if (text != null && text.Value != null)
+                    step.SymbolValue.BindingValue = text.Value;
                 timeStep.SymbolSteps.Add(step);
             }
             return step;
@@ -181,7 +189,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
 namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
 {
     /// <summary>One column of a channel grid: a property of the channels' symbols.</summary>
-    internal class ChannelGridColumnInfoCore
+    internal struct ChannelGridColumnInfoCore
     {
         public ChannelGridColumnInfoCore(string propertyName, string displayName)
             : this(propertyName, displayName, true)
@@ -189,6 +197,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
         }
 
         public ChannelGridColumnInfoCore(string propertyName, string displayName, bool addPhysicalUnitName)
+            : this()
         {
             PropertyName = propertyName;
             DisplayName = displayName;

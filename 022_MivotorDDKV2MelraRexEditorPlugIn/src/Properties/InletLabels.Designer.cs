@@ -127,9 +127,9 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn.Properties {
             }
         }
         
-        internal static string HOTOCI {
+        internal static string HTOCI {
             get {
-                return ResourceManager.GetString("HOTOCI", resourceCulture);
+                return ResourceManager.GetString("HTOCI", resourceCulture);
             }
         }
         

@@ -130,6 +130,6 @@ namespace Mivotor.Chromeleon.DDK.Implementation
             return true;
         }
 
-        public override string Format(object value) { return value == null ? "(no value)" : "\"" + value + "\""; }
+        public override string Format(object value) { return value == null ? "(no value)" : "\"" + ((string)value).TrimEnd((char)0) + "\""; }
     }
 }

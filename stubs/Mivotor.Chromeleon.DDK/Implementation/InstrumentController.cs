@@ -15,6 +15,8 @@ namespace Mivotor.Chromeleon.DDK.Implementation
         public HostDDK DDK { get; private set; }
         /// <summary>How long a run waits for the sampler's inject response.</summary>
         public int InjectTimeoutMs { get; set; } = 5000;
+        /// <summary>How long a run waits, after the transfer, for every device with a Ready property to be ready.</summary>
+        public int ReadyTimeoutMs { get; set; } = 5000;
         /// <summary>The longest wait for a device that delays the end of a run (its own TerminationTimeout may be shorter).</summary>
         public int MaxTerminationWaitMs { get; set; } = 5000;
 
@@ -195,7 +197,23 @@ namespace Mivotor.Chromeleon.DDK.Implementation
                 DDK.Print("transfer to run failed: " + program.Name + " is not run");
                 return false;
             }
+            if (!WaitForReady())
+            {
+                DDK.Print("not ready: " + program.Name + " is not run");
+                return false;
+            }
             return Execute(new HostRunContext(program, sample, key), sample);
+        }
+
+        /// <summary>A run starts once every device's Ready property reads 1.</summary>
+        private bool WaitForReady()
+        {
+            List<HostIntProperty> ready = Devices.SelectMany(d => d.Children.OfType<HostIntProperty>().Where(p => p.StandardID == StandardPropertyID.Ready)).ToList();
+            Stopwatch watch = Stopwatch.StartNew();
+            while (ready.Any(p => p.Value != 1) && watch.ElapsedMilliseconds < ReadyTimeoutMs) Thread.Sleep(20);
+            foreach (HostIntProperty p in ready.Where(p => p.Value != 1))
+                DDK.WriteAudit(p.Device, AuditLevel.Error, p.Device.Name + " is not ready");
+            return ready.All(p => p.Value == 1);
         }
 
         /// <summary>Executes the steps in time order; an Abort audit stops the run and is broadcast.</summary>

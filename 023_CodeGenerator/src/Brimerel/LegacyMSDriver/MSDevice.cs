@@ -249,6 +249,7 @@ namespace Brimerel.LegacyMSDriver
 
 					if (m_AllowOnlyOneInstrumentPerMSTypeMutex != null)
 					{
+						ReleaseMutex();
 						m_AllowOnlyOneInstrumentPerMSTypeMutex.Close();
 						m_AllowOnlyOneInstrumentPerMSTypeMutex = null;
 					}
@@ -320,8 +321,25 @@ namespace Brimerel.LegacyMSDriver
 
 			if (m_AllowOnlyOneInstrumentPerMSTypeMutex != null)
 			{
+				ReleaseMutex();
 				m_AllowOnlyOneInstrumentPerMSTypeMutex.Close();
 				m_AllowOnlyOneInstrumentPerMSTypeMutex = null;
+			}
+		}
+
+		/// <summary>
+		/// Releases the owned mutex before it is closed: where closing alone keeps an owned named
+		/// mutex alive until its thread ends (Mono), the MS type could not be connected again. On
+		/// another thread than the one that connected, only the close is left.
+		/// </summary>
+		private void ReleaseMutex()
+		{
+			try
+			{
+				m_AllowOnlyOneInstrumentPerMSTypeMutex.ReleaseMutex();
+			}
+			catch (ApplicationException)
+			{
 			}
 		}
 
@@ -920,6 +938,8 @@ namespace Brimerel.LegacyMSDriver
 			if (status != VIDeviceStatus)
 			{
 				Device.AuditMessage(AuditLevel.Debug, String.Format(Properties.Resources.infoStateChange, VIDeviceStatus, status));
+				// Set before the events are posted: the CheckVIState entry reads it when it handles them.
+				VIDeviceStatus = status;
 
 				StateMachine sm = StateMachine.GetInstance();
 				switch (status)
@@ -1001,7 +1021,6 @@ namespace Brimerel.LegacyMSDriver
 				}
 
 				m_sampleStatus.Update("" + status.ToString());
-				VIDeviceStatus = status;
 			}
 		}
 

@@ -144,9 +144,9 @@ namespace Brimerel.Janus.IO
 			m_streams.Clear();
 
 			// read the root "storage" node and deserialize its contents
-			reader.Read();
-			// After one Read, the reader must sit on the root Storage element. Its Name attribute
-			// replaces this storage's name.
+			reader.MoveToContent();
+			// The XML declaration that Serialize writes is skipped, so the reader sits on the
+			// root Storage element. Its Name attribute replaces this storage's name.
 			DeserializeStorage( reader );
 		}
 		#endregion
