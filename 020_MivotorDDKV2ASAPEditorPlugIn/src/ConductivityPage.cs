@@ -267,7 +267,7 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn
             EnableMeasureSampleControls(m_ComboBoxOperation.SelectedIndex == 0 &&
                                        (m_CheckBoxMeasureSample.Checked || m_CheckBoxMeasurePh.Checked));
             EnableConditionalControls(m_ComboBoxOperation.SelectedIndex == 0 && m_CheckBoxUseConditionals.Checked);
-            EnablePh(m_ComboBoxOperation.SelectedIndex == 0 && m_CheckBoxMeasurePh.Checked);
+            EnablePh(m_ComboBoxOperation.SelectedIndex == 0 && m_CheckBoxUseConditionals.Checked && m_CheckBoxMeasurePh.Checked);
             EnableConductivityControls(m_ComboBoxOperation.SelectedIndex == 0 &&
                                        m_CheckBoxUseConditionals.Checked && m_CheckBoxUseConductiviy.Checked);
         }
@@ -547,7 +547,7 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn
                 m_TextBoxVolume.Text = DefaultPhValue;
             }
             var firstStep = m_EditMethod.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.BeforeAll);
-            var pipetStep = DDKHelper.FindStepInStage("PipetToInjectPort", firstStep);
+            var pipetStep = DDKHelper.FindStepInStage(GetSymbolPath("PipetToInjectPort"), firstStep);
             //get current vial variable
             if (pipetStep == null)
             {

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Mivotor.Chromeleon.DDK.V2.Driver;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions.CommonPlugInData;
+using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 
 namespace Mivotor.Chromeleon.DDK.V2.Host
 {
@@ -143,7 +144,30 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
             foreach (var page in pages) LeavePage(page, PageEventContext.Acceptance);
             if (Method.Mode == EditMode.Wizard)
                 foreach (var model in m_PlugIns.SelectMany(p => p.DeviceModelsImpl.Models)) model.ComponentImpl.RaiseWizardFinish();
+            WriteWaitForReady();
             return errors;
+        }
+
+        /// <summary>At the start of the Inject stage, before the injection there, the method waits for the Ready
+        /// property of every device the injection waits for (whose component, if any, is enabled):
+        /// "Wait Device.Ready", owned by that component.</summary>
+        private void WriteWaitForReady()
+        {
+            var wait = SymbolTable.Child("Wait") as ICommand;
+            if (wait == null || wait.Parameters.Count == 0) return;
+            var timeStep = Method.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.Inject, true);
+            int index = 0;
+            foreach (var device in System.InjectorSubsystemImpl.ReadyForInjectDevicesImpl.Active)
+            {
+                var ready = device.Symbol.Child("Ready");
+                if (ready == null) continue;
+                bool written = timeStep.SymbolSteps.OfType<ICommandStep>().Any(s => s.Symbol == wait
+                    && string.Equals(s.Parameters[0].ValueExpression.Format(false), ready.Path, StringComparison.OrdinalIgnoreCase));
+                if (written) continue;
+                var step = (ICommandStep)Method.CreateStep(wait, device.Component);
+                step.Parameters[0].ValueExpression.Parse(ready.Path);
+                timeStep.SymbolSteps.Insert(index++, step);
+            }
         }
     }
 

@@ -308,11 +308,14 @@ namespace Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls
         {
             m_CheckBox = new CheckBox { Text = label ?? property.Name, AutoSize = true, Location = new Point(0, 2), Name = property.Name };
             m_Panel = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, Location = new Point(16, 26), Margin = Padding.Empty };
-            m_CheckBox.CheckStateChanged += (s, e) =>
+            // Both events: not every toolkit raises CheckStateChanged when Checked is set.
+            EventHandler changed = (s, e) =>
             {
                 if (m_CheckBox.CheckState != CheckState.Indeterminate) WriteNumber(m_CheckBox.Checked ? 1 : 0);
                 EvaluateConditions();
             };
+            m_CheckBox.CheckStateChanged += changed;
+            m_CheckBox.CheckedChanged += changed;
             Controls.AddRange(new Control[] { m_CheckBox, m_Panel });
         }
 

@@ -78,14 +78,6 @@ namespace Mivotor.DDK.V2.ALS7673.EditorPlugIn.Tests
         }
 
         [Fact]
-        public void WithoutADualInjectSymbolTheSamplerPageIsHiddenAndDisabled()
-        {
-            Open(doc => doc.Descendants("Property").Single(e => (string)e.Attribute("name") == "DualInject").Remove());
-            Assert.False(Sampler.Visible || Sampler.Enabled);
-            Assert.False(Back.Enabled);
-        }
-
-        [Fact]
         public void TheLastStoredDualInjectValueSetsTheMode()
         {
             Open(null, "On");

@@ -32,7 +32,7 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
         private MethodEditorSession Open(string file, EditMode mode = EditMode.Wizard, Action<XDocument> edit = null, params Tuple<double, string, string>[] timeTable)
         {
             m_Session = new MethodEditorSession(DeviceDescription.Parse(Load(file, edit)), mode);
-            // The editor's device view (Edit mode) is a device-view session.
+            // As the example host: a device view (Edit mode) is a device-view session.
             m_Session.Method.IsDeviceViewSessionOpen = mode != EditMode.Wizard;
             foreach (var entry in timeTable)
             {
@@ -143,7 +143,9 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
         {
             Open(Constant);
             var page = Show("Channels");
-            Assert.Equal(7, Get<ComboBox>(page, "comboBoxDataCollectionRate").Items.Count);
+            var rate = Get<ComboBox>(page, "comboBoxDataCollectionRate");
+            Assert.Equal(new[] { "", "2", "5", "10", "20", "30", "60" }, rate.Items.Cast<string>());
+            Assert.Equal("10", rate.Text);
             Assert.True(Get<Control>(page, "propertyStepTextBoxGuardPot").Visible && Get<Control>(page, "propertyStepCheckBoxTempControl").Visible);
             var grid = Get<ChannelGridControl>(page, "m_ChannelGrid");
             Assert.Contains("ECD.SecondCell = Off", Method);

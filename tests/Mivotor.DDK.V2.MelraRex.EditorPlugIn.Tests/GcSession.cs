@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
+using Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls;
 using Mivotor.Chromeleon.DDK.V2.Host;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 
@@ -11,8 +13,13 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn.Tests
     internal sealed class GcSession
     {
         public GcSession(string description, EditMode mode = EditMode.Wizard)
+            : this(DeviceDescription.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, description)), mode)
         {
-            Session = new MethodEditorSession(DeviceDescription.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, description)), mode);
+        }
+
+        public GcSession(SymbolTable table, EditMode mode)
+        {
+            Session = new MethodEditorSession(table, mode);
             Session.LoadEditorPlugIns(typeof(MelraRexPlugIn).Assembly);
             Session.InitializePages();
         }
@@ -25,14 +32,40 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn.Tests
 
         public T Control<T>(string caption) where T : Control { return (T)Page(caption).Control; }
 
+        /// <summary>Enters the page shown on a form, so that the visibility of its controls can be read.</summary>
         public Page Enter(string caption)
         {
             var page = Page(caption);
+            if (page.Control.Parent == null)
+            {
+                var form = new Form { Size = new System.Drawing.Size(800, 600) };
+                page.Control.Dock = DockStyle.Fill;
+                form.Controls.Add(page.Control);
+                form.Show();
+            }
             Session.EnterPage(page, PageEventContext.Navigation);
             return page;
         }
 
         public PageValidationArgs Validate(string caption) { return Session.ValidatePage(Page(caption), PageEventContext.Navigation); }
+
+        /// <summary>A GC (TQTrace driver) with the given children, in the device description's form.</summary>
+        public static GcSession Of(string children, EditMode mode = EditMode.Wizard)
+        {
+            return new GcSession(DeviceDescription.Parse(XDocument.Parse("<Instrument name='T'><Device name='GC' driverId='Brimerel.Brimerel.TQTrace'>"
+                + "<Property name='Temperature'><Property name='Nominal' min='0' max='450' value='50'/></Property>" + children + "</Device></Instrument>")), mode);
+        }
+
+        /// <summary>The property control of that property on the page.</summary>
+        public PropertyControlBase Property(string caption, string name)
+        {
+            return Find<PropertyControlBase>(Page(caption).Control, c => c.Property.Path.EndsWith("." + name));
+        }
+
+        public TControl Find<TControl>(string caption, string name) where TControl : Control
+        {
+            return Find<TControl>(Page(caption).Control, c => c.Name == name);
+        }
 
         public static TControl Find<TControl>(Control root, Func<TControl, bool> match) where TControl : Control
         {
