@@ -38,12 +38,22 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
             Control.Text = SymbolValue.BindingValue ?? string.Empty;
         }
 
+        /// <summary>A combo box reports a chosen item by its selection, which not every toolkit follows with a text change.</summary>
         protected override void AttachControl(bool attach)
         {
+            ComboBox comboBox = Control as ComboBox;
             if (attach)
+            {
                 Control.TextChanged += Control_TextChanged;
+                if (comboBox != null)
+                    comboBox.SelectedIndexChanged += Control_TextChanged;
+            }
             else
+            {
                 Control.TextChanged -= Control_TextChanged;
+                if (comboBox != null)
+                    comboBox.SelectedIndexChanged -= Control_TextChanged;
+            }
         }
 
         private void Control_TextChanged(object sender, EventArgs e)

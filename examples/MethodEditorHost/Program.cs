@@ -40,6 +40,7 @@ namespace MethodEditorHost
                 var path = Path.Combine(Path.GetDirectoryName(plugInPath), new AssemblyName(e.Name).Name + ".dll");
                 return File.Exists(path) ? Assembly.LoadFrom(path) : null;
             };
+            if (args.Contains("--transfer")) return MethodTransferRun.Transfer(args);
             return Run(Assembly.LoadFrom(plugInPath), DeviceDescription.Load(files[1]), mode, auto, Console.Out, files.Count > 2 ? files[2] : null);
         }
 

@@ -36,7 +36,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
         public SymbolType Type { get; private set; }
         public AuditLevel AuditLevel { get; private set; }
         public ISymbol Parent { get; private set; }
-        public IList<ISymbol> Children { get { return m_Children.AsReadOnly(); } }
+        public ISymbolCollection Children { get { return new SymbolCollection(m_Children); } }
 
         /// <summary>The attribute values of the description element, for what a driver describes beyond the schema.</summary>
         public IDictionary<string, string> Attributes { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -88,11 +88,37 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
         public override string ToString() { return Path; }
     }
 
+    public partial class SymbolCollection : System.Collections.ObjectModel.ReadOnlyCollection<ISymbol>, ISymbolCollection
+    {
+        public SymbolCollection(IList<ISymbol> symbols) : base(symbols) { }
+
+        public ISymbol this[string name]
+        {
+            get { return this.FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase)); }
+        }
+    }
+
     public partial class SymbolTable : Symbol, ISymbolTable
     {
         public SymbolTable(string name) : base(name, SymbolType.Root, AuditLevel.None) { }
 
-        public ISymbol SelectSingleSymbol(string path) { return Child(path); }
+        /// <summary>A dotted path from the root; or, starting with "/", an XPath over the tree seen as XML: one element
+        /// per symbol named after its type (Device, Struct, Channel, Property, Command, Parameter ...) with a Name
+        /// attribute. The first symbol selected, or null.</summary>
+        public ISymbol SelectSingleSymbol(string path)
+        {
+            if (path == null || !path.StartsWith("/", StringComparison.Ordinal)) return Child(path);
+            var element = System.Xml.XPath.Extensions.XPathSelectElement(new XDocument(ToXml(this)), path);
+            return element == null ? null : element.Annotation<ISymbol>();
+        }
+
+        private static XElement ToXml(ISymbol symbol)
+        {
+            var element = new XElement(symbol.Type.ToString(), new XAttribute("Name", symbol.Name));
+            element.AddAnnotation(symbol);
+            foreach (var child in symbol.Children) element.Add(ToXml(child));
+            return element;
+        }
 
         /// <summary>The devices (at any depth) whose driverId attribute is the given ID.</summary>
         public IEnumerable<DeviceSymbol> FindDevicesOfDriver(string driverId)

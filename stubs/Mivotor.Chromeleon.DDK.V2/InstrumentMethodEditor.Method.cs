@@ -40,7 +40,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         General = 45000,
         TimeTable = 50000,
         EditTimetable = TimeTable,
-        Component = 70000,
+        Component = EndConditions,
         Wash = 80000,
         Waste = 85000,
         EndConditions = 100000,
@@ -175,7 +175,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
     /// <summary>The symbol table of the instrument.</summary>
     public partial interface ISymbolTable : ISymbol
     {
-        /// <summary>The symbol at that path (from the root); null when missing.</summary>
+        /// <summary>The symbol at that path (from the root), or for a path starting with "/" the first symbol that the
+        /// XPath selects; null when missing.</summary>
         ISymbol SelectSingleSymbol(string path);
     }
 

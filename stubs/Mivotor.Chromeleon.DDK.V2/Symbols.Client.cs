@@ -27,10 +27,17 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols.Client
         ISymbol Parent { get; }
         SymbolType Type { get; }
         AuditLevel AuditLevel { get; }
-        IList<ISymbol> Children { get; }
+        ISymbolCollection Children { get; }
         /// <summary>The child (or descendant, for a dotted path) of that name; null when missing.</summary>
         ISymbol Child(string name);
         ISymbol[] ChildrenOfType(SymbolType type);
+    }
+
+    /// <summary>The children of a symbol, also found by name.</summary>
+    public partial interface ISymbolCollection : IList<ISymbol>
+    {
+        /// <summary>The child of that name (case-insensitive); null when there is none.</summary>
+        ISymbol this[string name] { get; }
     }
 
     public partial interface IDevice : ISymbol
