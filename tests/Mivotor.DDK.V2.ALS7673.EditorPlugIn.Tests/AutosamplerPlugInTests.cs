@@ -159,5 +159,13 @@ namespace Mivotor.DDK.V2.ALS7673.EditorPlugIn.Tests
             Assert.Contains("ALS.BackInjector.Post_a", method);
             Assert.Contains("ALS.FrontInjector.Position", method);
         }
+
+        [Fact]
+        public void WithoutADualInjectSymbolTheSamplerPageIsHiddenAndDisabled()
+        {
+            Open(doc => doc.Descendants("Property").Single(e => (string)e.Attribute("name") == "DualInject").Remove());
+            Assert.False(Sampler.Visible || Sampler.Enabled);
+            Assert.False(Back.Enabled);
+        }
     }
 }
