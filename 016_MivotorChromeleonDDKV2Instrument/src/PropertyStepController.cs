@@ -43,7 +43,6 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
             ShowErrorProvider = true;
             m_Component = parentComponent.Children.Add(property, property.Name);
             m_Component.PageEnterEvent += Component_PageEnterEvent;
-            m_Component.PageLeaveEvent += Component_PageLeaveEvent;
             m_Component.PageValidationEvent += Component_PageValidationEvent;
         }
 

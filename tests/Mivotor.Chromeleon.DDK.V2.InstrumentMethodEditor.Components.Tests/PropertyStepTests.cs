@@ -93,20 +93,5 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Tests
             Assert.True(temperature.Enabled);
             Assert.True(enable.Enabled);
         }
-
-        [Fact]
-        public void PageLeave_LetsTheStepGo_AndPageEnterFindsItAgain()
-        {
-            var host = new TestHost("Pump");
-            var text = new PropertyStepTextBox { SymbolPath = "Flow" };
-            var page = host.Show(text);
-            text.Text = "3";
-            host.Leave(page);
-            Assert.Null(text.Controller.SymbolValue);
-            text.Text = "4";
-            host.Enter(page);
-            Assert.Equal("3.000", text.Text);
-            Assert.Single(host.InitialSteps(), s => s.StartsWith("Pump.Flow"));
-        }
     }
 }
