@@ -24,23 +24,37 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         private bool m_Updating;
 
         protected PropertyStepController(IEditorComponent parentComponent, Control control, string symbolPath)
-            : this(parentComponent, control, ResolveProperty(parentComponent, symbolPath))
+            : this(parentComponent, control, ResolveProperty(parentComponent, symbolPath), true)
         {
         }
 
         protected PropertyStepController(IEditorComponent parentComponent, Control control, IProperty property)
+            : this(parentComponent, control, property, false)
+        {
+        }
+
+        /// <summary>
+        /// A control placed for a property that the device does not have (named by its symbol path)
+        /// stays unbound and disabled: no component, no step.
+        /// </summary>
+        private PropertyStepController(IEditorComponent parentComponent, Control control, IProperty property, bool mayBeMissing)
         {
             if (parentComponent == null)
                 throw new ArgumentNullException("parentComponent");
             if (control == null)
                 throw new ArgumentNullException("control");
-            if (property == null)
+            if (property == null && !mayBeMissing)
                 throw new ArgumentNullException("property");
 
             m_Control = control;
             m_Property = property;
             ShowHelpBubble = true;
             ShowErrorProvider = true;
+            if (property == null)
+            {
+                control.Enabled = false;
+                return;
+            }
             m_Component = parentComponent.Children.Add(property, property.Name);
             m_Component.PageEnterEvent += Component_PageEnterEvent;
             m_Component.PageValidationEvent += Component_PageValidationEvent;
@@ -52,10 +66,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
                 throw new ArgumentNullException("parentComponent");
             if (string.IsNullOrEmpty(symbolPath))
                 throw new ArgumentNullException("symbolPath");
-            IProperty property = parentComponent.Symbol.Child(symbolPath) as IProperty;
-            if (property == null)
-                throw new ArgumentException("The symbol '" + symbolPath + "' is no property of " + parentComponent.Symbol.Path + ".", "symbolPath");
-            return property;
+            return parentComponent.Symbol.Child(symbolPath) as IProperty;
         }
 
         /// <summary>Gets the control that shows the value.</summary>

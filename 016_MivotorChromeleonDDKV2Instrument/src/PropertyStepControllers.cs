@@ -88,7 +88,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
         private void FillItems()
         {
             ComboBox.Items.Clear();
-            ComboBox.Items.AddRange(Property.GetChoiceList().Cast<object>().ToArray());
+            if (Property != null)
+                ComboBox.Items.AddRange(Property.GetChoiceList().Cast<object>().ToArray());
         }
 
         protected override void UpdateControl()

@@ -87,5 +87,18 @@ namespace Mivotor.DDK.V2.VPump.EditorPlugIn.Tests
                 Assert.True(Visible(page, "m_ComboBoxSelectorB"));
             }
         }
+
+        [Fact]
+        public void GeneralPageHidesTheBSelectorOfAPumpWithoutOne()
+        {
+            var session = Host.Editor(System.Text.RegularExpressions.Regex.Replace(Host.TargetXml, "<Property name=\"%B_Selector\"[^>]*/>", ""));
+            Form form;
+            var page = Shown(session, out form);
+            using (form)
+            {
+                Assert.False(Visible(page, "m_ComboBoxSelectorB"));
+                Assert.DoesNotContain(session.Method.AllSteps().OfType<IPropertyStep>(), s => s.Symbol.Name == "%B_Selector");
+            }
+        }
     }
 }
