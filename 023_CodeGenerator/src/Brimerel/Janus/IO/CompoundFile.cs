@@ -72,9 +72,6 @@ namespace Brimerel.Janus.IO
       return memStorage;
     }
 
-    /// <summary>
-    /// Overwrites any existing file at path. The storage is disposed on exit even if CopyTo throws.
-    /// </summary>
     /// <summary>Releases a COM object; a managed storage object that stands for one is disposed.</summary>
     internal static void Release(object comObject)
     {
@@ -84,6 +81,9 @@ namespace Brimerel.Janus.IO
         ((IDisposable)comObject).Dispose();
     }
 
+    /// <summary>
+    /// Overwrites any existing file at path. The storage is disposed on exit even if CopyTo throws.
+    /// </summary>
     public static void WriteAll(string path, Storage contents)
     {
       using (CompoundFileStorage storage = Create(path))
