@@ -56,7 +56,9 @@ namespace Brimerel.Chromeleon.Discovery.DomainResources.Server
                         // The storage keeps a service's computer by its machine id, which is its
                         // host name when the publisher gave no id.
                         service.Host ??= service.MachineId;
-                        Upsert(entry, service, service.IsDeleted);
+                        // Stored as loaded: Upsert would stamp every stored service with the load time.
+                        entry.Services.Add(Copy(service));
+                        entry.InvalidationTag = DateTime.UtcNow.Ticks;
                     }
                 }
                 _subscribers.AddRange(subscribers);
