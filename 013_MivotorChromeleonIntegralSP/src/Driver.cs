@@ -51,10 +51,7 @@ namespace Mivotor.Chromeleon.IntegralSP
         public void Connect()
         {
             Comm.Connect(Cfg.UsbAddress());
-            if (Main.IsConnected)
-                Main.OnReconnect();
-            else
-                Main.OnConnect();
+            Main.OnReconnect();
             int interval = Cfg.PollInterval();
             if (interval > 0 && m_PollTimer == null)
                 m_PollTimer = new Timer(OnPollTimer, null, interval, interval);

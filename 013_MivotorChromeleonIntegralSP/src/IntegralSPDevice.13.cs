@@ -82,9 +82,9 @@ internal partial class IntegralSPDevice
             switch (WellnessCmd)
             {
                 case (uint)Enums.ID_CMD_TYPE.CMD_WELLNESS_PUMP1_FORCE_DONE:// id:4096
-                    // Only the two pump cases also require IsCalibrationDone. SendGetCmd runs
-                    // first either way, so the device is read even when the result is then
-                    // dropped.
+                    // Only the two pump cases also require IsCalibrationDone, which
+                    // CheckWellnessDone sets before it reads the data. SendGetCmd runs first
+                    // either way.
                     if (Driver.Comm.SendGetCmd((ushort)Enums.ID_CMD.CMD_GET_PUMP1_FORCE_CALIB_DATA, returnBuf, m_CalibrationDataSize, 1) && IsCalibrationDone)
                     {
                         float newValue = BitConverter.ToSingle(returnBuf, 0);
@@ -114,8 +114,7 @@ internal partial class IntegralSPDevice
                     }
                     break;
                 case (uint)Enums.ID_CMD_TYPE.CMD_WELLNESS_PUMP2_FORCE_DONE:// id:4097
-                    // This has the same gating as the loading pump: the value is stored only when
-                    // IsCalibrationDone is already true.
+                    // This has the same gating as the loading pump.
                     if (Driver.Comm.SendGetCmd((ushort)Enums.ID_CMD.CMD_GET_PUMP2_FORCE_CALIB_DATA, returnBuf, m_CalibrationDataSize, 1) && IsCalibrationDone)
                     {
                         float newValue = BitConverter.ToSingle(returnBuf, 0);

@@ -375,6 +375,7 @@ namespace Framework
         {
             RTVertex source = (RTVertex)t.Parent;
             RTVertex target = (RTVertex)t.TargetRTState;
+            List<RTVertex> targetAncestors = source != target ? Ancestors(target) : null;
             if (Observer != null)
             {
                 Observer.TransitionIsExecuting(evt, t);
@@ -382,7 +383,6 @@ namespace Framework
             }
             if (source != target)
             {
-                List<RTVertex> targetAncestors = Ancestors(target);
                 // Leave every active state inside the source, the source itself, and whatever holds
                 // the source but not the target.
                 int keep = m_active.IndexOf(source);
@@ -415,7 +415,7 @@ namespace Framework
             }
             if (source != target)
             {
-                foreach (RTVertex ancestor in Ancestors(target))
+                foreach (RTVertex ancestor in targetAncestors)
                 {
                     if (!m_active.Contains(ancestor))
                     {

@@ -55,15 +55,17 @@ namespace VIDRIVERDOMAINLib
                     return;
                 }
                 m_status = status;
-                sinks = m_sinks.ToArray();
             }
-            foreach (object sink in sinks)
-            {
-                sink.GetType().GetInterface("IVirEvent").GetMethod("VISendEvents").Invoke(sink, new object[] { status });
-            }
+            Notify("IVirEvent", "VISendEvents", status);
         }
 
         private void SendMessage(string message)
+        {
+            Notify("IVirMessage", "VISendMessage", 0, message, 0, 0, Environment.TickCount);
+        }
+
+        /// <summary>Calls a method of the named sink interface on every advised sink.</summary>
+        private void Notify(string sinkInterface, string method, params object[] arguments)
         {
             object[] sinks;
             lock (m_lock)
@@ -72,7 +74,7 @@ namespace VIDRIVERDOMAINLib
             }
             foreach (object sink in sinks)
             {
-                sink.GetType().GetInterface("IVirMessage").GetMethod("VISendMessage").Invoke(sink, new object[] { 0, message, 0, 0, Environment.TickCount });
+                sink.GetType().GetInterface(sinkInterface).GetMethod(method).Invoke(sink, arguments);
             }
         }
 
@@ -92,15 +94,7 @@ namespace VIDRIVERDOMAINLib
         private void SendErrorRecord(string severity, string message)
         {
             string xml = string.Format("<addErrorRecords><errorRecord seqNo=\"1\" time=\"{0:HH:mm:ss}\" severity=\"{1}\"><errorMsg>{2}</errorMsg></errorRecord></addErrorRecords>", DateTime.Now, severity, System.Security.SecurityElement.Escape(message));
-            object[] sinks;
-            lock (m_lock)
-            {
-                sinks = m_sinks.ToArray();
-            }
-            foreach (object sink in sinks)
-            {
-                sink.GetType().GetInterface("IVirEvent").GetMethod("VIAddErrorRecords").Invoke(sink, new object[] { xml });
-            }
+            Notify("IVirEvent", "VIAddErrorRecords", xml);
         }
 
         public bool Initialize()

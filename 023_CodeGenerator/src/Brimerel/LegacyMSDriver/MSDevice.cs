@@ -929,8 +929,8 @@ namespace Brimerel.LegacyMSDriver
 		}
 
 		/// <summary>
-		/// Acts only on a real change. VIDeviceStatus keeps the old status until the end, so the
-		/// audit message shows old and new. Each status maps to an operating mode (Initializing to
+		/// Acts only on a real change. VIDeviceStatus takes the new status after the audit message,
+		/// which shows old and new, and before the events are posted. Each status maps to an operating mode (Initializing to
 		/// unknown) and to a state machine event; Busy posts no event.
 		/// </summary>
 		private void m_viCommunicationQueue_OnVIDeviceStatusChanged(DeviceStatus status)

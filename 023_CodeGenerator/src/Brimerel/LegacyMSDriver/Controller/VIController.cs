@@ -101,7 +101,8 @@ namespace Brimerel.LegacyMSDriver
             {
                 return VICommunicationResult.VIObjectNotInstanciated;
             }
-            if (!vi.GetType().GetMethods().Any(m => m.Name == functionName && m.GetParameters().Length == parameters.Length))
+            // A COM object's functions are not seen by reflection: its call tells instead.
+            if (!Marshal.IsComObject(vi) && !vi.GetType().GetMethods().Any(m => m.Name == functionName && m.GetParameters().Length == parameters.Length))
             {
                 return VICommunicationResult.FunctionNotSupported;
             }

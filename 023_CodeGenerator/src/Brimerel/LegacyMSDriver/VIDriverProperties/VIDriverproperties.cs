@@ -185,8 +185,8 @@ public class Group
             foreach (Property prop in CmProperties)
             {
                 // EventDriven properties use their own PollCycleDurationInSec. Every other
-                // category uses its enum value, e.g. a Static property goes into bucket 3 whatever
-                // its XML cycle says.
+                // category uses its enum value, e.g. a Static property goes into bucket -1 (Static)
+                // whatever its XML cycle says.
                 int interval = prop.PollCycleDurationInSec;
                 if (prop.Category != Category.EventDriven)
                 {
