@@ -32,16 +32,14 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
             get { return m_Controller; }
         }
 
-        /// <summary>Binds the check box to its property; where the symbol has no such property the controller stays null.</summary>
         public void Initialize(IPage page, IEditMethod editMethod)
         {
-            if (page.Component.Symbol.Child(m_SymbolPath) is Mivotor.Chromeleon.DDK.V2.Symbols.Client.IProperty)
-                m_Controller = new PropertyStepCheckBoxController(page.Component, this, m_SymbolPath);
+            m_Controller = new PropertyStepCheckBoxController(page.Component, this, m_SymbolPath);
         }
 
         public IEditorComponent EditorComponent
         {
-            get { return m_Controller == null ? null : ((PropertyStepController)m_Controller).EditorComponent; }
+            get { return ((PropertyStepController)m_Controller).EditorComponent; }
         }
     }
 

@@ -9,9 +9,10 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
 {
     /// <summary>
     /// Connects a control on a page with the step that sets one property in the initial conditions of
-    /// the method. The controller owns a child component of the page component; each time the page is
-    /// entered it finds the property's step (or creates it), shows the step's value in the control and
-    /// writes what the user enters back; when the page is left it lets the step go again.
+    /// the method. The controller owns a child component of the page component; when the page is
+    /// first entered it finds the property's step (or creates it), shows the step's value in the control
+    /// and writes what the user enters back. The step is kept after the page is left; it is looked up
+    /// again only when it was removed.
     /// </summary>
     public abstract class PropertyStepController
     {
@@ -87,13 +88,13 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
             get { return m_Component; }
         }
 
-        /// <summary>Gets the connected property step; null while the page is not shown.</summary>
+        /// <summary>Gets the connected property step; null until the page is first entered.</summary>
         public IPropertyStep PropertyStep
         {
             get { return m_PropertyStep; }
         }
 
-        /// <summary>Gets the value of the connected step; null while the page is not shown.</summary>
+        /// <summary>Gets the value of the connected step; null until the page is first entered.</summary>
         public ISymbolValue SymbolValue
         {
             get { return m_PropertyStep == null ? null : m_PropertyStep.SymbolValue; }
@@ -153,7 +154,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
             if (m_PropertyStep != null && !m_PropertyStep.Removed)
                 return;
             if (m_PropertyStep != null)
-                Component_PageLeaveEvent(sender, null);
+                Disconnect();
             m_PropertyStep = Components.Grid.GridSteps.GetInitialStep(m_Component, m_Property);
             SymbolValue.PropertyChanged += SymbolValue_PropertyChanged;
             SymbolValue.OnValidation += SymbolValue_OnValidation;
@@ -164,7 +165,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
                 PropertyStepConnected(this, EventArgs.Empty);
         }
 
-        private void Component_PageLeaveEvent(object sender, PageLeaveArgs e)
+        private void Disconnect()
         {
             if (m_PropertyStep == null)
                 return;

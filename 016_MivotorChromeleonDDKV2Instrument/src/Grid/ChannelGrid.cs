@@ -112,8 +112,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
             this[0, AcquisitionOffColumn].Text = "Acq. Off [min]";
             for (int c = 0; c < m_Columns.Count; c++)
             {
-                ISymbol symbol = m_Channels.Select(ch => ch.Symbol.Child(m_Columns[c].PropertyName)).FirstOrDefault(s => s != null);
-                this[0, FirstPropertyColumn + c].Text = m_Columns[c].GetHeader(symbol);
+                this[0, FirstPropertyColumn + c].Text = m_Columns[c].GetHeader(m_Channels);
             }
             AcquisitionTimesVisible = m_AcquisitionTimesVisible;
             FillGrid();

@@ -209,8 +209,11 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
         public string DisplayName { get; private set; }
         public bool DisplayPhysicalUnit { get; private set; }
 
-        internal string GetHeader(ISymbol property)
+        /// <summary>The heading, with the unit of the first channel that has the property.</summary>
+        internal string GetHeader(IEnumerable<IChannelDescription> channels)
         {
+            string propertyName = PropertyName;
+            ISymbol property = channels.Select(c => c.Symbol.Child(propertyName)).FirstOrDefault(s => s != null);
             string header = DisplayName ?? PropertyName;
             INumericProperty numeric = property as INumericProperty;
             if (DisplayPhysicalUnit && numeric != null && numeric.DataType != null && !string.IsNullOrEmpty(numeric.DataType.DefaultUnit))

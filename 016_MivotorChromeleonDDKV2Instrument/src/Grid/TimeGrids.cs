@@ -78,7 +78,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
         {
             if (propertyNames == null)
                 throw new ArgumentNullException("propertyNames");
-            Init(parentComponent, channels, propertyNames.Select(n => new ChannelGridColumnInfoCore(n, null)).ToList());
+            Init(parentComponent, channels, ChannelGridColumnInfo.GetWrappedInfos(propertyNames));
         }
 
         public void Init(IEditorComponent parentComponent, IList<IChannelDescription> channels, IList<ChannelGridColumnInfoCore> columnInfos)
@@ -122,8 +122,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
             this[0, ChannelColumn].Text = "Channel";
             for (int i = 0; i < m_Columns.Count; i++)
             {
-                ISymbol symbol = m_Channels.Select(c => c.Symbol.Child(m_Columns[i].PropertyName)).FirstOrDefault(s => s != null);
-                this[0, FirstValueColumn + i].Text = m_Columns[i].GetHeader(symbol);
+                this[0, FirstValueColumn + i].Text = m_Columns[i].GetHeader(m_Channels);
             }
         }
 

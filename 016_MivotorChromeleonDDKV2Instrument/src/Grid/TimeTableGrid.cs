@@ -356,10 +356,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
         {
             foreach (int rowIndex in SelectedRows.OrderByDescending(r => r))
                 RemoveRowAt(rowIndex);
-            UpdateHasError();
         }
 
-        /// <summary>Removes one row (1-based) and its steps.</summary>
+        /// <summary>Removes one row (1-based), its steps and its cell errors.</summary>
         protected void RemoveRowAt(int rowIndex)
         {
             Row row = m_Rows[rowIndex - 1];
@@ -368,6 +367,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
             m_Rows.RemoveAt(rowIndex - 1);
             RemoveRows(rowIndex, rowIndex);
             FillGrid();
+            UpdateHasError();
         }
 
         /// <summary>Sorts the rows by time (then by channel order).</summary>
