@@ -39,9 +39,6 @@ namespace Brimerel.AdaptSemantics.SHACL.Validator
                 this.LoadBaseImports();
                 this.LoadClientOrRunTimeSHACL();
                 this.ShaclShapesGraph.Merge(this.ImportsGraph);
-                // The base vocabulary goes into both graphs, so the shapes and the data being
-                // validated see the same terms.
-                this.DataGraph.Merge(this.ImportsGraph);
                 Console.WriteLine($"[{DateTime.Now.ToString()}] ShaclValidator Initialized... ");
             }
             catch (Exception exc)
@@ -166,6 +163,9 @@ namespace Brimerel.AdaptSemantics.SHACL.Validator
             ShapesGraph sg = null;
             try
             {
+                // Each validation starts from a fresh data graph. The base vocabulary goes into it
+                // as into the shapes graph, so the shapes and the data being validated see the same
+                // terms.
                 this.DataGraph = new Graph();
                 this.DataGraph.Merge(this.ImportsGraph);
                 LoadJsonLDContent(jsonldContent);

@@ -37,23 +37,7 @@ public class LightweightControllerTests
     static byte[] Str(string s, int length) => Encoding.ASCII.GetBytes(s.PadRight(length, '\0'));
 
     // A success reply: result byte 0, then the fields in wire order (little-endian).
-    void Answer(params object[] fields)
-    {
-        var bytes = new List<byte> { 0 };
-        foreach (var f in fields)
-        {
-            switch (f)
-            {
-                case byte[] b: bytes.AddRange(b); break;
-                case bool b: bytes.Add(b ? (byte)1 : (byte)0); break;
-                case ushort u: bytes.AddRange(BitConverter.GetBytes(u)); break;
-                case short s: bytes.AddRange(BitConverter.GetBytes(s)); break;
-                case uint u: bytes.AddRange(BitConverter.GetBytes(u)); break;
-                case float v: bytes.AddRange(BitConverter.GetBytes(v)); break;
-            }
-        }
-        device.Reply = bytes.ToArray();
-    }
+    void Answer(params object[] fields) => device.Reply = Cmd(0, fields);
 
     static byte[] Cmd(byte code, params object[] fields)
     {

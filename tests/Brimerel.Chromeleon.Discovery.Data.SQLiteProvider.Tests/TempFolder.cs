@@ -5,13 +5,7 @@ namespace Brimerel.Chromeleon.Discovery.Data.SQLiteProvider.Tests
     /// </summary>
     internal sealed class TempFolder : IDisposable
     {
-        public TempFolder()
-        {
-            Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "discovery-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path);
-        }
-
-        public string Path { get; }
+        public string Path { get; } = Directory.CreateTempSubdirectory("discovery-tests-").FullName;
 
         public string File(string name) => System.IO.Path.Combine(Path, name);
 

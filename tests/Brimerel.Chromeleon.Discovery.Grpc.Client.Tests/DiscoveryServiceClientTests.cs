@@ -11,19 +11,12 @@ using Xunit;
 
 namespace Brimerel.Chromeleon.Discovery.Grpc.Tests;
 
-public sealed class ClientServerFixture : IDisposable
+public class DiscoveryServiceClientTests : IClassFixture<ServerFixture>
 {
-    public ServerProcess Server { get; } = new ServerProcess(settings: new[] { "--ServerSettings:RequireAuthentication=true", "--ServerSettings:StreamPageSize=2" });
-
-    public void Dispose() => Server.Dispose();
-}
-
-public class DiscoveryServiceClientTests : IClassFixture<ClientServerFixture>
-{
-    private readonly ClientServerFixture _fixture;
+    private readonly ServerFixture _fixture;
     private readonly string _suffix = Guid.NewGuid().ToString("N")[..8];
 
-    public DiscoveryServiceClientTests(ClientServerFixture fixture) => _fixture = fixture;
+    public DiscoveryServiceClientTests(ServerFixture fixture) => _fixture = fixture;
 
     private static DiscoveryServiceClient Client(int port, int maxChannels = 3) =>
         new(new DiscoveryServiceClientSettings(port, "http://127.0.0.1") { ClientAuthKey = ServerProcess.AuthKey, MaxChannelsCount = maxChannels, MaxUnaryCallDeadlineSeconds = 30, StreamPageSize = 5 }, NullLogger<DiscoveryServiceClient>.Instance);
@@ -149,7 +142,8 @@ public class DiscoveryServiceClientTests : IClassFixture<ClientServerFixture>
         Assert.Equal(1326, new DiscoveryServiceClientSettings(70000).PortNumber);
         Assert.Equal(1326, new DiscoveryServiceClientSettings(-1).PortNumber);
         Assert.Equal(0, new DiscoveryServiceClientSettings(0).PortNumber);
-        Assert.Equal("https://localhost:1326/", new DiscoveryServiceClientSettings().WithDefaultRetryPolicy() is { } s && s.RetryPolicy.MaxAttempts == 5 ? new DiscoveryServiceClientSettings(null, "https://localhost").Url : null);
+        Assert.Equal(5, new DiscoveryServiceClientSettings().WithDefaultRetryPolicy().RetryPolicy.MaxAttempts);
+        Assert.Equal("https://localhost:1326/", new DiscoveryServiceClientSettings(null, "https://localhost").Url);
         Assert.Equal("http://pc:5000/", new DiscoveryServiceClientSettings(5000, "http://pc").Url);
     }
 }

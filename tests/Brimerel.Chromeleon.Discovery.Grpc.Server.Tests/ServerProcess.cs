@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using Grpc.Net.Client;
 
 namespace Brimerel.Chromeleon.Discovery.Grpc.Tests;
 
@@ -13,6 +14,7 @@ public sealed class ServerProcess : IDisposable
     public const string AuthKey = "test-key";
 
     private readonly Process _process;
+    private readonly TaskCompletionSource _listening = new(TaskCreationOptions.RunContinuationsAsynchronously);
 
     public ServerProcess(string scheme = "http", int? port = null, IDictionary<string, string> environment = null, params string[] settings)
     {
@@ -31,8 +33,8 @@ public sealed class ServerProcess : IDisposable
             info.Environment[variable.Key] = variable.Value;
         }
         _process = Process.Start(info);
-        _process.OutputDataReceived += (_, e) => { lock (Output) Output.Add(e.Data); };
-        _process.ErrorDataReceived += (_, e) => { lock (Output) Output.Add(e.Data); };
+        _process.OutputDataReceived += (_, e) => OnOutput(e.Data);
+        _process.ErrorDataReceived += (_, e) => OnOutput(e.Data);
         _process.BeginOutputReadLine();
         _process.BeginErrorReadLine();
         WaitUntilListening();
@@ -102,20 +104,53 @@ public sealed class ServerProcess : IDisposable
         }
     }
 
+    private void OnOutput(string line)
+    {
+        lock (Output)
+        {
+            Output.Add(line);
+        }
+        if (line != null && line.Contains("Now listening on"))
+        {
+            _listening.TrySetResult();
+        }
+    }
+
     private void WaitUntilListening()
     {
-        for (var i = 0; i < 600; i++)
+        // An exit takes precedence over the listening line when both have happened.
+        switch (Task.WaitAny(new[] { _process.WaitForExitAsync(), _listening.Task }, TimeSpan.FromSeconds(60)))
         {
-            if (_process.HasExited)
-            {
+            case 0:
                 throw new InvalidOperationException("Server exited: " + AllOutput());
-            }
-            if (AllOutput().Contains("Now listening on"))
-            {
+            case 1:
                 return;
-            }
-            Thread.Sleep(100);
+            default:
+                throw new TimeoutException("Server did not start: " + AllOutput());
         }
-        throw new TimeoutException("Server did not start: " + AllOutput());
+    }
+}
+
+/// <summary>
+/// One server for a whole test class, which requires the client key and streams in pages of
+/// StreamPageSize, with a channel to it.
+/// </summary>
+public sealed class ServerFixture : IDisposable
+{
+    public const int StreamPageSize = 2;
+
+    public ServerFixture()
+    {
+        Channel = GrpcChannel.ForAddress($"http://127.0.0.1:{Server.Port}");
+    }
+
+    public ServerProcess Server { get; } = new ServerProcess(settings: new[] { "--ServerSettings:RequireAuthentication=true", $"--ServerSettings:StreamPageSize={StreamPageSize}" });
+
+    public GrpcChannel Channel { get; }
+
+    public void Dispose()
+    {
+        Channel.Dispose();
+        Server.Dispose();
     }
 }

@@ -7,21 +7,9 @@ using Brimerel.Chromeleon.Discovery.Grpc.Common.V1.DomainResources;
 using Brimerel.Chromeleon.Discovery.Grpc.Common.V1.RegionalProxy;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
-using Grpc.Net.Client;
 using Xunit;
 
 namespace Brimerel.Chromeleon.Discovery.Grpc.Tests;
-
-public sealed class ServerFixture : IDisposable
-{
-    public const int StreamPageSize = 2;
-
-    public ServerProcess Server { get; } = new ServerProcess(settings: new[] { "--ServerSettings:RequireAuthentication=true", $"--ServerSettings:StreamPageSize={StreamPageSize}" });
-
-    public GrpcChannel Channel => GrpcChannel.ForAddress($"http://127.0.0.1:{Server.Port}");
-
-    public void Dispose() => Server.Dispose();
-}
 
 /// <summary>
 /// Calls the started server with the generated gRPC clients, as any gRPC client would.

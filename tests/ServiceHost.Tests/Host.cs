@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -6,22 +7,25 @@ using System.Threading;
 using log4net;
 using log4net.Appender;
 using log4net.Config;
-using Mivotor.Chromeleon.AdminServices.LicenseManagement;
-using Mivotor.Chromeleon.ServiceHost;
-using Xunit;
+using Mivotor.Chromeleon.Common;
 
-// Program keeps its services and the console in statics: tests run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
+// Shared by ServiceHost.Tests and ServiceHost64.Tests (linked there). Each project imports its own
+// Program's namespace with a <Using> in its project file.
 
-/// <summary>Runs ServiceHost's Main as a user would and collects what the hosted servers log.</summary>
-internal static class Host
+/// <summary>Runs the service host's Main as a user would and collects what the hosted servers log.</summary>
+internal static partial class Host
 {
     private static readonly MemoryAppender s_Log = new MemoryAppender();
 
     static Host()
     {
-        BasicConfigurator.Configure(LogManager.GetRepository(typeof(LicenseServiceHost).Assembly), s_Log);
+        // The hosted servers have no log4net repository of their own: they all log to the default one.
+        BasicConfigurator.Configure(LogManager.GetRepository(typeof(Program).Assembly), s_Log);
+        UseEventLogFolder();
     }
+
+    /// <summary>Implemented in ServiceHost64.Tests (HostEventLog.cs), whose tests read the event log.</summary>
+    static partial void UseEventLogFolder();
 
     public static string Run(string input, params string[] args)
     {
@@ -89,4 +93,17 @@ internal sealed class EnterAfter : TextReader
         foreach (var message in m_Messages) Host.WaitLogged(message);
         return "";
     }
+}
+
+/// <summary>Records what a service setup registers, in order.</summary>
+internal sealed class RecordingRegistration : IServiceRegistration
+{
+    public List<string> Calls { get; } = new List<string>();
+
+    public void RegisterDefaultServices() => Calls.Add("defaults");
+
+    public void RegisterSingleton<TService, TImplementation>() where TImplementation : class, TService
+        => Calls.Add(typeof(TService).Name + "=" + typeof(TImplementation).Name);
+
+    public void RegisterSingleton<TService>(TService instance) => Calls.Add(typeof(TService).Name + "=" + instance.GetType().Name);
 }

@@ -7,7 +7,6 @@ using Mivotor.Chromeleon.Common;
 using Mivotor.Chromeleon.Common.Scheduler;
 using Mivotor.Chromeleon.AdminServices.Scheduler;
 using Mivotor.Chromeleon.Instruments.Server;
-using Mivotor.Chromeleon.ServiceHost;
 using Mivotor.Common.Utilities;
 using Xunit;
 
@@ -191,17 +190,5 @@ public class ProgramTests
         var host = (Lazy<Mivotor.Chromeleon.Data.RawFileServer.Server.RawFileServerHost>)raw.GetType()
             .GetField("m_ServiceHost", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(raw);
         Assert.False(host.IsValueCreated);
-    }
-
-    private sealed class RecordingRegistration : IServiceRegistration
-    {
-        public List<string> Calls { get; } = new List<string>();
-
-        public void RegisterDefaultServices() => Calls.Add("defaults");
-
-        public void RegisterSingleton<TService, TImplementation>() where TImplementation : class, TService
-            => Calls.Add(typeof(TService).Name + "=" + typeof(TImplementation).Name);
-
-        public void RegisterSingleton<TService>(TService instance) => Calls.Add(typeof(TService).Name + "=" + instance.GetType().Name);
     }
 }

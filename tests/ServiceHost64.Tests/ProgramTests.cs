@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using Brimerel.Chromeleon.Data.ApplicationProcessingServer;
 using Brimerel.Chromeleon.Data.DataProcessingServer;
-using Brimerel.Chromeleon.ServiceHost64;
 using log4net;
 using Mivotor.Chromeleon.Common;
 using Mivotor.Chromeleon.Data.Server;
@@ -185,17 +184,5 @@ public class ProgramTests
     private static object Field(object target, string name)
     {
         return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-    }
-
-    private sealed class RecordingRegistration : IServiceRegistration
-    {
-        public List<string> Calls { get; } = new List<string>();
-
-        public void RegisterDefaultServices() => Calls.Add("defaults");
-
-        public void RegisterSingleton<TService, TImplementation>() where TImplementation : class, TService
-            => Calls.Add(typeof(TService).Name + "=" + typeof(TImplementation).Name);
-
-        public void RegisterSingleton<TService>(TService instance) => Calls.Add(typeof(TService).Name + "=" + instance.GetType().Name);
     }
 }

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
-using Brimerel.Chromeleon.Discovery.Common;
 using Brimerel.Chromeleon.Discovery.Data.Shared;
 
 namespace Brimerel.Chromeleon.Discovery.DomainResources.Server
@@ -18,6 +18,31 @@ namespace Brimerel.Chromeleon.Discovery.DomainResources.Server
         /// <summary>
         /// True when the host name or address refers to this machine.
         /// </summary>
-        public static Task<bool> IsHostLocal(this string host) => StringExtensions.IsHostLocal(host);
+        public static async Task<bool> IsHostLocal(this string host)
+        {
+            if (string.IsNullOrWhiteSpace(host))
+            {
+                return false;
+            }
+
+            var name = host.Trim();
+            if (name.Equals("localhost", StringComparison.OrdinalIgnoreCase) ||
+                name.Equals(Environment.MachineName, StringComparison.OrdinalIgnoreCase) ||
+                name.Equals(Dns.GetHostName(), StringComparison.OrdinalIgnoreCase))
+            {
+                return true;
+            }
+
+            try
+            {
+                var hostAddresses = await Dns.GetHostAddressesAsync(name).ConfigureAwait(false);
+                var localAddresses = await Dns.GetHostAddressesAsync(Dns.GetHostName()).ConfigureAwait(false);
+                return hostAddresses.Any(a => IPAddress.IsLoopback(a) || localAddresses.Contains(a));
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
     }
 }
