@@ -32,7 +32,7 @@ namespace MethodEditorHost
             bool auto = args.Contains("--auto");
             int modeIndex = Array.IndexOf(args, "--mode");
             var mode = modeIndex >= 0 && modeIndex + 1 < args.Length ? (EditMode)Enum.Parse(typeof(EditMode), args[modeIndex + 1], true) : EditMode.Wizard;
-            if (modeIndex >= 0) files.Remove(args[modeIndex + 1]);
+            if (modeIndex >= 0 && modeIndex + 1 < args.Length) files.Remove(args[modeIndex + 1]);
             string plugInPath = Path.GetFullPath(files[0]);
             // The plug-in's own dependencies lie beside it.
             AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
@@ -77,16 +77,13 @@ namespace MethodEditorHost
         private static bool RunSmartX(Assembly assembly, MethodEditorSession session, TextWriter output)
         {
             bool found = false;
-            foreach (var device in session.SymbolTable.Descendants().OfType<DeviceSymbol>().Where(d => d.DriverID != null))
+            foreach (var plugIn in MethodEditorSession.FindPlugIns(session.SymbolTable, assembly, typeof(IInitSmartXPlugIn)))
             {
-                foreach (var type in MethodEditorSession.FindPlugInTypes(assembly, device.DriverID, typeof(IInitSmartXPlugIn)))
-                {
-                    var context = new SmartXPlugInContext(device, session.Method);
-                    ((IInitSmartXPlugIn)Activator.CreateInstance(type)).Initialize(context);
-                    output.WriteLine("Loaded {0} for {1} ({2})", type.FullName, device.Path, device.DriverID);
-                    output.Write(context.Describe());
-                    found = true;
-                }
+                var context = new SmartXPlugInContext(plugIn.Item1, session.Method);
+                ((IInitSmartXPlugIn)Activator.CreateInstance(plugIn.Item2)).Initialize(context);
+                output.WriteLine("Loaded {0} for {1} ({2})", plugIn.Item2.FullName, plugIn.Item1.Path, plugIn.Item1.DriverID);
+                output.Write(context.Describe());
+                found = true;
             }
             return found;
         }
@@ -96,18 +93,15 @@ namespace MethodEditorHost
         {
             bool found = false;
             var values = valuesFile != null ? DiagnosticsPlugInContext.ReadPropertyValues(valuesFile) : new Dictionary<string, string>();
-            foreach (var device in symbolTable.Descendants().OfType<DeviceSymbol>().Where(d => d.DriverID != null))
+            foreach (var plugIn in MethodEditorSession.FindPlugIns(symbolTable, assembly, typeof(IInitDiagnosticsPlugIn)))
             {
-                foreach (var type in MethodEditorSession.FindPlugInTypes(assembly, device.DriverID, typeof(IInitDiagnosticsPlugIn)))
-                {
-                    var context = new DiagnosticsPlugInContext(symbolTable, device);
-                    ((IInitDiagnosticsPlugIn)Activator.CreateInstance(type)).Initialize(context);
-                    context.EndInitialize();
-                    output.WriteLine("Loaded {0} for {1} ({2})", type.FullName, device.Path, device.DriverID);
-                    foreach (var entry in context.QueryTestAvailability(values).OrderBy(e => e.Key))
-                        output.WriteLine("{0} = {1}", entry.Key, entry.Value);
-                    found = true;
-                }
+                var context = new DiagnosticsPlugInContext(symbolTable, plugIn.Item1);
+                ((IInitDiagnosticsPlugIn)Activator.CreateInstance(plugIn.Item2)).Initialize(context);
+                context.EndInitialize();
+                output.WriteLine("Loaded {0} for {1} ({2})", plugIn.Item2.FullName, plugIn.Item1.Path, plugIn.Item1.DriverID);
+                foreach (var entry in context.QueryTestAvailability(values).OrderBy(e => e.Key))
+                    output.WriteLine("{0} = {1}", entry.Key, entry.Value);
+                found = true;
             }
             return found;
         }

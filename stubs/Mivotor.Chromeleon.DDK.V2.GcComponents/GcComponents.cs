@@ -48,6 +48,33 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gc
             if (host == null || !host.Attributes.TryGetValue("GcSide", out text)) return null;
             return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out side) ? side : (int?)null;
         }
+
+        /// <summary>The trimmed text of a grid cell; empty when the cell has no value.</summary>
+        internal static string CellText(DataGridViewRow row, string column)
+        {
+            var value = row.Cells[column].Value;
+            return value == null ? string.Empty : value.ToString().Trim();
+        }
+
+        /// <summary>Removes the old steps (and the time steps they leave empty, but the one at 0) and writes the
+        /// entries (time in minutes, property, value) into the stage.</summary>
+        internal static void ReplaceSteps(IEditorComponent component, IEnumerable<IPropertyStep> oldSteps, SeparationMethodStage stageName,
+            IEnumerable<Tuple<double, INumericProperty, double>> entries)
+        {
+            foreach (var step in oldSteps)
+            {
+                var timeStep = step.TimeStep;
+                step.Remove();
+                if (timeStep.SymbolSteps.Count == 0 && timeStep.Time != MethodTime.Zero) timeStep.Remove();
+            }
+            var stage = component.EditMethod.Stages.GetStage(stageName, true);
+            foreach (var entry in entries)
+            {
+                var step = (IPropertyStep)component.CreateStep(entry.Item2);
+                ((INumericSymbolValue)step.SymbolValue).Value = entry.Item3;
+                stage.TimeSteps.GetOrCreateTimeStep(MethodTime.FromMinutes(Math.Round(entry.Item1, 3))).SymbolSteps.Add(step);
+            }
+        }
     }
 
     /// <summary>The oven page: the temperature ramp of the GC.</summary>
@@ -175,12 +202,6 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gc
             m_Loading = false;
         }
 
-        private static string Text(DataGridViewRow row, string column)
-        {
-            var value = row.Cells[column].Value;
-            return value == null ? string.Empty : value.ToString().Trim();
-        }
-
         private KeyValuePair<string, List<Tuple<double, INumericProperty, double>>> Parse(bool mark)
         {
             var steps = new List<Tuple<double, INumericProperty, double>>();
@@ -190,14 +211,14 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gc
                 if (row.IsNewRow) continue;
                 string timeError = null, propertyError = null, valueError = null;
                 double time, value = 0;
-                if (!double.TryParse(Text(row, "Time"), NumberStyles.Float, CultureInfo.InvariantCulture, out time) || time < 0)
-                    timeError = "'" + Text(row, "Time") + "' is no time (minutes, 0 or more).";
-                var property = m_Properties.FirstOrDefault(p => string.Equals(p.Name, Text(row, "Property"), StringComparison.OrdinalIgnoreCase));
+                if (!double.TryParse(GcPageHelper.CellText(row, "Time"), NumberStyles.Float, CultureInfo.InvariantCulture, out time) || time < 0)
+                    timeError = "'" + GcPageHelper.CellText(row, "Time") + "' is no time (minutes, 0 or more).";
+                var property = m_Properties.FirstOrDefault(p => string.Equals(p.Name, GcPageHelper.CellText(row, "Property"), StringComparison.OrdinalIgnoreCase));
                 if (property == null)
                     propertyError = "Enter one of: " + string.Join(", ", m_Properties.Select(p => p.Name)) + ".";
                 else
                 {
-                    var result = property.DataType.TryParse(Text(row, "Value"), out value, null, false);
+                    var result = property.DataType.TryParse(GcPageHelper.CellText(row, "Value"), out value, null, false);
                     if (result.Failed) valueError = result.ErrorMessage;
                 }
                 if (timeError == null && propertyError == null && valueError == null) steps.Add(Tuple.Create(time, property, value));
@@ -217,19 +238,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gc
             if (m_Loading || m_Component == null) return;
             var parsed = Parse(true);
             if (parsed.Key != null) return;
-            foreach (var step in Steps())
-            {
-                var timeStep = step.TimeStep;
-                step.Remove();
-                if (timeStep.SymbolSteps.Count == 0 && timeStep.Time != MethodTime.Zero) timeStep.Remove();
-            }
-            var stage = m_Component.EditMethod.Stages.GetStage(EventStage, true);
-            foreach (var entry in parsed.Value.OrderBy(e => e.Item1))
-            {
-                var step = (IPropertyStep)m_Component.CreateStep(entry.Item2);
-                ((INumericSymbolValue)step.SymbolValue).Value = entry.Item3;
-                stage.TimeSteps.GetOrCreateTimeStep(MethodTime.FromMinutes(Math.Round(entry.Item1, 3))).SymbolSteps.Add(step);
-            }
+            GcPageHelper.ReplaceSteps(m_Component, Steps(), EventStage, parsed.Value.OrderBy(e => e.Item1));
         }
     }
 }

@@ -13,6 +13,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.GcComponents;
 
 namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents
 {
@@ -202,12 +203,6 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents
             return rows;
         }
 
-        private string CellText(DataGridViewRow row, string column)
-        {
-            var value = row.Cells[column].Value;
-            return value == null ? string.Empty : value.ToString().Trim();
-        }
-
         /// <summary>The rows as steps (time, property, value); the key is the first error, null when all rows are valid.
         /// With mark, each invalid cell shows its error.</summary>
         private KeyValuePair<string, List<Tuple<double, INumericProperty, double>>> Parse(bool mark)
@@ -220,10 +215,10 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents
             {
                 if (row.IsNewRow) continue;
                 string valueError, timeError = null, rateError = null;
-                double value = ParseNumber(CellText(row, "Value"), m_Description.ValueProperty, out valueError);
+                double value = ParseNumber(GcPageHelper.CellText(row, "Value"), m_Description.ValueProperty, out valueError);
                 if (m_RampType == RampTypes.WizardStep)
                 {
-                    double at = ParseNumber(CellText(row, "Time"), null, out timeError);
+                    double at = ParseNumber(GcPageHelper.CellText(row, "Time"), null, out timeError);
                     if (timeError == null && at < time) timeError = "The times must rise from row to row.";
                     if (timeError == null) time = at;
                     if (valueError == null && timeError == null) steps.Add(Tuple.Create(at, m_Description.ValueProperty, value));
@@ -233,8 +228,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents
                 {
                     double rate = 0;
                     if (index > 0 && m_Description.RateProperty != null)
-                        rate = ParseNumber(CellText(row, "Rate"), m_Description.RateProperty, out rateError);
-                    double hold = ParseNumber(CellText(row, "Hold").Length == 0 ? "0" : CellText(row, "Hold"), null, out timeError);
+                        rate = ParseNumber(GcPageHelper.CellText(row, "Rate"), m_Description.RateProperty, out rateError);
+                    double hold = ParseNumber(GcPageHelper.CellText(row, "Hold").Length == 0 ? "0" : GcPageHelper.CellText(row, "Hold"), null, out timeError);
                     if (valueError == null && rateError == null && timeError == null)
                     {
                         if (index > 0 && m_Description.RateProperty != null) steps.Add(Tuple.Create(time, m_Description.RateProperty, rate));
@@ -276,19 +271,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents
             if (m_Loading || m_Component == null) return;
             var parsed = Parse(true);
             if (parsed.Key != null) return;
-            foreach (var step in Steps())
-            {
-                var timeStep = step.TimeStep;
-                step.Remove();
-                if (timeStep.SymbolSteps.Count == 0 && timeStep.Time != MethodTime.Zero) timeStep.Remove();
-            }
-            var stage = m_Component.EditMethod.Stages.GetStage(RampStage, true);
-            foreach (var entry in parsed.Value)
-            {
-                var step = (IPropertyStep)m_Component.CreateStep(entry.Item2);
-                ((INumericSymbolValue)step.SymbolValue).Value = entry.Item3;
-                stage.TimeSteps.GetOrCreateTimeStep(MethodTime.FromMinutes(Math.Round(entry.Item1, 3))).SymbolSteps.Add(step);
-            }
+            GcPageHelper.ReplaceSteps(m_Component, Steps(), RampStage, parsed.Value);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
         {
             Method = method;
             DataAcquisitionImpl = new DataAcquisition(this);
-            InjectorSubsystemImpl = new InjectorSubsystem(this);
+            InjectorSubsystemImpl = new InjectorSubsystem();
             PumpSubsystemImpl = new PumpSubsystem(this);
         }
 
@@ -46,7 +46,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
         public DataAcquisition(ChromatographySystem system)
         {
             m_System = system;
-            ChannelsImpl = new AuxiliaryChannelCollection(system);
+            ChannelsImpl = new AuxiliaryChannelCollection();
             DetectorsImpl = new DetectorCollection(system);
         }
 
@@ -77,9 +77,6 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
     public partial class AuxiliaryChannelCollection : IAuxiliaryChannelCollection
     {
         private readonly List<AuxiliaryChannel> m_Channels = new List<AuxiliaryChannel>();
-        private readonly ChromatographySystem m_System;
-
-        public AuxiliaryChannelCollection(ChromatographySystem system) { m_System = system; }
 
         public int Count { get { return m_Channels.Count; } }
         public IAuxiliaryChannel Add(ISymbol channel) { return Add(channel, null); }
@@ -109,12 +106,10 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
 
     public partial class Detector : IDetector
     {
-        private readonly ChromatographySystem m_System;
         private bool m_Selected = true;
 
         public Detector(ChromatographySystem system, ISymbol symbol)
         {
-            m_System = system;
             Symbol = symbol;
             ChannelsImpl = new ChannelDescriptionCollection(system);
             if (symbol.Type == SymbolType.Channel || symbol.Type == SymbolType.NumericChannel) ChannelsImpl.Add(symbol);
@@ -404,7 +399,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
 
     public partial class InjectorSubsystem : IInjectorSubsystem
     {
-        public InjectorSubsystem(ChromatographySystem system)
+        public InjectorSubsystem()
         {
             InjectorDevicesImpl = new InjectorDeviceCollection();
             ReadyForInjectDevicesImpl = new ReadyForInjectDeviceCollection();

@@ -504,9 +504,10 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
             if (TryParseNumber(text, out number)) { Set(ExpressionKind.Number, number, string.Empty); return; }
             if ((options & ExpressionParseOptions.ParseAsNumber) != 0)
                 throw new FormatException("'" + text + "' is not a number" + (m_Target != null ? " for " + m_Target.Name : string.Empty) + ".");
-            if ((options & ExpressionParseOptions.AcceptConstant) == 0 && m_Method != null && m_Method.SymbolTable.Child(text) != null)
+            ISymbol referenced = (options & ExpressionParseOptions.AcceptConstant) == 0 && m_Method != null ? m_Method.SymbolTable.Child(text) : null;
+            if (referenced != null)
             {
-                Set(ExpressionKind.SymbolReference, 0, m_Method.SymbolTable.Child(text).Path);
+                Set(ExpressionKind.SymbolReference, 0, referenced.Path);
                 return;
             }
             if (NumericType != null)

@@ -32,11 +32,26 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
         /// <summary>The public classes of the assembly that carry a DriverID attribute with that ID and implement the contract.</summary>
         public static IList<Type> FindPlugInTypes(Assembly assembly, string driverId, Type contract)
         {
-            return assembly.GetTypes()
+            return FindPlugInTypes(assembly.GetTypes(), driverId, contract);
+        }
+
+        private static IList<Type> FindPlugInTypes(Type[] types, string driverId, Type contract)
+        {
+            return types
                 .Where(t => t.IsClass && !t.IsAbstract && contract.IsAssignableFrom(t))
                 .Where(t => t.GetCustomAttributes(typeof(DriverIDAttribute), false).Cast<DriverIDAttribute>()
                     .Any(a => string.Equals(a.ID, driverId, StringComparison.OrdinalIgnoreCase)))
                 .ToList();
+        }
+
+        /// <summary>Each device of the symbol table that has a driver ID, with each plug-in class of the assembly for
+        /// that driver that implements the contract.</summary>
+        public static IEnumerable<Tuple<DeviceSymbol, Type>> FindPlugIns(SymbolTable symbolTable, Assembly assembly, Type contract)
+        {
+            Type[] types = assembly.GetTypes();
+            return (from device in symbolTable.Descendants().OfType<DeviceSymbol>().Where(d => !string.IsNullOrEmpty(d.DriverID))
+                    from type in FindPlugInTypes(types, device.DriverID, contract)
+                    select Tuple.Create(device, type)).ToList();
         }
 
         /// <summary>For each device of the symbol table whose driver has an editor plug-in in the assembly: creates the
@@ -44,17 +59,14 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
         public IList<EditorPlugIn> LoadEditorPlugIns(Assembly assembly)
         {
             var loaded = new List<EditorPlugIn>();
-            foreach (var device in SymbolTable.Descendants().OfType<DeviceSymbol>().Where(d => !string.IsNullOrEmpty(d.DriverID)))
+            foreach (var found in FindPlugIns(SymbolTable, assembly, typeof(IInitEditorPlugIn)))
             {
-                foreach (var type in FindPlugInTypes(assembly, device.DriverID, typeof(IInitEditorPlugIn)))
-                {
-                    var context = new EditorPlugIn(Method, System, device, device.DriverID, SharedDataOf(type));
-                    var instance = (IInitEditorPlugIn)Activator.CreateInstance(type);
-                    context.Instance = instance;
-                    instance.Initialize(context);
-                    m_PlugIns.Add(context);
-                    loaded.Add(context);
-                }
+                var context = new EditorPlugIn(Method, System, found.Item1, found.Item1.DriverID, SharedDataOf(found.Item2));
+                var instance = (IInitEditorPlugIn)Activator.CreateInstance(found.Item2);
+                context.Instance = instance;
+                instance.Initialize(context);
+                m_PlugIns.Add(context);
+                loaded.Add(context);
             }
             return loaded;
         }
@@ -74,15 +86,16 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
         /// control; then applies the injector and detector selections.</summary>
         public void InitializePages()
         {
-            foreach (var page in Pages) InitializeControl(page.Control, page);
+            foreach (var page in Pages) InitializeControl(page.Control, page, Method);
             System.ApplySelections(DeviceSelectionChangeContext.ApplySelection, true);
         }
 
-        private void InitializeControl(Control control, Page page)
+        /// <summary>Calls IInitPage.Initialize on the control's children (innermost first), then on the control.</summary>
+        public static void InitializeControl(Control control, IPage page, IEditMethod method)
         {
-            foreach (Control child in control.Controls) InitializeControl(child, page);
+            foreach (Control child in control.Controls) InitializeControl(child, page, method);
             var init = control as IInitPage;
-            if (init != null) init.Initialize(page, Method);
+            if (init != null) init.Initialize(page, method);
         }
 
         public IEnumerable<Page> Pages { get { return m_PlugIns.SelectMany(p => p.Pages); } }

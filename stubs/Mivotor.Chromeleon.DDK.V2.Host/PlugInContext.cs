@@ -101,8 +101,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
         public IPage CreatePage(Control control, string caption, ISymbol symbol)
         {
             if (control == null) throw new ArgumentNullException("control");
-            var component = new EditorComponent(m_PlugIn.EditMethodImpl, m_PlugIn.SystemImpl, symbol ?? Symbol, caption, ComponentImpl);
-            ComponentImpl.ChildrenImpl.Add(component);
+            var component = (EditorComponent)ComponentImpl.ChildrenImpl.Add(symbol ?? Symbol, caption);
             var page = new Page(this, control, caption, component);
             m_Pages.Add(page);
             return page;

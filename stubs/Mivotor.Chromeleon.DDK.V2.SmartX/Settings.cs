@@ -149,13 +149,6 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX
         public SmartXCategoryNode RootNode { get; private set; }
         public ISmartXCategoryNode Root { get { return RootNode; } }
 
-        /// <summary>The node created with that ID, or null.</summary>
-        public SmartXSettingsNode Find(SettingsID id)
-        {
-            SmartXSettingsNode node;
-            return m_Nodes.TryGetValue(id, out node) ? node : null;
-        }
-
         private T Register<T>(T node) where T : SmartXSettingsNode
         {
             if (m_Nodes.ContainsKey(node.ID)) throw new ArgumentException("The setting " + node.ID + " already exists.");

@@ -9,6 +9,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols.Client
         T Value { get; }
     }
 
+    /// <summary>A named value of a numeric type (e.g. On = 1).</summary>
     public partial interface IDiscreteValue : IDiscreteValue<double>
     {
     }

@@ -66,13 +66,6 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols.Client
         IUserInterfaceHelper UserInterfaceHelper { get; }
     }
 
-    /// <summary>A named value of a numeric type (e.g. On = 1).</summary>
-    public partial interface IDiscreteValue
-    {
-        string Name { get; }
-        double Value { get; }
-    }
-
     public partial interface IDiscreteValueCollection : IEnumerable<IDiscreteValue>
     {
         int Count { get; }

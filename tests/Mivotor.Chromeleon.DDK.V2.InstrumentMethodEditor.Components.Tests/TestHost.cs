@@ -5,9 +5,6 @@ using Mivotor.Chromeleon.DDK.V2.Host;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 
-// The tests drive WinForms controls and message boxes: one at a time.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Tests
 {
     /// <summary>
@@ -45,14 +42,16 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Tests
 
         public TestHost(string deviceName, EditMode mode = EditMode.Instrument)
         {
-            Symbols = DeviceDescription.Parse(XDocument.Parse(Instrument));
-            Method = new EditMethod(Symbols, mode);
-            System = new ChromatographySystem(Method);
+            Session = new MethodEditorSession(DeviceDescription.Parse(XDocument.Parse(Instrument)), mode);
+            Symbols = Session.SymbolTable;
+            Method = Session.Method;
+            System = Session.System;
             Device = (IDevice)Symbols.Child(deviceName);
             PlugIn = new EditorPlugIn(Method, System, Device, deviceName, null);
             Model = (DeviceModel)PlugIn.DeviceModels.Add(Device, DeviceIcon.Generic);
         }
 
+        public MethodEditorSession Session { get; private set; }
         public SymbolTable Symbols { get; private set; }
         public EditMethod Method { get; private set; }
         public ChromatographySystem System { get; private set; }
@@ -64,36 +63,24 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Tests
         public Page Show(Control control)
         {
             var page = (Page)Model.CreatePage(control, control.GetType().Name, Device);
-            InitPage(control, page);
+            MethodEditorSession.InitializeControl(control, page, Method);
             Enter(page);
             return page;
         }
 
-        private void InitPage(Control control, IPage page)
-        {
-            // As the host does: the controls on the page first, then the page.
-            foreach (Control child in control.Controls)
-                InitPage(child, page);
-            var init = control as IInitPage;
-            if (init != null)
-                init.Initialize(page, Method);
-        }
-
         public void Enter(Page page)
         {
-            page.ComponentImpl.RaisePageEnter(new PageEnterArgs(PageEventContext.Navigation));
+            Session.EnterPage(page, PageEventContext.Navigation);
         }
 
         public void Leave(Page page)
         {
-            page.ComponentImpl.RaisePageLeave(new PageLeaveArgs(PageEventContext.Navigation));
+            Session.LeavePage(page, PageEventContext.Navigation);
         }
 
         public PageValidationArgs Validate(Page page)
         {
-            var args = new PageValidationArgs(PageEventContext.Navigation);
-            page.ComponentImpl.RaisePageValidation(args);
-            return args;
+            return Session.ValidatePage(page, PageEventContext.Navigation);
         }
 
         /// <summary>The property steps of the initial conditions, as "path = value".</summary>

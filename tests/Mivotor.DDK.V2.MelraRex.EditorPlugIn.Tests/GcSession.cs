@@ -7,9 +7,6 @@ using Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls;
 using Mivotor.Chromeleon.DDK.V2.Host;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 
-// WinForms and GDI+ under Mono may not be used from several threads at once.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn.Tests
 {
     /// <summary>The plug-in joined to the host stand-in with one of the GC descriptions of 022's folder.</summary>

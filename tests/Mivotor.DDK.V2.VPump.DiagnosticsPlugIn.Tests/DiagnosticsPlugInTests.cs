@@ -47,18 +47,11 @@ namespace Mivotor.DDK.V2.VPump.DiagnosticsPlugIn.Tests
         }
 
         [Fact]
-        public void EndInitialize_FindsFlowUnitsAndTheirDiagnosticPrefixes()
+        public void QueryTestAvailability_PerFlowUnitFoundAtEndInitialize()
         {
             var result = Query();
 
             Assert.Equal(new[] { PumpPrefix + Available, PumpPrefix + Reason, LoadingPrefix + Available, LoadingPrefix + Reason }, result.Keys);
-        }
-
-        [Fact]
-        public void QueryTestAvailability_PerFlowUnit()
-        {
-            var result = Query();
-
             Assert.Equal("0", result[PumpPrefix + Available]);
             Assert.Equal(Downstream, result[PumpPrefix + Reason]);
             Assert.Equal("1", result[LoadingPrefix + Available]);

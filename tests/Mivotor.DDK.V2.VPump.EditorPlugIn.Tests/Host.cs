@@ -9,8 +9,6 @@ using Mivotor.Chromeleon.DDK.V2.InstrumentMethodTransfer;
 using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.DDK.V2.VPump.EditorPlugIn;
 
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Mivotor.DDK.V2.VPump.EditorPlugIn.Tests
 {
     /// <summary>Joins the plug-in to the host stand-ins as the method editor and the transfer dialog do.</summary>
@@ -28,19 +26,10 @@ namespace Mivotor.DDK.V2.VPump.EditorPlugIn.Tests
             return session;
         }
 
-        /// <summary>Steps "Stage time path [value]".</summary>
+        /// <summary>Steps "Stage time path [value]", read as the example host reads a method file.</summary>
         public static EditMethod Method(SymbolTable table, params string[] lines)
         {
-            var method = new EditMethod(table, EditMode.Edit);
-            foreach (var line in lines)
-            {
-                var parts = line.Split(new[] { ' ' }, 4);
-                var step = method.CreateStep(table.Child(parts[2]), null);
-                if (parts.Length > 3) ((IPropertyStep)step).ValueExpression.Parse(parts[3]);
-                method.Stages.GetStage((SeparationMethodStage)Enum.Parse(typeof(SeparationMethodStage), parts[0]), true)
-                    .TimeSteps.GetOrCreateTimeStep(MethodTime.FromMinutes(double.Parse(parts[1], CultureInfo.InvariantCulture))).SymbolSteps.Add(step);
-            }
-            return method;
+            return MethodEditorHost.MethodTransferRun.LoadMethod(table, lines);
         }
 
         /// <summary>A source instrument: main device Pump of the driver holding the given devices (and relays etc.).</summary>
