@@ -37,16 +37,14 @@ namespace DriverHost
                 case "GetFirmwareFiles":
                     string kind = input.DocumentElement.Name == "GetFirmwareFiles" ? "Firmware" : "VirtualModeFiles";
                     string folder = Path.Combine(m_Folder, kind);
+                    XmlElement list = output.CreateElement(kind == "Firmware" ? "FirmwareFiles" : kind);
                     foreach (string file in Directory.Exists(folder) ? Directory.GetFiles(folder).OrderBy(f => f) : Enumerable.Empty<string>())
                     {
                         XmlElement entry = output.CreateElement("File");
                         entry.AppendChild(output.CreateElement("Name")).InnerText = Path.GetFileName(file);
-                        answer.AppendChild(entry);
+                        list.AppendChild(entry);
                     }
-                    response.RemoveChild(answer);
-                    XmlElement list = output.CreateElement(kind == "Firmware" ? "FirmwareFiles" : kind);
-                    while (answer.HasChildNodes) list.AppendChild(answer.FirstChild);
-                    response.AppendChild(list);
+                    response.ReplaceChild(list, answer);
                     break;
                 case "GetConfig":
                     XmlElement instrument = LoadInstrument();

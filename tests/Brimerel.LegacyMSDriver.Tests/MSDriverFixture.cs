@@ -13,9 +13,6 @@ using DriverHost;
 using Microsoft.Win32;
 using Mivotor.Chromeleon.DDK.Implementation;
 using Mivotor.Chromeleon.Symbols;
-using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Brimerel.LegacyMSDriver.Tests
 {

@@ -8,9 +8,6 @@ using System.Xml.Linq;
 using DriverHost;
 using Mivotor.Chromeleon.DDK.Implementation;
 using Mivotor.Chromeleon.IntegralSP.Module;
-using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Mivotor.Chromeleon.IntegralSP.Tests
 {

@@ -31,8 +31,6 @@ namespace Mivotor.Chromeleon.DDK.Implementation
         private readonly object m_Lock = new object();
         private readonly Dictionary<LicenseFeature, int> m_Licenses = new Dictionary<LicenseFeature, int>();
 
-        public HostDDK() : this(Console.Out) { }
-
         public HostDDK(TextWriter output)
         {
             Output = output;
@@ -100,7 +98,7 @@ namespace Mivotor.Chromeleon.DDK.Implementation
             lock (m_Lock) return AuditTrail.Skip(index).ToList();
         }
 
-        /// <summary>Finds a symbol by its path (Device.Struct.Name); a struct path stands for its DefaultSetProperty.</summary>
+        /// <summary>Finds a symbol by its path (Device.Struct.Name); a struct path gives the struct itself.</summary>
         public HostSymbol FindSymbol(string path)
         {
             string[] parts = path.Split('.');
@@ -108,6 +106,13 @@ namespace Mivotor.Chromeleon.DDK.Implementation
             for (int i = 1; i < parts.Length && symbol != null; i++)
                 symbol = symbol is HostStruct s ? s.Find(parts[i]) : null;
             return symbol;
+        }
+
+        /// <summary>Finds a property by its path; a struct path stands for the struct's DefaultSetProperty.</summary>
+        public HostProperty FindProperty(string path)
+        {
+            HostSymbol symbol = FindSymbol(path);
+            return symbol as HostProperty ?? (symbol as HostStruct)?.DefaultSetProperty as HostProperty;
         }
     }
 }

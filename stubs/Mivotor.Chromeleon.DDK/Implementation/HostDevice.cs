@@ -14,11 +14,11 @@ namespace Mivotor.Chromeleon.DDK.Implementation
         public int ImmediateNotReadyHysteresis { get; set; }
         public bool DelayTermination { get; set; }
         public int TerminationTimeout { get; set; }
-        public IDevice OwnerDevice { get; private set; }
         public HostInjectHandler InjectHandler { get; private set; }
         public Dictionary<LicenseFeature, int> MissingLicenses { get; } = new Dictionary<LicenseFeature, int>();
 
-        public void SetOwner(IDevice owner) { OwnerDevice = owner; }
+        /// <summary>The controller keeps no owner link between devices.</summary>
+        public void SetOwner(IDevice owner) { }
 
         public void AuditMessage(AuditLevel level, string text) { DDK.WriteAudit(this, level, text); }
 
@@ -145,14 +145,20 @@ namespace Mivotor.Chromeleon.DDK.Implementation
         {
             HostRunContext rc = runContext as HostRunContext;
             string name = (rc != null && rc.Sample != null ? "sample" + rc.Sample.Number : "run" + m_Paths.Count) + ".raw";
-            m_Paths[rc != null && rc.RunKey != null ? rc.RunKey : runContext] = System.IO.Path.Combine(m_Device.DDK.DataDirectory, m_Device.Name, name);
+            m_Paths[KeyOf(runContext)] = System.IO.Path.Combine(m_Device.DDK.DataDirectory, m_Device.Name, name);
         }
 
         public string RetrieveRawFilePath(IRunContext runContext)
         {
-            HostRunContext rc = runContext as HostRunContext;
             string path;
-            return m_Paths.TryGetValue(rc != null && rc.RunKey != null ? rc.RunKey : runContext, out path) ? path : null;
+            return m_Paths.TryGetValue(KeyOf(runContext), out path) ? path : null;
+        }
+
+        /// <summary>One run's checks and execution share its RunKey; a context without one stands for itself.</summary>
+        private static object KeyOf(IRunContext runContext)
+        {
+            HostRunContext rc = runContext as HostRunContext;
+            return rc != null && rc.RunKey != null ? rc.RunKey : runContext;
         }
 
         public void RawFileAcqHasStarted(string rawFilePath) { m_Device.DDK.Print(m_Device.Name + ": raw data acquisition started: " + rawFilePath); }

@@ -73,7 +73,7 @@ namespace Mivotor.Chromeleon.DDK.Implementation
         public RetentionTime End { get; set; }
 
         /// <summary>The end time, else the time of the last step.</summary>
-        public RetentionTime ProgramTime { get { return End ?? Steps.Select(s => s.Retention).OrderBy(r => r.HundredthSeconds).LastOrDefault() ?? new RetentionTime(0); } }
+        public RetentionTime ProgramTime { get { return End ?? Steps.Max(s => s.Retention) ?? new RetentionTime(0); } }
 
         /// <summary>Steps in time order; steps at the same time keep the order they were written in.</summary>
         public IEnumerable<HostStep> OrderedSteps { get { return Steps.OrderBy(s => s.Retention.HundredthSeconds); } }

@@ -46,7 +46,6 @@ namespace Mivotor.Chromeleon.DDK.Implementation
 
         /// <summary>Writeable when set so, else when the driver handles OnSetProperty.</summary>
         public bool Writeable { get { return m_Writeable ?? (m_OnSet != null); } set { m_Writeable = value; } }
-        public bool HasSetHandler { get { return m_OnSet != null; } }
 
         public event SetPropertyEventHandler OnSetProperty { add { m_OnSet += value; } remove { m_OnSet -= value; } }
         public event SetPropertyEventHandler OnPreflightSetProperty;
@@ -136,9 +135,8 @@ namespace Mivotor.Chromeleon.DDK.Implementation
 
     public abstract partial class HostParameter : HostSymbol, IParameter
     {
-        protected HostParameter(HostDDK ddk, HostCommand command, string name, string helpText, HostType type)
-            : base(ddk, null, name, helpText) { Command = command; Type = type; }
-        public HostCommand Command { get; private set; }
+        protected HostParameter(HostDDK ddk, string name, string helpText, HostType type)
+            : base(ddk, null, name, helpText) { Type = type; }
         public HostType Type { get; private set; }
         public AuditLevel AuditLevel { get; set; }
         public bool Required { get; set; }
@@ -147,21 +145,21 @@ namespace Mivotor.Chromeleon.DDK.Implementation
 
     public partial class HostIntParameter : HostParameter, IIntParameter
     {
-        public HostIntParameter(HostDDK ddk, HostCommand c, string n, string h, HostTypeInt t) : base(ddk, c, n, h, t) { }
+        public HostIntParameter(HostDDK ddk, string n, string h, HostTypeInt t) : base(ddk, n, h, t) { }
         public ITypeInt DataType { get { return (ITypeInt)Type; } }
         public override IParameterValue CreateValue(object value) { return new HostIntParameterValue(this, (int?)value); }
     }
 
     public partial class HostDoubleParameter : HostParameter, IDoubleParameter
     {
-        public HostDoubleParameter(HostDDK ddk, HostCommand c, string n, string h, HostTypeDouble t) : base(ddk, c, n, h, t) { }
+        public HostDoubleParameter(HostDDK ddk, string n, string h, HostTypeDouble t) : base(ddk, n, h, t) { }
         public ITypeDouble DataType { get { return (ITypeDouble)Type; } }
         public override IParameterValue CreateValue(object value) { return new HostDoubleParameterValue(this, (double?)value); }
     }
 
     public partial class HostStringParameter : HostParameter, IStringParameter
     {
-        public HostStringParameter(HostDDK ddk, HostCommand c, string n, string h, HostTypeString t) : base(ddk, c, n, h, t) { }
+        public HostStringParameter(HostDDK ddk, string n, string h, HostTypeString t) : base(ddk, n, h, t) { }
         public ITypeString DataType { get { return (ITypeString)Type; } }
         public override IParameterValue CreateValue(object value) { return new HostStringParameterValue(this, (string)value); }
     }
@@ -201,9 +199,9 @@ namespace Mivotor.Chromeleon.DDK.Implementation
         public event CommandEventHandler OnPreflightCommand;
         public bool HasHandler { get { return OnCommand != null; } }
 
-        public IIntParameter AddParameter(string name, string helpText, ITypeInt type) { return Add(new HostIntParameter(DDK, this, name, helpText, (HostTypeInt)type)); }
-        public IDoubleParameter AddParameter(string name, string helpText, ITypeDouble type) { return Add(new HostDoubleParameter(DDK, this, name, helpText, (HostTypeDouble)type)); }
-        public IStringParameter AddParameter(string name, string helpText, ITypeString type) { return Add(new HostStringParameter(DDK, this, name, helpText, (HostTypeString)type)); }
+        public IIntParameter AddParameter(string name, string helpText, ITypeInt type) { return Add(new HostIntParameter(DDK, name, helpText, (HostTypeInt)type)); }
+        public IDoubleParameter AddParameter(string name, string helpText, ITypeDouble type) { return Add(new HostDoubleParameter(DDK, name, helpText, (HostTypeDouble)type)); }
+        public IStringParameter AddParameter(string name, string helpText, ITypeString type) { return Add(new HostStringParameter(DDK, name, helpText, (HostTypeString)type)); }
 
         private T Add<T>(T parameter) where T : HostParameter { m_Parameters.Add(parameter); return parameter; }
 
@@ -233,7 +231,7 @@ namespace Mivotor.Chromeleon.DDK.Implementation
         public IStringProperty CreateProperty(string name, string helpText, ITypeString type) { return Add(new HostStringProperty(DDK, this, name, helpText, (HostTypeString)type)); }
         public ICommand CreateCommand(string name, string helpText) { return Add(new HostCommand(DDK, this, name, helpText)); }
 
-        /// <summary>Finds a child by name; a struct's name alone stands for its DefaultSetProperty.</summary>
+        /// <summary>Finds a child by name.</summary>
         public HostSymbol Find(string name)
         {
             return m_Children.FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));

@@ -53,20 +53,15 @@ namespace Mivotor.Chromeleon.DDK.Implementation
 
         public bool SetProperty(string path, string valueText)
         {
-            HostSymbol symbol = DDK.FindSymbol(path);
-            HostProperty property = symbol as HostProperty ?? (symbol as HostStruct)?.DefaultSetProperty as HostProperty;
+            HostProperty property = DDK.FindProperty(path);
             if (property == null) return Refuse("no property " + path);
             if (!property.Writeable) return Refuse(property.Path + " is read-only");
             object value; string error;
             if (!property.Type.TryParse(valueText, out value, out error)) return Refuse(property.Path + ": " + error);
-            if (!LicenceCheck(new[] { property.Device })) return false;
-
-            HostRunContext check = new HostRunContext(null, null, new object()) { IsManual = true, IsSemanticCheck = true, IsReadyCheck = true };
-            if (!Check("preflight of " + property.Path, () => property.RaisePreflightSet(value, check, new RetentionTime(0))))
-                return Refuse("preflight refused " + property.Path + " = " + valueText);
-            HostRunContext run = new HostRunContext(null, null, check.RunKey) { IsManual = true };
-            DDK.Print("set " + property.Path + " = " + property.Type.Format(value));
-            return Check("set " + property.Path, () => property.RaiseSet(value, run, new RetentionTime(0)));
+            return RunManual(property, "preflight refused " + property.Path + " = " + valueText,
+                "set " + property.Path + " = " + property.Type.Format(value), "set " + property.Path,
+                check => property.RaisePreflightSet(value, check, new RetentionTime(0)),
+                run => property.RaiseSet(value, run, new RetentionTime(0)));
         }
 
         public bool RunCommand(string path, IEnumerable<KeyValuePair<string, string>> arguments)
@@ -76,15 +71,26 @@ namespace Mivotor.Chromeleon.DDK.Implementation
             Dictionary<IParameter, IParameterValue> values;
             string error;
             if (!TryReadArguments(command, arguments, out values, out error)) return Refuse(error);
-            if (!LicenceCheck(new[] { command.Device })) return false;
-
             HostCommandStep step = new HostCommandStep(new RetentionTime(0), command, values);
+            return RunManual(command, "preflight refused " + step, "command " + step, command.Path,
+                check => PreflightCommand(step, check),
+                run => ExecuteCommand(step, run));
+        }
+
+        /// <summary>
+        /// A manual setting or command: the device's licences, the preflight in a check context, then the execution
+        /// in a manual run context that shares the check's RunKey.
+        /// </summary>
+        private bool RunManual(HostSymbol symbol, string refused, string announce, string what, Action<IRunContext> preflight, Action<IRunContext> execute)
+        {
+            if (!LicenceCheck(new[] { symbol.Device })) return false;
+
             HostRunContext check = new HostRunContext(null, null, new object()) { IsManual = true, IsSemanticCheck = true, IsReadyCheck = true };
-            if (!Check("preflight of " + command.Path, () => PreflightCommand(step, check)))
-                return Refuse("preflight refused " + step);
+            if (!Check("preflight of " + symbol.Path, () => preflight(check)))
+                return Refuse(refused);
             HostRunContext run = new HostRunContext(null, null, check.RunKey) { IsManual = true };
-            DDK.Print("command " + step);
-            return Check(command.Path, () => ExecuteCommand(step, run));
+            DDK.Print(announce);
+            return Check(what, () => execute(run));
         }
 
         /// <summary>Reads Name=value arguments against the command's parameters and their types.</summary>
@@ -126,7 +132,7 @@ namespace Mivotor.Chromeleon.DDK.Implementation
             return Check(what, () =>
             {
                 foreach (HostDevice d in Devices) d.RaisePreflightBegin(args);
-                foreach (HostStep step in context.Program.OrderedSteps)
+                foreach (HostStep step in context.ProgramSteps)
                 {
                     if (step is HostPropertyStep ps) ps.HostProperty.RaisePreflightSet(ps.NewValue, context, ps.Retention);
                     else if (step is HostCommandStep cs) PreflightCommand(cs, context);
@@ -183,11 +189,12 @@ namespace Mivotor.Chromeleon.DDK.Implementation
             return Run(program, null);
         }
 
+        /// <summary>Ready check, transfer to run and execution of a program whose batch preflight (licences included) has passed.</summary>
         private bool Run(HostProgram program, HostSample sample)
         {
             object key = new object();
             HostRunContext ready = new HostRunContext(program, sample, key) { IsReadyCheck = true, IsPreExecCheck = true };
-            if (!Preflight(ready, "ready check of " + program.Name) || !LicenceCheck(Devices))
+            if (!Preflight(ready, "ready check of " + program.Name))
             {
                 DDK.Print("ready check failed: " + program.Name + " is not run");
                 return false;
@@ -222,7 +229,7 @@ namespace Mivotor.Chromeleon.DDK.Implementation
             int start = DDK.AuditCount;
             DDK.Print("run " + context.Program.Name + (sample != null ? " (sample " + sample.Number + ")" : "") + " started");
             if (sample != null) ApplySample(sample, context);
-            foreach (HostStep step in context.Program.OrderedSteps)
+            foreach (HostStep step in context.ProgramSteps)
             {
                 DDK.Print(string.Format("[{0}] {1}", step.Retention, step));
                 Check(step.ToString(), () =>

@@ -67,8 +67,7 @@ namespace Mivotor.Chromeleon.DDK.Utility
                 return;
             }
 
-            HostSymbol symbol = ddk.FindSymbol(words[1]);
-            if (symbol is HostCommand command)
+            if (ddk.FindSymbol(words[1]) is HostCommand command)
             {
                 Dictionary<IParameter, IParameterValue> values;
                 string error;
@@ -76,7 +75,7 @@ namespace Mivotor.Chromeleon.DDK.Utility
                 program.Steps.Add(new HostCommandStep(time, command, values));
                 return;
             }
-            HostProperty property = symbol as HostProperty ?? (symbol as HostStruct)?.DefaultSetProperty as HostProperty;
+            HostProperty property = ddk.FindProperty(words[1]);
             if (property == null) throw new FormatException("no property or command " + words[1]);
             if (words.Count != 4 || words[2] != "=") throw new FormatException("a property step reads: time Device.Property = value");
             object value; string message;
