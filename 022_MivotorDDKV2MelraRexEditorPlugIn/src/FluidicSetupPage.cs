@@ -65,12 +65,6 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn
                     return MelraRexPlugIn.UsedColumnSide.Inlet_2;
                 return null;
             }
-            set
-            {
-                m_SideBoxes[0].Checked = value == MelraRexPlugIn.UsedColumnSide.Inlet_1 || value == MelraRexPlugIn.UsedColumnSide.Both;
-                m_SideBoxes[1].Checked = value == MelraRexPlugIn.UsedColumnSide.Inlet_2 || value == MelraRexPlugIn.UsedColumnSide.Both;
-                ApplySide();
-            }
         }
 
         private IEnumerable<IGcPage> Pages<T>()
@@ -86,7 +80,6 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn
         {
             if (m_SidesKnown)
                 return;
-            m_SidesKnown = true;
             var used = new bool[m_SideBoxes.Length];
             for (int i = 0; i < m_SideBoxes.Length; i++)
             {
@@ -97,9 +90,12 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn
             }
             if (!used.Any(u => u))
                 used = m_SideBoxes.Select(b => b.Visible).ToArray();
-            UsedSide = used[0] && used[1] ? MelraRexPlugIn.UsedColumnSide.Both
-                     : used[0] ? MelraRexPlugIn.UsedColumnSide.Inlet_1
-                     : used[1] ? (MelraRexPlugIn.UsedColumnSide?)MelraRexPlugIn.UsedColumnSide.Inlet_2 : null;
+            // The boxes are checked while the sides are still unknown, so the pages change once, for the whole
+            // choice: one box after the other would hide the other side's pages and drop their steps meanwhile.
+            for (int i = 0; i < m_SideBoxes.Length; i++)
+                m_SideBoxes[i].Checked = used[i];
+            m_SidesKnown = true;
+            ApplySide();
         }
 
         private void SideChanged(object sender, EventArgs e)

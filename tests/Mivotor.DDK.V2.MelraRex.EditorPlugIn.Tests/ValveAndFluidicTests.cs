@@ -71,6 +71,17 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn.Tests
         }
 
         [Fact]
+        public void FluidicSetupLeavesTheStepsOfTheSidesInUse()
+        {
+            var gc = new GcSession("TQTrace.device.xml");
+            foreach (var caption in new[] { "FrontInlet", "FID_1", "BackInlet", "BackColumn", "TCD_2" })
+                gc.Enter(caption);
+            string method = gc.Method;
+            gc.Enter("Fluidic Setup");
+            Assert.Equal(method, gc.Method);
+        }
+
+        [Fact]
         public void FluidicSetupFailsWithoutAnInletOrAColumnOnTheChosenSides()
         {
             var gc = GcSession.Of("<Device name='I1' GcSide='1'><Property name='InletType' min='0' max='9' value='4'/></Device>"
