@@ -1,11 +1,9 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Mivotor.Chromeleon.DDK.V2.Host;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
-using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Xunit;
 
 namespace Mivotor.DDK.V2.ALS7673.EditorPlugIn.Tests
@@ -21,37 +19,15 @@ namespace Mivotor.DDK.V2.ALS7673.EditorPlugIn.Tests
         /// <param name="storedDualInject">DualInject values the method holds before it is opened, one per minute.</param>
         private MethodEditorSession Open(Action<XDocument> edit = null, params string[] storedDualInject)
         {
-            var doc = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ALS7673.device.xml"));
-            if (edit != null) edit(doc);
-            m_Session = new MethodEditorSession(DeviceDescription.Parse(doc), EditMode.Wizard);
-            var symbol = m_Session.SymbolTable.Child("ALS.DualInject");
-            for (int i = 0; i < storedDualInject.Length; i++)
+            return m_Session = EditorPlugInHost.Open(typeof(PlugIn).Assembly, "ALS7673.device.xml", EditMode.Wizard, edit, session =>
             {
-                var step = (IPropertyStep)m_Session.Method.CreateStep(symbol, null);
-                step.SymbolValue.BindingValue = storedDualInject[i];
-                m_Session.Method.Stages.GetStage(SeparationMethodStage.TimeTable, true).TimeSteps
-                    .GetOrCreateTimeStep(MethodTime.FromMinutes(i)).SymbolSteps.Add(step);
-            }
-            m_Session.LoadEditorPlugIns(typeof(PlugIn).Assembly);
-            m_Session.InitializePages();
-            return m_Session;
+                for (int i = 0; i < storedDualInject.Length; i++) session.Store(i, "ALS.DualInject", storedDualInject[i]);
+            });
         }
 
-        private Page P(string caption) { return m_Session.Pages.Single(p => p.Caption == caption); }
-        private Page Sampler { get { return P("Sampler Settings"); } }
-        private Page Front { get { return P("FrontInjector Settings"); } }
-        private Page Back { get { return P("BackInjector Settings"); } }
-
-        private static T Get<T>(Page page, string name) where T : Control { return (T)page.Control.Controls.Find(name, true).Single(); }
-
-        /// <summary>Shows the page in a form (visibility of controls needs a shown parent) and enters it.</summary>
-        private void Show(Page page)
-        {
-            var form = new Form();
-            form.Controls.Add(page.Control);
-            form.Show();
-            m_Session.EnterPage(page, PageEventContext.Navigation);
-        }
+        private Page Sampler { get { return m_Session.Page("Sampler Settings"); } }
+        private Page Front { get { return m_Session.Page("FrontInjector Settings"); } }
+        private Page Back { get { return m_Session.Page("BackInjector Settings"); } }
 
         /// <summary>Whether the user-parameter area (position, volume) is on the page, shown and enabled.</summary>
         private static bool AreaShown(Page page)
@@ -92,8 +68,8 @@ namespace Mivotor.DDK.V2.ALS7673.EditorPlugIn.Tests
         public void TheModeFollowsTheCheckBoxOnChangeAndOnValidation()
         {
             Open();
-            Show(Sampler);
-            var box = Get<CheckBox>(Sampler, "m_DualInjectCheckBox");
+            m_Session.Show(Sampler);
+            var box = Sampler.Get<CheckBox>("m_DualInjectCheckBox");
             box.Checked = true;
             Assert.True(Back.Enabled);
             box.Checked = false;
@@ -109,12 +85,12 @@ namespace Mivotor.DDK.V2.ALS7673.EditorPlugIn.Tests
         public void InjectorPageWiresItsFieldsAndRegistersTheParentsReady()
         {
             Open(null, "On");
-            Show(Back);
-            Assert.False(Get<Control>(Back, "m_PumpsInputField").Visible || Get<Control>(Back, "m_RangeLabelPumps").Visible);
-            Assert.True(Get<Control>(Back, "m_PreWashInputField").Visible);
-            Get<TextBox>(Back, "m_PostAInputField").Text = "7";
-            Get<TextBox>(Back, "m_ViscosityInputField").Text = "3";
-            Get<TextBox>(Back, "m_VolumeInputField").Text = "2.5";
+            m_Session.Show(Back);
+            Assert.False(Back.Get<Control>("m_PumpsInputField").Visible || Back.Get<Control>("m_RangeLabelPumps").Visible);
+            Assert.True(Back.Get<Control>("m_PreWashInputField").Visible);
+            Back.Get<TextBox>("m_PostAInputField").Text = "7";
+            Back.Get<TextBox>("m_ViscosityInputField").Text = "3";
+            Back.Get<TextBox>("m_VolumeInputField").Text = "2.5";
             string method = m_Session.Method.Describe();
             Assert.Contains("ALS.BackInjector.Post_a = 7", method);
             Assert.Contains("ALS.BackInjector.Viscosity = 3 s", method);
@@ -134,8 +110,8 @@ namespace Mivotor.DDK.V2.ALS7673.EditorPlugIn.Tests
         public void PageEnablingFollowsTheSelectionAndTheDualMode()
         {
             Open();
-            Show(Front);
-            Show(Back);
+            m_Session.Show(Front);
+            m_Session.Show(Back);
             var ready = m_Session.System.InjectorSubsystem.ReadyForInjectDevices.Single(r => r.Component != null && r.Component.Name == "Ready" && r.Component.Parent == Back.Component);
             Assert.True(Front.Enabled && Front.Component.Enabled && !AreaShown(Front));
             Assert.False(Back.Enabled || Back.Component.Enabled || AreaShown(Back) || ready.Component.Enabled);
@@ -144,8 +120,8 @@ namespace Mivotor.DDK.V2.ALS7673.EditorPlugIn.Tests
             Assert.DoesNotContain("ALS.FrontInjector.Position", method);
             Assert.DoesNotContain("ALS.BackInjector", method);
 
-            Show(Sampler);
-            Get<CheckBox>(Sampler, "m_DualInjectCheckBox").Checked = true;
+            m_Session.Show(Sampler);
+            Sampler.Get<CheckBox>("m_DualInjectCheckBox").Checked = true;
             Assert.True(Back.Enabled && Back.Component.Enabled && AreaShown(Back));
             Assert.False(ready.Component.Enabled);
             Assert.Contains("ALS.BackInjector.Position", m_Session.Method.Describe());

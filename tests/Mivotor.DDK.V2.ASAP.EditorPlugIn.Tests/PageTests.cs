@@ -126,7 +126,7 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn.Tests
         public void ThePageIsEnabledOnlyForTheUserDefinedInjectModeAndOffersTheProgramCommands()
         {
             var session = Open(Plain, EditMode.Wizard);
-            var udp = session.PageOf("User-Defined Program");
+            var udp = session.Page("User-Defined Program");
             Assert.False(udp.Enabled);
             var inject = session.Enter("Inject");
             inject.Get<ComboBox>("m_ComboBoxInjectMode").SelectedItem = "UserProg";

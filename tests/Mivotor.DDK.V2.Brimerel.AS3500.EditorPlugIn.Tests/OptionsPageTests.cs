@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Mivotor.Chromeleon.DDK.V2.Host;
@@ -14,19 +12,13 @@ namespace Mivotor.DDK.V2.Brimerel.AS3500.EditorPlugIn.Tests
     {
         private static MethodEditorSession Open(EditMode mode)
         {
-            var table = DeviceDescription.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AS3500.device.xml"));
-            var session = new MethodEditorSession(table, mode);
-            session.LoadEditorPlugIns(typeof(PlugIn).Assembly);
-            session.InitializePages();
-            return session;
+            return EditorPlugInHost.Open(typeof(PlugIn).Assembly, "AS3500.device.xml", mode);
         }
 
         private static Page PageOf(MethodEditorSession session, string device)
         {
             return session.Pages.Single(p => p.Component.Symbol.Name == device);
         }
-
-        private static T Get<T>(Page page, string name) where T : Control { return (T)page.Control.Controls.Find(name, true).Single(); }
 
         [Fact]
         public void InitializeRegistersInjectorAndReadyDeviceAndAddsTheOptionsPage()
@@ -71,19 +63,19 @@ namespace Mivotor.DDK.V2.Brimerel.AS3500.EditorPlugIn.Tests
             var session = Open(EditMode.Wizard);
             var page = PageOf(session, "Sampler");
             session.EnterPage(page, PageEventContext.Navigation);
-            Assert.True(Get<Control>(page, "m_TextBoxTemperatureCooler").Enabled);
-            Assert.False(Get<Control>(page, "m_TextBoxTemperatureHeater").Enabled || Get<Control>(page, "m_LabelTemperatureHeater").Enabled);
-            Assert.False(Get<Control>(page, "m_TextBoxTemperatureOven").Enabled);
-            Assert.Equal("PartialLoop", Get<ComboBox>(page, "m_ComboBoxInjectionType").Text);
+            Assert.True(page.Get<Control>("m_TextBoxTemperatureCooler").Enabled);
+            Assert.False(page.Get<Control>("m_TextBoxTemperatureHeater").Enabled || page.Get<Control>("m_LabelTemperatureHeater").Enabled);
+            Assert.False(page.Get<Control>("m_TextBoxTemperatureOven").Enabled);
+            Assert.Equal("PartialLoop", page.Get<ComboBox>("m_ComboBoxInjectionType").Text);
 
-            Get<CheckBox>(page, "m_CheckBoxTempCtrlHeater").Checked = true;
-            Get<CheckBox>(page, "m_CheckBoxTempCtrlCooler").Checked = false;
-            Assert.True(Get<Control>(page, "m_TextBoxTemperatureHeater").Enabled && Get<Control>(page, "m_LabelTemperatureHeater").Enabled);
-            Assert.False(Get<Control>(page, "m_TextBoxTemperatureCooler").Enabled);
+            page.Get<CheckBox>("m_CheckBoxTempCtrlHeater").Checked = true;
+            page.Get<CheckBox>("m_CheckBoxTempCtrlCooler").Checked = false;
+            Assert.True(page.Get<Control>("m_TextBoxTemperatureHeater").Enabled && page.Get<Control>("m_LabelTemperatureHeater").Enabled);
+            Assert.False(page.Get<Control>("m_TextBoxTemperatureCooler").Enabled);
 
-            Get<TextBox>(page, "m_TextBoxSampleHeight").Text = "3.5";
-            Get<ComboBox>(page, "m_ComboBoxReagentB").Text = "Vial";
-            Get<CheckBox>(page, "m_CheckBoxWaitForTemperature").Checked = false;
+            page.Get<TextBox>("m_TextBoxSampleHeight").Text = "3.5";
+            page.Get<ComboBox>("m_ComboBoxReagentB").Text = "Vial";
+            page.Get<CheckBox>("m_CheckBoxWaitForTemperature").Checked = false;
             string method = session.Method.Describe();
             Assert.Contains("Sampler.SampleHeight = 3.5 mm", method);
             Assert.Contains("Sampler.ReagentB = Vial", method);

@@ -1,12 +1,10 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Mivotor.Chromeleon.DDK.V2.Host;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
-using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Xunit;
 
 namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
@@ -20,30 +18,16 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
         private const string Pulse = "CouloChem.pulse.device.xml";
         private MethodEditorSession m_Session;
 
-        private static XDocument Load(string file, Action<XDocument> edit)
-        {
-            var doc = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file));
-            if (edit != null) edit(doc);
-            return doc;
-        }
-
         /// <param name="edit">Changes the device description before it is read.</param>
         /// <param name="timeTable">Steps the method holds before it is opened: (minutes, symbol path, value).</param>
         private MethodEditorSession Open(string file, EditMode mode = EditMode.Wizard, Action<XDocument> edit = null, params Tuple<double, string, string>[] timeTable)
         {
-            m_Session = new MethodEditorSession(DeviceDescription.Parse(Load(file, edit)), mode);
-            // As the example host: a device view (Edit mode) is a device-view session.
-            m_Session.Method.IsDeviceViewSessionOpen = mode != EditMode.Wizard;
-            foreach (var entry in timeTable)
+            return m_Session = EditorPlugInHost.Open(typeof(PlugIn).Assembly, file, mode, edit, session =>
             {
-                var step = (IPropertyStep)m_Session.Method.CreateStep(m_Session.SymbolTable.Child(entry.Item2), null);
-                step.SymbolValue.BindingValue = entry.Item3;
-                m_Session.Method.Stages.GetStage(SeparationMethodStage.TimeTable, true).TimeSteps
-                    .GetOrCreateTimeStep(MethodTime.FromMinutes(entry.Item1)).SymbolSteps.Add(step);
-            }
-            m_Session.LoadEditorPlugIns(typeof(PlugIn).Assembly);
-            m_Session.InitializePages();
-            return m_Session;
+                // As the example host: a device view (Edit mode) is a device-view session.
+                session.Method.IsDeviceViewSessionOpen = mode != EditMode.Wizard;
+                foreach (var entry in timeTable) session.Store(entry.Item1, entry.Item2, entry.Item3);
+            });
         }
 
         private static Tuple<double, string, string> At(double minutes, string path, string value) { return Tuple.Create(minutes, path, value); }
@@ -58,21 +42,6 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
             doc.Descendants().Single(e => (string)e.Attribute("name") == name).Remove();
         }
 
-        private Page P(string caption) { return m_Session.Pages.Single(p => p.Caption == caption); }
-
-        private static T Get<T>(Page page, string name) where T : Control { return (T)page.Control.Controls.Find(name, true).Single(); }
-
-        /// <summary>Shows the page in a form (visibility of controls needs a shown parent) and enters it.</summary>
-        private Page Show(string caption)
-        {
-            var page = P(caption);
-            var form = new Form();
-            form.Controls.Add(page.Control);
-            form.Show();
-            m_Session.EnterPage(page, PageEventContext.Navigation);
-            return page;
-        }
-
         private string Method { get { return m_Session.Method.Describe(); } }
 
         private IPropertyStep StepOf(string path, SeparationMethodStage? stage = null)
@@ -83,7 +52,7 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
 
         private static DetectorConfiguration Configuration(string file, Action<XDocument> edit = null)
         {
-            return new DetectorConfiguration(DeviceDescription.Parse(Load(file, edit)).Child("ECD"));
+            return new DetectorConfiguration(EditorPlugInHost.Description(file, edit).Child("ECD"));
         }
 
         [Fact]
@@ -142,12 +111,12 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
         public void ChannelsPageFillsTheRatesAndSwitchesSecondCellWithChannel2()
         {
             Open(Constant);
-            var page = Show("Channels");
-            var rate = Get<ComboBox>(page, "comboBoxDataCollectionRate");
+            var page = m_Session.Enter("Channels");
+            var rate = page.Get<ComboBox>("comboBoxDataCollectionRate");
             Assert.Equal(new[] { "", "2", "5", "10", "20", "30", "60" }, rate.Items.Cast<string>());
             Assert.Equal("10", rate.Text);
-            Assert.True(Get<Control>(page, "propertyStepTextBoxGuardPot").Visible && Get<Control>(page, "propertyStepCheckBoxTempControl").Visible);
-            var grid = Get<ChannelGridControl>(page, "m_ChannelGrid");
+            Assert.True(page.Get<Control>("propertyStepTextBoxGuardPot").Visible && page.Get<Control>("propertyStepCheckBoxTempControl").Visible);
+            var grid = page.Get<ChannelGridControl>("m_ChannelGrid");
             Assert.Contains("ECD.SecondCell = Off", Method);
             grid.ChannelsEditors[1].Activated = true;
             Assert.Contains("ECD.SecondCell = On", Method);
@@ -160,8 +129,8 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
         public void ChannelsPageAcceptsNoEmptyCellOfAnActiveChannel()
         {
             Open(Constant);
-            var page = Show("Channels");
-            var grid = Get<ChannelGridControl>(page, "m_ChannelGrid");
+            var page = m_Session.Enter("Channels");
+            var grid = page.Get<ChannelGridControl>("m_ChannelGrid");
             grid.GetSymbolValue("FilterConstant", 0).BindingValue = "";
             grid.GetSymbolValue("GainRange", 0).BindingValue = "";
             Assert.Empty(m_Session.ValidatePage(page, PageEventContext.Navigation).Errors);
@@ -178,10 +147,10 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
         public void LeavingChannelsPageRemovesStepsOfSwitchedOffChannelsAndKeepsAutozeroWithTheActiveOnes()
         {
             Open(Constant, EditMode.Edit, null, At(1, "ECD.ECD_2.Potential", "0.3"), At(2, "ECD.ECD_1.Potential", "0.2"));
-            var page = P("Channels");
-            var grid = Get<ChannelGridControl>(page, "m_ChannelGrid");
+            var page = m_Session.Page("Channels");
+            var grid = page.Get<ChannelGridControl>("m_ChannelGrid");
             grid.ChannelsEditors[1].Activated = true;
-            Show("Channels");
+            m_Session.Enter("Channels");
             Assert.Contains("ECD.ECD_2.Potential = 0.300", Method);
             grid.ChannelsEditors[1].Activated = false;
             m_Session.LeavePage(page, PageEventContext.Navigation);
@@ -204,26 +173,26 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
         public void PulseModePageBindsToTheOnlyChannel()
         {
             Open(Pulse, EditMode.Wizard, doc => Edit(doc, "ECD_1", "name", "Cell_A"));
-            var page = Show("Channels");
-            Assert.Equal("Cell_A.E1_Potential", Get<PropertyStepTextBox>(page, "m_propTBoxE1_Potential").SymbolPath);
-            Assert.Equal("Cell_A.FilterConstantPulse", Get<PropertyStepComboBox>(page, "m_propCBoxFilter").SymbolPath);
-            Get<TextBox>(page, "m_propTBoxE3_Potential").Text = "0.5";
+            var page = m_Session.Enter("Channels");
+            Assert.Equal("Cell_A.E1_Potential", page.Get<PropertyStepTextBox>("m_propTBoxE1_Potential").SymbolPath);
+            Assert.Equal("Cell_A.FilterConstantPulse", page.Get<PropertyStepComboBox>("m_propCBoxFilter").SymbolPath);
+            page.Get<TextBox>("m_propTBoxE3_Potential").Text = "0.5";
             Assert.Contains("ECD.Cell_A.E3_Potential = 0.500 V", Method);
-            Assert.True(Get<Control>(page, "m_panelTemperature").Visible && Get<CheckBox>(page, "m_chkboxDetectorActive").Enabled);
+            Assert.True(page.Get<Control>("m_panelTemperature").Visible && page.Get<CheckBox>("m_chkboxDetectorActive").Enabled);
 
             // With two channels nothing is rebound and acquisition cannot be switched on here.
             Open(Pulse, EditMode.Wizard, doc => Edit(doc, "ECD_2", "auditLevel", "Information"));
-            page = Show("Channels");
-            Assert.Equal("ECD_1.E1_Potential", Get<PropertyStepTextBox>(page, "m_propTBoxE1_Potential").SymbolPath);
-            Assert.False(Get<CheckBox>(page, "m_chkboxDetectorActive").Checked || Get<CheckBox>(page, "m_chkboxDetectorActive").Enabled);
+            page = m_Session.Enter("Channels");
+            Assert.Equal("ECD_1.E1_Potential", page.Get<PropertyStepTextBox>("m_propTBoxE1_Potential").SymbolPath);
+            Assert.False(page.Get<CheckBox>("m_chkboxDetectorActive").Checked || page.Get<CheckBox>("m_chkboxDetectorActive").Enabled);
         }
 
         [Fact]
         public void PulseModeAcquisitionSwitchesAutozeroAndTheChannelsTimeTableSteps()
         {
             Open(Pulse, EditMode.Edit, null, At(1, "ECD.ECD_1.E2_Potential", "0.6"));
-            var page = Show("Channels");
-            var active = Get<CheckBox>(page, "m_chkboxDetectorActive");
+            var page = m_Session.Enter("Channels");
+            var active = page.Get<CheckBox>("m_chkboxDetectorActive");
             Assert.True(active.Checked);
             Assert.Contains("ECD.ECD_1.E2_Potential = 0.600", Method);
             m_Session.LeavePage(page, PageEventContext.Navigation);
@@ -247,9 +216,9 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
         public void PulseModePageChecksPulseWidthAgainstDelayAndWantsBothOrNone()
         {
             Open(Pulse);
-            var page = Show("Channels");
-            var width = Get<TextBox>(page, "m_propTBoxE1_PulseWidth");
-            var delay = Get<TextBox>(page, "m_propTBoxAcqDelay");
+            var page = m_Session.Enter("Channels");
+            var width = page.Get<TextBox>("m_propTBoxE1_PulseWidth");
+            var delay = page.Get<TextBox>("m_propTBoxAcqDelay");
             width.Text = "9.9";
             Assert.Equal("Please choose an E1 pulse width at least 5 s larger than the acquisition delay.", StepOf("ECD.ECD_1.AcquisitionDelay").SymbolValue.ConstraintError.Message);
             Assert.True(StepOf("ECD.ECD_1.E1_PulseWidth").SymbolValue.ConstraintError.HasError);
@@ -263,7 +232,7 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
             Assert.Empty(m_Session.ValidatePage(page, PageEventContext.Ok).Errors);
             width.Text = "10";
             Assert.Equal(new[] { "The recommended value is Acquisition delay (s)." }, m_Session.ValidatePage(page, PageEventContext.Ok).Errors);
-            Get<CheckBox>(page, "m_chkboxDetectorActive").Checked = false;
+            page.Get<CheckBox>("m_chkboxDetectorActive").Checked = false;
             Assert.Empty(m_Session.ValidatePage(page, PageEventContext.Ok).Errors);
         }
 
@@ -278,7 +247,7 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
         public void TimetableChecksEachPulseRowWithTheLatestEarlierPartner()
         {
             Open(Pulse, EditMode.Edit, null, At(0.5, "ECD.ECD_1.AcquisitionDelay", "5"), At(1, "ECD.ECD_1.E1_PulseWidth", "9.9"));
-            var page = Show("Timing");
+            var page = m_Session.Enter("Timing");
             Assert.False(((TimetablePage)page.Control).ShowChannelColumn);
             var delay = StepOf("ECD.ECD_1.AcquisitionDelay", SeparationMethodStage.TimeTable).SymbolValue;
             var width = StepOf("ECD.ECD_1.E1_PulseWidth", SeparationMethodStage.TimeTable).SymbolValue;
@@ -288,27 +257,27 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
             Assert.False(delay.ConstraintError.HasError || width.ConstraintError.HasError);
 
             Open(Constant, EditMode.Edit);
-            Assert.True(((TimetablePage)Show("Timing").Control).ShowChannelColumn);
+            Assert.True(((TimetablePage)m_Session.Enter("Timing").Control).ShowChannelColumn);
         }
 
         [Fact]
         public void CellCleaningPageBindsTheChannelsAndShowsCell2AndGuardOnlyForADualCell()
         {
             Open(Constant, EditMode.Wizard, doc => { Edit(doc, "ECD_1", "name", "Cell_A"); Edit(doc, "ECD_2", "name", "Cell_B"); });
-            var page = Show("Cleaning");
-            Assert.Equal("Cell_B.CellCleanPotential", Get<PropertyStepTextBox>(page, "propertyStepTextBoxPotential2").SymbolPath);
+            var page = m_Session.Enter("Cleaning");
+            Assert.Equal("Cell_B.CellCleanPotential", page.Get<PropertyStepTextBox>("propertyStepTextBoxPotential2").SymbolPath);
             Assert.Contains("ECD.Cell_A.CellCleanDuration = 30 s", Method);
-            Assert.True(Get<Control>(page, "propertyStepCheckBoxCell2").Visible && Get<Control>(page, "propertyStepTextBoxDurationGuard").Visible);
-            var potential = Get<Control>(page, "propertyStepTextBoxPotential1");
+            Assert.True(page.Get<Control>("propertyStepCheckBoxCell2").Visible && page.Get<Control>("propertyStepTextBoxDurationGuard").Visible);
+            var potential = page.Get<Control>("propertyStepTextBoxPotential1");
             Assert.False(potential.Enabled);
-            Get<CheckBox>(page, "propertyStepCheckBoxCell1").Checked = true;
+            page.Get<CheckBox>("propertyStepCheckBoxCell1").Checked = true;
             Assert.True(potential.Enabled);
             Assert.Contains("ECD.Cell_A.CellClean = On", Method);
 
             Open(Constant, EditMode.Wizard, doc => Edit(doc, "ECD_2", "auditLevel", "Disabled"));
-            page = Show("Cleaning");
-            Assert.False(Get<Control>(page, "propertyStepCheckBoxCell2").Visible || Get<Control>(page, "propertyStepCheckBoxGuard").Visible);
-            Assert.True(Get<Control>(page, "propertyStepTextBoxPostCCDuration").Visible);
+            page = m_Session.Enter("Cleaning");
+            Assert.False(page.Get<Control>("propertyStepCheckBoxCell2").Visible || page.Get<Control>("propertyStepCheckBoxGuard").Visible);
+            Assert.True(page.Get<Control>("propertyStepTextBoxPostCCDuration").Visible);
         }
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Mivotor.Chromeleon.DDK.V2.Host;
@@ -19,15 +17,12 @@ namespace Mivotor.DDK.V2.GalleVan.TurboMatrix.EditorPlugIn.Tests
 
         private SamplerPageTests(EditMode mode)
         {
-            var table = DeviceDescription.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TurboMatrix.device.xml"));
-            m_Session = new MethodEditorSession(table, mode);
-            m_Session.LoadEditorPlugIns(typeof(PETMPlugIn).Assembly);
-            m_Session.InitializePages();
+            m_Session = EditorPlugInHost.Open(typeof(PETMPlugIn).Assembly, "TurboMatrix.device.xml", mode);
             m_Page = m_Session.Pages.Single();
             m_Session.EnterPage(m_Page, PageEventContext.Navigation);
         }
 
-        private T Get<T>(string name) where T : Control { return (T)m_Page.Control.Controls.Find(name, true).Single(); }
+        private T Get<T>(string name) where T : Control { return m_Page.Get<T>(name); }
 
         private bool Enabled(string name) { return Get<Control>(name).Enabled; }
 

@@ -44,11 +44,8 @@ namespace Mivotor.DDK.V2.VPump.EditorPlugIn.Tests
         private static Control Shown(MethodEditorSession session, out Form form)
         {
             session.InitializePages();
-            var page = session.DeviceViews.Single().Value.Pages[0];
-            form = new Form();
-            form.Controls.Add(page.Control);
-            form.Show();
-            session.EnterPage((Page)page, PageEventContext.Navigation);
+            var page = (Page)session.DeviceViews.Single().Value.Pages[0];
+            form = session.Show(page);
             return page.Control;
         }
 
