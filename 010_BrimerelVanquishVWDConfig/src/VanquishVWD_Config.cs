@@ -1514,7 +1514,7 @@ namespace Brimerel.Vanquish.VWD.Config
             // check if the sender comes from a data grid view if not return
             string errMessage;
             DataGridView dataGridView = sender as DataGridView;
-            if ((dataGridView != null) && (dataGridView.IsCurrentCellDirty == true))
+            if ((dataGridView != null) && (dataGridView.IsCurrentCellDirty || dataGridView.IsCurrentCellInEditMode))
             {
                 // Get bindingList from sender
                 BindingList<PropertyRepository> bindingList = dataGridView.DataSource as BindingList<PropertyRepository>;
