@@ -167,6 +167,28 @@ namespace Brimerel.Vanquish.VWD.Config.Tests
         }
 
         [Fact]
+        public void AnEmptyTakenOrSubDeviceNameTypedIntoAGridIsRefusedWithAReadableMessage()
+        {
+            List<string> errors = new List<string>();
+            Run(Plugin(), Exchange(), m_Messages, d =>
+            {
+                foreach (string[] edit in new[] { new[] { "daGrVi_Signals", "" }, new[] { "daGrVi_Relays", "UV_1" }, new[] { "daGrVi_Inputs", "VWD_Service" } })
+                {
+                    DataGridView grid = Get<DataGridView>(d, edit[0]);
+                    Get<TabControl>(d, "taCo_ConfigOptions").SelectedTab = (TabPage)grid.Parent;
+                    grid.CurrentCell = grid[0, 0];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = edit[1];
+                    grid.CurrentCell = grid[1, 0];
+                    errors.Add(grid.Rows[0].ErrorText);
+                    grid.CancelEdit();
+                }
+            });
+            Assert.Equal(new[] { "Device Name is empty", "Device name: the Plot/Signal name is used by another device",
+                "Device name: the Sub device name is used by another device" }, errors);
+        }
+
+        [Fact]
         public void OnlyVersionTwoConfigurationsOpenTheDialog()
         {
             Assert.False(Run(Plugin(Configuration.Replace(">2</Parameter>", ">1</Parameter>")), Exchange(), m_Messages));
