@@ -498,6 +498,19 @@ namespace Mivotor.Chromeleon.IntegralSP
                 case 334:
                     VialCoolerSetPoint = newValue;
                     break;
+                //FlowSensor
+                case 345:
+                    FlowSensorLowLimit_1 = newValue;
+                    break;
+                case 346:
+                    FlowSensorHighLimit_1 = newValue;
+                    break;
+                case 354:
+                    FlowSensorLowLimit_2 = newValue;
+                    break;
+                case 355:
+                    FlowSensorHighLimit_2 = newValue;
+                    break;
                 //RotaryValve
                 case 363:
                     // For styles 2 and 4 the unit reports positions from zero, and the mirrored

@@ -83,8 +83,8 @@ internal partial class IntegralSPDevice
             {
                 case (uint)Enums.ID_CMD_TYPE.CMD_WELLNESS_PUMP1_FORCE_DONE:// id:4096
                     // Only the two pump cases also require IsCalibrationDone, which
-                    // CheckWellnessDone sets before it reads the data. SendGetCmd runs first
-                    // either way.
+                    // CheckWellnessDone sets once the device has taken up the calibration.
+                    // SendGetCmd runs first either way.
                     if (Driver.Comm.SendGetCmd((ushort)Enums.ID_CMD.CMD_GET_PUMP1_FORCE_CALIB_DATA, returnBuf, m_CalibrationDataSize, 1) && IsCalibrationDone)
                     {
                         float newValue = BitConverter.ToSingle(returnBuf, 0);
@@ -696,8 +696,9 @@ internal partial class IntegralSPDevice
     }
 
     /// <summary>
-    /// Polls the device while a calibration is running. When the device is back in direct control,
-    /// it reads and stores the new values once, unless an error marked the run as failed.
+    /// Polls the device while a calibration is running. When the device is back in direct control
+    /// after it took up the calibration, it reads and stores the new values once, unless an error
+    /// marked the run as failed.
     /// </summary>
     internal void CheckWellnessDone()
     {
@@ -713,18 +714,21 @@ internal partial class IntegralSPDevice
         this.Driver.Comm.SendGetCmd((ushort)Enums.ID_CMD.CMD_GET_CALIBRATION, temp, 2, 1);
         var realCal = BitConverter.ToUInt16(temp, 0);
 
-        // Any mode other than direct control means the device has not finished, so the next poll
-        // checks again.
+        // Any mode other than direct control means the device has taken up the calibration
+        // command (the wellness command is done) and not finished, so the next poll checks again.
         if (realMode != WellnessOperation.OPMODE_DIRECTCTRL)
+        {
+            IsCalibrationDone = true;
             return;
+        }
 
-        if (this.m_OpMode == WellnessOperation.OPMODE_CALIB)
+        // Direct control before the device took up the calibration (its start command may still
+        // wait in the run queue behind a delivery, a delay or earlier sets) ends nothing.
+        if (this.m_OpMode == WellnessOperation.OPMODE_CALIB && IsCalibrationDone)
         {
             // This is switched back before the data is read, so a later poll that still sees
             // direct control does not read and store the same values twice.
             this.m_OpMode = WellnessOperation.OPMODE_DIRECTCTRL; // exit calibration mode
-            // Back in direct control, the device has finished the calibration.
-            IsCalibrationDone = true;
             // After a failed run, nothing is read, so current, previous and factory values stay as
             // they were.
             if (!IsCalibrationFail)
