@@ -46,6 +46,19 @@ namespace Mivotor.Chromeleon.IntegralSP.Tests
         }
 
         [Fact]
+        public void Calibration_HeldInTheRunQueueFinishesOnlyWithTheModulesResult()
+        {
+            using (var s = new ModuleSession())
+            {
+                s.Poll();
+                Assert.True(s.Execute("set IntegralSP.VesselHeater.SetPoint 30")); // sent first, the start waits behind it
+                Assert.True(s.Execute("command DilutionPumpCal.StartDilutionPumpCal VolumePerPumpStroke=0.25"));
+                RunUntilFinished(s);
+                Assert.Equal(0.25, (double)s.Value("DilutionPumpCal.DilutePumpVolPerStrokeCurVal"), 3);
+            }
+        }
+
+        [Fact]
         public void Calibration_ThatTheModuleReportsFailedKeepsTheOldValues()
         {
             using (var s = new ModuleSession())

@@ -103,7 +103,7 @@ namespace Mivotor.Chromeleon.IntegralSP.Tests
         [InlineData("IntegralSP.DCVoltageControl.Voltage", "10", 380, 10f)]
         [InlineData("IntegralSP.VesselHeater.SetPoint", "35", 323, 35f)]
         [InlineData("IntegralSP.FlowSensor_1.High_Limit", "4", 346, 4f)]
-        public void PropertySets_SendTheirFloatCommand(string path, string value, int code, float expected)
+        public void PropertySets_SendTheirFloatCommandAndShowTheValue(string path, string value, int code, float expected)
         {
             using (var s = new ModuleSession())
             {
@@ -112,6 +112,7 @@ namespace Mivotor.Chromeleon.IntegralSP.Tests
                 Assert.True(s.Execute("set " + path + " " + value));
                 s.Poll(2);
                 Assert.Contains(s.Received(mark), r => r.Key == code && r.Value.Length == 4 && BitConverter.ToSingle(r.Value, 0) == expected);
+                Assert.Equal(expected, (double)s.Value(path), 3);
             }
         }
 
