@@ -181,10 +181,11 @@ namespace Mivotor.Chromeleon.DDK.Implementation
 
         // ---- runs -----------------------------------------------------------------------
 
-        /// <summary>Runs a program on its own: batch preflight, ready check, transfer to run, execution.</summary>
+        /// <summary>Runs a program on its own: batch preflight (as a one-sample entry), ready check, transfer to run, execution.</summary>
         public bool RunProgram(HostProgram program)
         {
-            HostBatchEntry entry = new HostBatchEntry(program);
+            // The batch holds it as a sample of type Unknown with no position or volume: the program's steps set them.
+            HostBatchEntry entry = new HostSample(1, null, 0, SampleType.Unknown, program);
             if (!BatchPreflight(new List<HostBatchEntry> { entry })) return false;
             return Run(program, null);
         }
@@ -270,6 +271,13 @@ namespace Mivotor.Chromeleon.DDK.Implementation
             HostDevice device = step.HostCommand.Device;
             HostInjectHandler inject = device.InjectHandler != null && device.InjectHandler.InjectCommand == step.HostCommand ? device.InjectHandler : null;
             int responses = inject != null ? inject.Responses : 0;
+            if (inject != null && (context as HostRunContext)?.Sample?.SampleType == SampleType.Blank)
+            {
+                // A Blank row is a blank run: the sampler is not told to inject, the devices hear InjectBlankRun instead.
+                DDK.Print("blank run: " + step.HostCommand.Path + " is not run");
+                foreach (HostDevice d in Devices) d.RaiseBroadcast(Broadcast.InjectBlankRun);
+                return;
+            }
             if (!step.HostCommand.HasHandler) DDK.Print(step.HostCommand.Path + ": the driver does not handle this command");
             step.HostCommand.Raise(new CommandEventArgs(step.HostCommand, step.ParameterValue, context, step.Retention));
             if (inject == null || context.IsManual) return;

@@ -317,8 +317,8 @@ public class MSDriver: IDriver, IDriverSendReceive
         //check the registry, when there is a device defined
         try
         {
-            // Only the subkey names under HKLM CurrentConfig are compared. The comparison is exact
-            // and case-sensitive against the type name.
+            // Only the subkey names under HKLM CurrentConfig are compared. Registry key names are
+            // case-insensitive, so the comparison is too.
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(REG_KEY_XCALIBUR_CONFIG))
             {
                 // If the key is absent, key is null and the resulting exception is swallowed
@@ -326,7 +326,7 @@ public class MSDriver: IDriver, IDriverSendReceive
                 string[] keys = key.GetSubKeyNames();
                 foreach (var name in keys)
                 {
-                    if (name == msDevice)
+                    if (string.Equals(name, msDevice, StringComparison.OrdinalIgnoreCase))
                     {
                         ret = true;
                     }
