@@ -8,6 +8,7 @@ using AcquisitionServiceEmulation.FileIOAccess;
 using Brimerel.Janus.IO;
 using Brimerel.Janus.VI;
 using Brimerel.LegacyMSDriver.Properties;
+using Microsoft.Win32;
 using Mivotor.Chromeleon.DDK.Implementation;
 using Xunit;
 
@@ -101,6 +102,27 @@ namespace Brimerel.LegacyMSDriver.Tests
                 {
                     File.Delete(raw);
                 }
+            }
+        }
+
+        [Fact]
+        public void IsUsedInXCaliburIgnoresTheCaseOfTheConfiguredType()
+        {
+            string type = "TestMS" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Registry.LocalMachine.CreateSubKey(MSDriver.REG_KEY_XCALIBUR_CONFIG + type).Close();
+            try
+            {
+                using (MSDriverFixture f = Simulated())
+                {
+                    f.Start();
+                    string answer;
+                    f.Driver.OnSendReceive(f.DDK, "IsUsedInXCalibur#" + type.ToUpperInvariant(), out answer);
+                    Assert.Equal("True", answer);
+                }
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(MSDriver.REG_KEY_XCALIBUR_CONFIG + type, false);
             }
         }
 

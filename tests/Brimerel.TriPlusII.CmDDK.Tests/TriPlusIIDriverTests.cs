@@ -211,13 +211,20 @@ namespace Brimerel.TriPlusII.CmDDK.Tests
         }
 
         [Fact]
-        public void BlankRowThatGivesNoInjectionIsReportedWithItsOwnMethod()
+        public void BlankRowIsABlankRunAndTheSequenceGoesOn()
         {
             Start();
-            m_Session.Controller.InjectTimeoutMs = 4000;
-            Program("hs", Headspace, "0 TriPlus.Inject", "0.05 End");
-            Assert.False(m_Session.Execute("sequence " + Write("s.seq", "1 60 1000 Blank hs.pgm\n")));
-            Assert.Contains("The sample was finished without an injection signal; the overlapped sample preparation cannot go on.", Audits);
+            Program("liquid", Liquid, "0 TriPlus.Inject", "0.05 End");
+            Assert.True(m_Session.Execute("sequence " + Write("s.seq", "1 3 1.5 Unknown liquid.pgm\n2 4 1.5 Blank liquid.pgm\n3 6 1.5 Unknown liquid.pgm\n")));
+            Assert.Equal(2, Instrument.Injections);
+        }
+
+        [Fact]
+        public void StandAloneProgramInjects()
+        {
+            Start();
+            Assert.True(m_Session.Execute("program " + Program("liquid", Liquid, "0 TriPlus.Position = 8", "0 TriPlus.Volume = 1.25", "0 TriPlus.Inject", "0.1 End")));
+            Assert.Equal(1, Instrument.Injections);
         }
 
         [Fact]

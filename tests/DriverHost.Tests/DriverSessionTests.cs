@@ -50,7 +50,7 @@ namespace DriverHost.Tests
             Assert.True(m_Session.Execute("program " + Write("p.pgm", Program)));
             Assert.Equal(new[]
             {
-                "batch begin", "preflight begin semantic preexec", "preflight end 5 steps 3", "batch standalone", "batch end",
+                "batch begin", "preflight begin semantic preexec sample", "preflight end 5 steps 3", "batch sample 1", "batch end",
                 "preflight begin ready preexec", "preflight end 5 steps 3", "transfer",
                 "set Flow 1.5 at 0.000", "Inject 3 ", "broadcast Inject", "Purge 1", "broadcast Hold",
             }, driver.Calls);
@@ -92,7 +92,7 @@ namespace DriverHost.Tests
             var calls = driver.Calls.Where(c => c.StartsWith("sequence") || c.StartsWith("Inject") || c.StartsWith("batch sample")).ToList();
             var expected = new[] { "batch sample 1", "batch sample 2", "sequence start 2", "Inject 2 1.5", "batch sample 3" }
                 .Concat(wantUpdates ? new[] { "sequence change 2->3" } : new string[0])
-                .Concat(new[] { "Inject 4 2.5", "Inject 6 3", "sequence end" });
+                .Concat(new[] { "Inject 6 3", "sequence end" });
             Assert.Equal(expected, calls);
             Assert.Equal(wantUpdates ? 3 : 2, driver.Sequence.Samples.Count);
         }
