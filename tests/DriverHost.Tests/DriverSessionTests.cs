@@ -50,7 +50,7 @@ namespace DriverHost.Tests
             Assert.True(m_Session.Execute("program " + Write("p.pgm", Program)));
             Assert.Equal(new[]
             {
-                "batch begin", "preflight begin semantic preexec sample", "preflight end 5 steps 3", "batch sample 1", "batch end",
+                "batch begin", "preflight begin semantic preexec sample", "preflight end 5 steps 3", "batch standalone", "batch sample 1", "batch end",
                 "preflight begin ready preexec", "preflight end 5 steps 3", "transfer",
                 "set Flow 1.5 at 0.000", "Inject 3 ", "broadcast Inject", "Purge 1", "broadcast Hold",
             }, driver.Calls);

@@ -130,6 +130,8 @@ namespace Mivotor.Chromeleon.DDK.Implementation
         public string Position { get; private set; }
         public double InjectVolume { get; private set; }
         public SampleType SampleType { get; private set; }
+        /// <summary>A program run on its own, not a row of a sequence.</summary>
+        public bool IsStandAlone { get; set; }
     }
 
     public partial class HostSequence : ISequencePreflight

@@ -166,10 +166,14 @@ namespace Mivotor.Chromeleon.DDK.Implementation
                 {
                     foreach (HostDevice d in Devices)
                     {
-                        if (e is HostSample s) d.RaiseBatchPreflightSample(new SamplePreflightEventArgs(s));
+                        if (e is HostSample s)
+                        {
+                            // A program run on its own is held as a sample: its stand-alone preflight comes first.
+                            if (s.IsStandAlone) d.RaiseBatchPreflightStandAlone(new BatchEntryPreflightEventArgs(e));
+                            d.RaiseBatchPreflightSample(new SamplePreflightEventArgs(s));
+                        }
                         else if (rc.IsEmergency) d.RaiseBatchPreflightEmergency(new BatchEntryPreflightEventArgs(e));
-                        else if (rc.IsPowerFailure) d.RaiseBatchPreflightPowerFailure(new BatchEntryPreflightEventArgs(e));
-                        else d.RaiseBatchPreflightStandAlone(new BatchEntryPreflightEventArgs(e));
+                        else d.RaiseBatchPreflightPowerFailure(new BatchEntryPreflightEventArgs(e));
                     }
                 });
             }
@@ -185,7 +189,7 @@ namespace Mivotor.Chromeleon.DDK.Implementation
         public bool RunProgram(HostProgram program)
         {
             // The batch holds it as a sample of type Unknown with no position or volume: the program's steps set them.
-            HostBatchEntry entry = new HostSample(1, null, 0, SampleType.Unknown, program);
+            HostBatchEntry entry = new HostSample(1, null, 0, SampleType.Unknown, program) { IsStandAlone = true };
             if (!BatchPreflight(new List<HostBatchEntry> { entry })) return false;
             return Run(program, null);
         }
