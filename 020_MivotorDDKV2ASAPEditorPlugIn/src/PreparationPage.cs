@@ -237,10 +237,10 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn
 
       //System Ready wait
       string[] param = { GetSymbolPath("Ready"), "Hold", "Infinite" };
-      // Removes one Ready wait whose arguments match what WriteWaitCommand writes, searching only
-      // from position 5 of the first EndConditions time step. Wait steps at positions 0 to 4 stay.
+      // Removes one Ready wait whose arguments match what WriteWaitCommand writes, searching the
+      // whole first EndConditions time step.
       // Keep these three values in step with WriteWaitCommand, or the old wait is never found.
-      RemoveParameterCommand(m_EditMethod, m_Page, SeparationMethodStage.EndConditions, "Wait", param, true, 5);
+      RemoveParameterCommand(m_EditMethod, m_Page, SeparationMethodStage.EndConditions, "Wait", param, true, 0);
 
       // Minus one means there is no preparation step in EndConditions. The old queue steps are
       // already gone and nothing is added back.
