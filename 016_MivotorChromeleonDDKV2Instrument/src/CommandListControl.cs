@@ -76,7 +76,6 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
 		private ArrayList m_Commands = new ArrayList();
         private List<ICommandStep> m_InitialCommands = new List<ICommandStep>();
         private bool m_InitialStepsAdded;
-        private bool m_PageEntered;
         private bool m_CurrentStepLocked;
 		private ListViewItem m_TargetItem;
 		private ITimeStep m_InitialTimeStep;
@@ -355,13 +354,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
                 }
             }
 
-            m_PageEntered = true;
             UpdateListView();
-            if (CurrentStep == null)
-            {
-                InitializeCurrentStepByComboBoxPrograms();
-            }
-
             UpdatePage();
 
             // true marks the list as newly active.
@@ -370,13 +363,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
 
         private void ComboBoxPrograms_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // When editing a step we do not initialize the step according to the combobox selection.
-            // Before the page is first entered (the first selection while the commands are added)
-            // no step is built: its defaults, and ApplyParameterDefaultValues, come with the page.
-            if (m_PageEntered)
-            {
-                InitializeCurrentStepByComboBoxPrograms();
-            }
+            // When editing a step we do not initialize the step according to the combobox selection
+            InitializeCurrentStepByComboBoxPrograms();
         }
 
         private void InitializeCurrentStepByComboBoxPrograms()
@@ -647,8 +635,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
 
 		    if (m_ComboBoxCommands.Items.Count > 0)
 		    {
-		        // Once the page has been entered, selecting the first entry raises
-		        // SelectedIndexChanged, which builds the current step from it.
+		        // Selecting the first entry raises SelectedIndexChanged, which builds the current
+		        // step from it.
 		        m_ComboBoxCommands.SelectedIndex = 0;
 		    }
 		}

@@ -293,9 +293,11 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn
         private void ReadMeasurementSelections()
         {
             var stage = m_EditMethod.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.BeforeAll);
-            var step = DDKHelper.FindStepInStage(GetSymbolPath("MaxConductivity"), stage) as IPropertyStep;
+            // The limit boxes (property step controls) write their steps into the initial conditions.
+            var limits = m_EditMethod.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.InitialConditions);
+            var step = DDKHelper.FindStepInStage(GetSymbolPath("MaxConductivity"), limits) as IPropertyStep;
             m_CheckBoxUseConductiviy.Checked = step != null;
-            step = DDKHelper.FindStepInStage(GetSymbolPath("MaxPH"), stage) as IPropertyStep;
+            step = DDKHelper.FindStepInStage(GetSymbolPath("MaxPH"), limits) as IPropertyStep;
             m_CheckBoxUsePH.Checked = step != null;
             var commandStep = DDKHelper.FindStepInStage("Protocol", stage) as ICommandStep;
             // Perform is restored from whether a Protocol step exists in the stage.

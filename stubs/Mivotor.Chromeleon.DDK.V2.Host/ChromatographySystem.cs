@@ -197,7 +197,8 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
             Symbol = channel;
             AcquisitionOnCommand = acquisitionOn ?? (channel.Child("AcqOn") as ICommand) ?? (system.Method.SymbolTable.Child("AcqOn") as ICommand);
             AcquisitionOffCommand = acquisitionOff ?? (channel.Child("AcqOff") as ICommand) ?? (system.Method.SymbolTable.Child("AcqOff") as ICommand);
-            Range = range ?? new MethodTimeRange(MethodTime.Zero, MethodTime.FromMinutes(1000));
+            // Without a range of its own, a channel's acquisition times lie within 0 to 999.99 min.
+            Range = range ?? new MethodTimeRange(MethodTime.Zero, MethodTime.FromMinutes(999.99));
             InitiallyActivated = true;
         }
 

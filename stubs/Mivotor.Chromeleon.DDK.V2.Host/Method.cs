@@ -23,6 +23,10 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
             Mode = mode;
             Stages = new StageCollection(this);
             Queries = new MethodQueries(this);
+            // A method has its end conditions from the start: the command lists' stage, whose first
+            // time step pages take without creating it.
+            Stages.GetStage(SeparationMethodStage.EndConditions, true);
+            Modified = false;
         }
 
         public SymbolTable SymbolTableRoot { get; private set; }

@@ -104,6 +104,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
                         {
                             ISymbol symbol = GetSymbol(row, i);
                             row.Steps[i] = symbol == null ? null : timeStep.SymbolSteps.FirstOrDefault(s => s.Symbol == symbol);
+                            WatchConstraintError(row.Steps[i]);
                         }
                         if (row.Steps.Any(s => s != null))
                             m_Rows.Add(row);
@@ -145,7 +146,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
         private void UpdateHasError()
         {
             m_Errors.RemoveWhere(e => !m_Rows.Contains(e.Item1));
-            bool hasError = m_Errors.Count > 0;
+            bool hasError = m_Errors.Count > 0 || m_Rows.Any(r => r.Steps.Any(HasConstraintError));
             if (hasError != m_HasError)
             {
                 m_HasError = hasError;
@@ -164,10 +165,29 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
             UpdateHasError();
         }
 
-        /// <summary>Gets whether the cell holds a value that was rejected.</summary>
+        /// <summary>Gets whether the cell holds a value that was rejected or whose constraint failed.</summary>
         public bool HasCellError(int rowIndex, int colIndex)
         {
-            return rowIndex >= 1 && rowIndex <= m_Rows.Count && m_Errors.Contains(Tuple.Create(m_Rows[rowIndex - 1], colIndex));
+            if (rowIndex < 1 || rowIndex > m_Rows.Count)
+                return false;
+            Row row = m_Rows[rowIndex - 1];
+            int valueColumn = colIndex - FirstValueColumn;
+            return m_Errors.Contains(Tuple.Create(row, colIndex))
+                || (valueColumn >= 0 && valueColumn < ValueColumnCount && HasConstraintError(row.Steps[valueColumn]));
+        }
+
+        private static bool HasConstraintError(ISymbolStep step)
+        {
+            IPropertyStep propertyStep = step as IPropertyStep;
+            return propertyStep != null && propertyStep.SymbolValue.ConstraintError != null && propertyStep.SymbolValue.ConstraintError.HasError;
+        }
+
+        /// <summary>A constraint that a page checks on the step's value (e.g. against another cell) counts at once.</summary>
+        private void WatchConstraintError(ISymbolStep step)
+        {
+            IPropertyStep propertyStep = step as IPropertyStep;
+            if (propertyStep != null && propertyStep.SymbolValue.ConstraintError != null)
+                propertyStep.SymbolValue.ConstraintError.ErrorChanged += (sender, e) => UpdateHasError();
         }
 
         protected override void OnSaveCellText(int rowIndex, int colIndex, string text)
@@ -236,6 +256,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
                 return null;
             ISymbolStep step = m_Component.CreateStep(symbol);
             Stage.TimeSteps.GetOrCreateTimeStep(time).SymbolSteps.Add(step);
+            WatchConstraintError(step);
             return step;
         }
 
