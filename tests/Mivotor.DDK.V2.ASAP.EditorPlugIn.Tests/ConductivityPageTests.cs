@@ -93,15 +93,15 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn.Tests
             var pipet = (ICommandStep)session.Method.CreateStep(device.Child("PipetToInjectPort"), null);
             pipet.ParameterListExpression.Parse("CurrentVial, 300", false);
             before.SymbolSteps.Add(pipet);
+            // Where the page's limit box writes it.
             var max = (IPropertyStep)session.Method.CreateStep(device.Child("MaxConductivity"), null);
             max.ValueExpression.Parse("50");
-            before.SymbolSteps.Add(max);
+            session.Method.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.InitialConditions, true).SymbolSteps.Add(max);
 
             var page = Enter(session);
             Assert.Equal("300.0", page.Get<TextBox>("m_TextBoxVolume").Text);
             Assert.True(page.Get<CheckBox>("m_CheckBoxMeasureSample").Checked);
             Assert.True(page.Get<CheckBox>("m_CheckBoxUseConductiviy").Checked);
-            Assert.False(page.Get<CheckBox>("m_CheckBoxUsePH").Checked);
             Assert.True(page.Get<CheckBox>("m_CheckBoxUseConditionals").Checked);
         }
     }

@@ -103,6 +103,16 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn.Tests
         }
 
         [Fact]
+        public void TheWizardFinishesWithoutThePageBeingEntered()
+        {
+            var session = Open(Plain, EditMode.Wizard);
+            foreach (var caption in new[] { "Inject", "General" })
+                session.LeavePage(session.Enter(caption), PageEventContext.Navigation);
+            Assert.Empty(session.Finish());
+            Assert.Empty(session.Steps(SeparationMethodStage.EndConditions));
+        }
+
+        [Fact]
         public void LeavingAgainRebuildsTheQueueStepBehindTheLastPreparationStep()
         {
             var session = Open(Plain, EditMode.Wizard);
@@ -114,6 +124,7 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn.Tests
             session.LeavePage(page, PageEventContext.Navigation);
             var steps = session.Steps(SeparationMethodStage.EndConditions);
             Assert.Single(steps, s => s == "Sampler.ExecuteQueue");
+            Assert.Single(steps, s => s.StartsWith("Wait"));
             Assert.StartsWith("Sampler.ReagentFlush CurrentVial", steps[1]);
             Assert.Equal("Sampler.ExecuteQueue", steps[2]);
             Assert.Equal("Wait Sampler.Ready, Hold, Infinite", steps[3]);

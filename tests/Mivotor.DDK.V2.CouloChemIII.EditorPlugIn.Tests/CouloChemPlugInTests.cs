@@ -261,6 +261,17 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
         }
 
         [Fact]
+        public void APulseWidthTypedTooCloseToTheAcquisitionDelayMarksItsRow()
+        {
+            Open(Pulse, EditMode.Edit, null, At(1.5, "ECD.ECD_1.E1_PulseWidth", "20"), At(1.5, "ECD.ECD_1.AcquisitionDelay", "5"));
+            var grid = m_Session.Enter("Timing").Get<ChannelTimeGridControl>("m_ChannelTimeGrid");
+            // Time, channel, E1 potential, E1 pulse width.
+            grid.Controls.OfType<Syncfusion.Windows.Forms.Grid.GridControl>().Single().SetCellText(1, 4, "8");
+            Assert.True(grid.HasError);
+            Assert.False(grid.GetValues(0).Value.IsValid);
+        }
+
+        [Fact]
         public void CellCleaningPageBindsTheChannelsAndShowsCell2AndGuardOnlyForADualCell()
         {
             Open(Constant, EditMode.Wizard, doc => { Edit(doc, "ECD_1", "name", "Cell_A"); Edit(doc, "ECD_2", "name", "Cell_B"); });

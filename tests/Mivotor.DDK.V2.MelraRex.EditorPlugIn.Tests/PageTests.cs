@@ -159,6 +159,21 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn.Tests
         }
 
         [Fact]
+        public void AnAcquisitionOffTimeAbove999_99MinutesDoesNotEnterTheMethod()
+        {
+            var gc = new GcSession("TQTrace.device.xml", EditMode.DeviceConfiguration);
+            gc.Enter("FID_1");
+            var acqOff = gc.Find<TextBox>("FID_1", "teboAcqOff");
+            var active = gc.Find<CheckBox>("FID_1", "checkBoDetectorActive");
+            active.Checked = true;
+            acqOff.Focus();
+            acqOff.Text = "1000";
+            // Leaving the box validates it, and its binding writes the value.
+            active.Focus();
+            Assert.Contains("   10.000  GC.FID_1.AcqOff", gc.Method);
+        }
+
+        [Fact]
         public void DetectorGasesPageHasTheGasFlowsTheDetectorOffers()
         {
             var gc = new GcSession("TQTrace.device.xml");
