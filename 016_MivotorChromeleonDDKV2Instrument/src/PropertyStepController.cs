@@ -12,7 +12,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
     /// the method. The controller owns a child component of the page component; when the page is
     /// first entered it finds the property's step (or creates it), shows the step's value in the control
     /// and writes what the user enters back. The step is kept after the page is left; it is looked up
-    /// again only when it was removed.
+    /// again only when it was removed while the component is enabled (a disabled component keeps it).
     /// </summary>
     public abstract class PropertyStepController
     {
@@ -151,7 +151,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
 
         private void Component_PageEnterEvent(object sender, PageEnterArgs e)
         {
-            if (m_PropertyStep != null && !m_PropertyStep.Removed)
+            if (m_PropertyStep != null && (!m_PropertyStep.Removed || !m_Component.Enabled))
                 return;
             if (m_PropertyStep != null)
                 Disconnect();

@@ -269,6 +269,12 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
                 if (oldList == this && oldIndex < index) index--;
                 oldList.RemoveAt(oldIndex);
             }
+            var component = step.Component as EditorComponent;
+            if (component != null && component.KeepOut(step, m_TimeStep, index))
+            {
+                step.Removed = true;
+                return;
+            }
             base.InsertItem(Math.Min(index, Count), item);
             step.TimeStepOwner = m_TimeStep;
             step.Removed = false;

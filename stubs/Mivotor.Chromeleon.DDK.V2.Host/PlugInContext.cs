@@ -218,12 +218,14 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
 
     /// <summary>
     /// A part of the method that a page or a control owns. Disabled with updateScript, its steps (and its
-    /// children's) leave the method and are kept; enabled again, they go back to where they were.
+    /// children's) leave the method and are kept, as are the steps put into the method for them meanwhile; enabled
+    /// again, they go back to where they were.
     /// </summary>
     public partial class EditorComponent : IEditorComponent
     {
         private readonly List<KeyValuePair<TimeStepPlace, SymbolStepBase>> m_RemovedSteps = new List<KeyValuePair<TimeStepPlace, SymbolStepBase>>();
         private bool m_Enabled = true;
+        private bool m_KeepsStepsOut;
         private bool? m_IsActive;
 
         public EditorComponent(EditMethod method, ChromatographySystem system, ISymbol symbol, string name, EditorComponent parent)
@@ -273,6 +275,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
             m_Enabled = enabled;
             if (updateScript)
             {
+                m_KeepsStepsOut = !enabled;
                 if (!enabled)
                 {
                     var owners = new HashSet<EditorComponent>(SelfAndDescendants());
@@ -300,6 +303,15 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
                 var handler = IsActiveChanged;
                 if (handler != null) handler(this, new ActiveChangedEventArgs(enabled));
             }
+        }
+
+        /// <summary>Keeps a step that goes into the method at that place when this component or one above it keeps
+        /// its steps out; false when none does.</summary>
+        internal bool KeepOut(SymbolStepBase step, TimeStep timeStep, int index)
+        {
+            if (!m_KeepsStepsOut) return ParentImpl != null && ParentImpl.KeepOut(step, timeStep, index);
+            m_RemovedSteps.Add(new KeyValuePair<TimeStepPlace, SymbolStepBase>(new TimeStepPlace(((Stage)timeStep.Stage).SeparationStage, timeStep.Time, index), step));
+            return true;
         }
 
         public IEditorComponent CreateComponent(ISymbol symbol)

@@ -51,6 +51,19 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn.Tests
         }
 
         [Fact]
+        public void ACutVolumeDisabledWhileThePageIsEnteredAgainKeepsOneStep()
+        {
+            var session = Open(Plain, EditMode.Wizard);
+            var page = session.Enter("Inject");
+            SetMode(page, "PushPartial");
+            SetMode(page, "UserProg");
+            session.LeavePage(page, PageEventContext.Navigation);
+            session.EnterPage(page, PageEventContext.Navigation);
+            SetMode(page, "PushPartial");
+            Assert.Single(session.Steps(SeparationMethodStage.InitialConditions), s => s.StartsWith("Sampler.PartialCutVolume"));
+        }
+
+        [Fact]
         public void AnEmptyEnabledFieldFailsTheValidationAndEmptyFieldsAreFilledFromTheOnlineValues()
         {
             var session = Open(Plain, EditMode.Wizard);

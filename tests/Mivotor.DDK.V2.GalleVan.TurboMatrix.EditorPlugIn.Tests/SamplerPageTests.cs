@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Mivotor.Chromeleon.DDK.V2.Host;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Xunit;
@@ -119,6 +120,22 @@ namespace Mivotor.DDK.V2.GalleVan.TurboMatrix.EditorPlugIn.Tests
             Get<CheckBox>("checkBoNeedleTempCtrl").Checked = false;
             Assert.False(Enabled("teboNeedleTemperature"));
             Assert.True(Enabled("teboTransferTemperature"));
+        }
+
+        [Fact]
+        public void TheUnselectedSamplersStepsStayOutOfTheMethodUntilItIsSelected()
+        {
+            var session = EditorPlugInHost.Open(typeof(PETMPlugIn).Assembly, "TurboMatrix.device.xml", EditMode.Wizard, d =>
+            {
+                var second = new XElement(d.Root.Element("Device"));
+                second.SetAttributeValue("name", "HS2");
+                d.Root.Add(second);
+            });
+            foreach (var page in session.Pages) session.EnterPage(page, PageEventContext.Navigation);
+            Assert.DoesNotContain("HS2.", session.Method.Describe());
+            ((InjectorDeviceCollection)session.System.InjectorSubsystem.InjectorDevices).SelectedInjectorIndex = 1;
+            Assert.DoesNotContain("HSSampler.", session.Method.Describe());
+            Assert.Single(session.Method.AllSteps(), s => s.Symbol.Path == "HS2.InjectMode");
         }
 
         [Theory]
