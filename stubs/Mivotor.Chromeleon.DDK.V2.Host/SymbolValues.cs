@@ -39,6 +39,12 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
             ConstraintError = new ConstraintError();
             expression.Changed += (s, e) =>
             {
+                // A constant outside the range (a parsed expression may hold one) is a constraint error.
+                var type = expression.NumericType;
+                var number = expression.ValueAsConstantDouble;
+                string rangeError = type != null && number.HasValue ? type.CheckRange(number.Value) : null;
+                if (rangeError != null) ((ConstraintError)ConstraintError).SetError(rangeError);
+                else ((ConstraintError)ConstraintError).ResetError();
                 OnPropertyChanged("BindingValue");
                 OnPropertyChanged("Value");
                 var handler = BindingValueChanged;

@@ -107,6 +107,17 @@ namespace Mivotor.DDK.V2.ALS7673.EditorPlugIn.Tests
         }
 
         [Fact]
+        public void ATypedPositionOutsideItsRangeFailsTheValidationUntilItIsInRange()
+        {
+            Open(null, "On");
+            m_Session.Show(Back);
+            Back.Get<TextBox>("m_PositionInputField").Text = "150";
+            Assert.Equal(new[] { "The value must be between 1 and 100." }, m_Session.ValidatePage(Back, PageEventContext.Navigation).Errors);
+            Back.Get<TextBox>("m_PositionInputField").Text = "50";
+            Assert.Empty(m_Session.ValidatePage(Back, PageEventContext.Navigation).Errors);
+        }
+
+        [Fact]
         public void PageEnablingFollowsTheSelectionAndTheDualMode()
         {
             Open();
