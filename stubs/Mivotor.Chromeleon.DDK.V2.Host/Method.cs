@@ -58,11 +58,28 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
             return CreateStepLink(symbol, component, stage, StepLinkPosition.Right, null);
         }
 
-        /// <summary>Creates the step and puts it in the first time step of the stage: left or right of the step of the
-        /// anchor symbol (a name or path) when there is one, else at the end.</summary>
+        /// <summary>Creates the step and puts it into the method once it holds a value (a command without parameters at
+        /// once): a host writes no empty step.</summary>
         public IStepLink CreateStepLink(ISymbol symbol, IEditorComponent component, SeparationMethodStage stage, StepLinkPosition position, string anchorSymbolName)
         {
             var step = CreateStep(symbol, component);
+            var expressions = step is ICommandStep ? ((ICommandStep)step).Parameters.Select(p => (ValueExpression)p.ValueExpression).ToList()
+                : new List<ValueExpression> { (ValueExpression)((IPropertyStep)step).ValueExpression };
+            EventHandler onValue = null;
+            onValue = (s, e) =>
+            {
+                foreach (var expression in expressions) expression.Changed -= onValue;
+                PlaceLinkedStep(step, stage, position, anchorSymbolName);
+            };
+            foreach (var expression in expressions) expression.Changed += onValue;
+            if (expressions.Count == 0) PlaceLinkedStep(step, stage, position, anchorSymbolName);
+            return new StepLink(step);
+        }
+
+        /// <summary>Puts the step in the first time step of the stage: left or right of the step of the anchor symbol
+        /// (a name or path) when there is one, else at the end.</summary>
+        private void PlaceLinkedStep(ISymbolStep step, SeparationMethodStage stage, StepLinkPosition position, string anchorSymbolName)
+        {
             var timeStep = Stages.GetFirstTimeStepOfStage(stage, true);
             int index = timeStep.SymbolSteps.Count;
             if (!string.IsNullOrEmpty(anchorSymbolName))
@@ -78,7 +95,6 @@ namespace Mivotor.Chromeleon.DDK.V2.Host
                 }
             }
             timeStep.SymbolSteps.Insert(index, step);
-            return new StepLink(step);
         }
 
         /// <summary>Every step of the method in run order.</summary>

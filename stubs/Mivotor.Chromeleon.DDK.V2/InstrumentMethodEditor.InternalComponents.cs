@@ -66,7 +66,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents
             }
         }
 
-        /// <summary>True when every value typed so far could be parsed.</summary>
+        /// <summary>True when every value typed so far could be parsed and lies in its range.</summary>
         public bool IsValid() { return m_Errors.Count == 0; }
 
         /// <summary>Parses text into the parameter at index, as the user's edit does.</summary>
@@ -77,7 +77,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents
             try
             {
                 parameter.ValueExpression.Parse(text);
-                m_Errors.Remove(index);
+                if (parameter.SymbolValue.ConstraintError.HasError) error = m_Errors[index] = parameter.SymbolValue.ConstraintError.Message;
+                else m_Errors.Remove(index);
             }
             catch (FormatException ex)
             {

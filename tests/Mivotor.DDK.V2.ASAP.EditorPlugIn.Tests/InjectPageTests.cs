@@ -2,6 +2,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Mivotor.Chromeleon.DDK.V2.Host;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 using Xunit;
 using static Mivotor.DDK.V2.ASAP.EditorPlugIn.Tests.AsapTestHost;
@@ -61,6 +62,18 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn.Tests
             session.EnterPage(page, PageEventContext.Navigation);
             SetMode(page, "PushPartial");
             Assert.Single(session.Steps(SeparationMethodStage.InitialConditions), s => s.StartsWith("Sampler.PartialCutVolume"));
+        }
+
+        [Fact]
+        public void TheStartWritesNoBareWaitAndAMixCycleCountOutOfRangeKeepsInsertDisabled()
+        {
+            var session = Open(Plain, EditMode.Wizard);
+            Assert.Empty(session.Steps(SyncStage));
+            var page = session.Enter("Sample Preparation");
+            var commands = page.Get<ComboBox>("m_ComboBoxCommands");
+            commands.SelectedItem = commands.Items.Cast<ICommand>().Single(c => c.Name == "Mix");
+            Assert.False(page.Get<CommandStepPropertyGrid>("m_PropertyGrid").SetValue(2, "500"));
+            Assert.False(page.Get<Button>("m_ButtonInsert").Enabled);
         }
 
         [Fact]

@@ -144,6 +144,18 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
         }
 
         [Fact]
+        public void ChannelsPageFailsWhileACellKeepsARefusedText()
+        {
+            Open(Constant);
+            var page = m_Session.Enter("Channels");
+            var grid = page.Get<ChannelGridControl>("m_ChannelGrid").Controls.OfType<Syncfusion.Windows.Forms.Grid.GridControl>().Single();
+            grid.SetCellText(1, 5, "abc");
+            Assert.Equal(new[] { "'abc' is not a number." }, m_Session.ValidatePage(page, PageEventContext.Navigation).Errors);
+            grid.SetCellText(1, 5, "0.5");
+            Assert.Empty(m_Session.ValidatePage(page, PageEventContext.Navigation).Errors);
+        }
+
+        [Fact]
         public void LeavingChannelsPageRemovesStepsOfSwitchedOffChannelsAndKeepsAutozeroWithTheActiveOnes()
         {
             Open(Constant, EditMode.Edit, null, At(1, "ECD.ECD_2.Potential", "0.3"), At(2, "ECD.ECD_1.Potential", "0.2"));

@@ -24,7 +24,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
         private readonly List<IChannelEditor> m_Editors = new List<IChannelEditor>();
         private IList<ChannelGridColumnInfoCore> m_Columns = new List<ChannelGridColumnInfoCore>();
         private IPropertyStep[,] m_Steps = new IPropertyStep[0, 0];
-        private readonly HashSet<Tuple<int, int>> m_Errors = new HashSet<Tuple<int, int>>();
+        private readonly Dictionary<Tuple<int, int>, string> m_Errors = new Dictionary<Tuple<int, int>, string>();
+        private IEditorComponent m_Component;
         private bool m_AcquisitionOnEnabled = true;
         private bool m_AcquisitionTimesVisible = true;
         private bool m_HasError;
@@ -84,6 +85,10 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
                 throw new ArgumentNullException("columnInfos");
 
             List<ChannelGridRowInfoCore> rows = rowInfos.ToList();
+            if (m_Component != null)
+                m_Component.PageValidationEvent -= Component_PageValidationEvent;
+            m_Component = parentComponent;
+            m_Component.PageValidationEvent += Component_PageValidationEvent;
             m_Columns = columnInfos;
             m_Channels.Clear();
             m_Editors.Clear();
@@ -137,7 +142,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
                 for (int c = 0; c < m_Columns.Count; c++)
                 {
                     IPropertyStep step = m_Steps[r, c];
-                    if (!m_Errors.Contains(Tuple.Create(row, FirstPropertyColumn + c)))
+                    if (!m_Errors.ContainsKey(Tuple.Create(row, FirstPropertyColumn + c)))
                         this[row, FirstPropertyColumn + c].Text = step == null ? string.Empty : GridSteps.GetText(step);
                     this[row, FirstPropertyColumn + c].ReadOnly = step == null;
                 }
@@ -256,7 +261,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
             if (error == null)
                 m_Errors.Remove(key);
             else
-                m_Errors.Add(key);
+                m_Errors[key] = error;
             this[rowIndex, colIndex].Text = text;
             FillGrid();
             UpdateHasError();
@@ -265,6 +270,13 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
                 CellValueChanged(this, new GridCellValueChangedEventArgsCore(rowIndex, colIndex));
             if (colIndex >= FirstPropertyColumn && PropertyValueChanged != null)
                 PropertyValueChanged(this, new ChannelGridPropertyChangedArgsCore(m_Columns[colIndex - FirstPropertyColumn].PropertyName, r));
+        }
+
+        /// <summary>A cell that kept a text its value refused fails the page.</summary>
+        private void Component_PageValidationEvent(object sender, PageValidationArgs e)
+        {
+            if (m_Errors.Count > 0)
+                e.Fail(m_Errors.Values.First());
         }
 
         private void UpdateHasError()
