@@ -1,7 +1,8 @@
 // Stand-in for the host system's method transfer dialog: it gives the target device's editor plug-in the transfer
 // events, asks whether it can translate methods of the source driver, maps the source devices onto target devices,
 // creates and initializes the plug-in's transfer page, copies the source method's steps to the translated symbols
-// (a service level target symbol, which a user method does not hold, drops its steps) and carries out the actions that the page stored.
+// (a number converted into the target's unit; a service level target symbol, which a user method does not hold,
+// drops its steps) and carries out the actions that the page stored.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,6 +11,7 @@ using System.Windows.Forms;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+using Mivotor.Common;
 
 namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodTransfer
 {
@@ -266,13 +268,25 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodTransfer
             var targetProperty = target as IPropertyStep;
             if (sourceProperty != null && targetProperty != null)
             {
-                targetProperty.ValueExpression.Parse(sourceProperty.ValueExpression.Text);
+                // A number goes over in the target's unit.
+                double converted = 0;
+                double? number = sourceProperty.ValueExpression.ValueAsConstantDouble;
+                if (number.HasValue && PhysicalUnits.TryConvert(UnitOf(source.Symbol), UnitOf(target.Symbol), number.Value, ref converted))
+                    targetProperty.ValueExpression.Parse(converted.ToString("R", CultureInfo.InvariantCulture), ExpressionParseOptions.ParseAsNumber);
+                else
+                    targetProperty.ValueExpression.Parse(sourceProperty.ValueExpression.Text);
                 return;
             }
             var sourceCommand = source as ICommandStep;
             var targetCommand = target as ICommandStep;
             if (sourceCommand != null && targetCommand != null && sourceCommand.Parameters.Count > 0)
                 targetCommand.ParameterListExpression.Parse(sourceCommand.ParameterListExpression.Format(false), false);
+        }
+
+        private static PhysicalUnits.Unit UnitOf(ISymbol symbol)
+        {
+            var property = symbol as INumericProperty;
+            return PhysicalUnits.FindForNonLocalizedName(property == null ? null : property.DataType.DefaultUnit);
         }
 
         /// <summary>Carries out the stored actions in order: property steps itself, the plug-in's own through OnExecuteTransferAction.</summary>

@@ -155,7 +155,8 @@ namespace Mivotor.DDK.V2.VPump.EditorPlugIn.Tests
         {
             var run = FromLpg(Host.TargetXml, "TimeTable 0 Pump.LP.Pressure.UpperLimit 500", "TimeTable 0 Pump.LP.Pressure.UpperLimit 15000");
             var lines = run.Finish();
-            Assert.Contains("BinaryPumpModule.Pump.Pressure.UpperLimit = 500.0 bar" + System.Environment.NewLine, lines);
+            // 500 psi, in range, goes over converted into the target's bar.
+            Assert.Contains("BinaryPumpModule.Pump.Pressure.UpperLimit = 34.5 bar" + System.Environment.NewLine, lines);
             Assert.Contains("BinaryPumpModule.Pump.Pressure.UpperLimit = 1000.0 bar", lines);
             Assert.DoesNotContain("15000", lines);
         }
