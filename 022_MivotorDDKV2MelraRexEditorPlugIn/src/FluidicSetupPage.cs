@@ -123,12 +123,13 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn
         }
 
         /// <summary>
-        /// The message why the chosen sides are not enough, null when they are.
+        /// The message why the chosen sides are not enough, null when they are (no side needs choosing when no
+        /// device has a side).
         /// </summary>
         internal string GetError()
         {
             var inlets = Pages<MasterInletPage>().ToList();
-            if (UsedSide == null || (inlets.Count > 0 && !inlets.Any(IsOnUsedSide)))
+            if ((UsedSide == null && Pages<IGcPage>().Any(p => p.GcSide != null)) || (inlets.Count > 0 && !inlets.Any(IsOnUsedSide)))
                 return Resources.FluidicPage_ErrSelectInlet;
             var columns = Pages<ColumnPage>().ToList();
             if (columns.Count > 0 && !columns.Any(IsOnUsedSide))

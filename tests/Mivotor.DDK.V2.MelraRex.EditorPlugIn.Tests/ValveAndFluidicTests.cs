@@ -93,5 +93,14 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn.Tests
             sides[0].Checked = false;
             Assert.Equal("The chosen side has no inlet: choose a side with an inlet.", gc.Validate("Fluidic Setup").Errors.Single());
         }
+
+        [Fact]
+        public void FluidicSetupWithoutSidesPassesWithItsInletAndColumn()
+        {
+            var gc = GcSession.Of("<Device name='I1'><Property name='InletType' min='0' max='9' value='4'/></Device>"
+                + "<Device name='C1'><Property name='VacuumCorrection' values='Off=0;On=1' value='0'/></Device>");
+            gc.Enter("Fluidic Setup");
+            Assert.False(gc.Validate("Fluidic Setup").Failed);
+        }
     }
 }
