@@ -16,7 +16,8 @@ namespace MethodEditorHost
     /// creates the plug-in of each device whose driver it serves, shows its wizard pages and device views, and on
     /// Finish prints the method's steps.
     /// Usage: MethodEditorHost plugin.dll devices.xml [values.txt] [--auto] [--mode Wizard|Edit|...]
-    /// --auto walks the wizard pages without a person (enter, validate, leave each page, then Finish) and prints what it did.
+    /// --auto walks the wizard pages without a person (enter, validate, leave each page, then Finish; a page that fails its
+    /// validation stops it there) and prints what it did.
     /// </summary>
     public static class Program
     {

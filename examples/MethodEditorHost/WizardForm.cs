@@ -46,12 +46,14 @@ namespace MethodEditorHost
         {
             if (Pages.Length > 0) ShowPage(0);
             if (!AutoRun) return;
-            while (m_Index < Pages.Length - 1)
+            bool valid = true;
+            while (valid && m_Index < Pages.Length - 1)
             {
                 Application.DoEvents();
-                if (!Move(+1)) break;
+                valid = Move(+1);
             }
-            FinishWizard();
+            // A page that failed its validation stops the run there.
+            if (valid) FinishWizard();
             Close();
         }
 

@@ -24,19 +24,20 @@ namespace MethodEditorHost.Tests
             Assert.Equal(0, Run(out output));
             Assert.Contains("Loaded MethodEditorHost.Tests.SamplerTestPlugIn for Sampler (Example.Sampler)", output);
             Assert.Contains("Device view AutoSampler of Sampler: Sampler", output);
-            Assert.Contains("Page 1/1: Sampler [TemperatureBox Temperature]", output);
+            Assert.Contains("Page 1/2: Sampler [TemperatureBox Temperature]", output);
             Assert.Contains("Sampler.Temperature = 25.0 °C", output);
             Assert.Contains("Sampler.Inject 5.0 µl", output);
         }
 
         [Fact]
-        public void FailedValidationKeepsTheWizardOpen()
+        public void AFailedPageStopsTheAutoRunThere()
         {
             SamplerTestPlugIn.Volume = "";
             string output;
             Assert.Equal(3, Run(out output));
-            Assert.Contains("Validation failed on Sampler: Sampler: Enter a volume.", output);
-            Assert.DoesNotContain("Finished", output);
+            Assert.Single(output.Split('\n'), line => line.StartsWith("Validation failed"));
+            Assert.Contains("Validation failed on Sampler: Enter a volume.", output);
+            Assert.DoesNotContain("Page 2/2", output);
         }
 
         [Fact]

@@ -5,7 +5,8 @@ using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 
 namespace MethodEditorHost.Tests
 {
-    /// <summary>A tiny editor plug-in for the example's sampler: one wizard page with an injection volume.</summary>
+    /// <summary>A tiny editor plug-in for the example's sampler: a wizard page with an injection volume, then an
+    /// empty options page.</summary>
     [DriverID("Example.Sampler")]
     public class SamplerTestPlugIn : IInitEditorPlugIn
     {
@@ -17,6 +18,7 @@ namespace MethodEditorHost.Tests
             var page = model.CreatePage(new SamplerPage(), "Sampler", plugIn.Symbol);
             model.WizardPages.Add(page, WizardPageOrder.InjectorPage);
             model.EditorDeviceViews.Add(EditorViewOrder.AutoSampler).Pages.Add(page);
+            model.WizardPages.Add(model.CreatePage(new UserControl(), "Options", plugIn.Symbol), WizardPageOrder.InjectorPage);
         }
     }
 
