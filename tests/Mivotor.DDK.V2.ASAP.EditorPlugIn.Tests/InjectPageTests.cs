@@ -2,6 +2,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Mivotor.Chromeleon.DDK.V2.Host;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 using Xunit;
 using static Mivotor.DDK.V2.ASAP.EditorPlugIn.Tests.AsapTestHost;
@@ -48,6 +49,31 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn.Tests
             SetMode(page, "UserProg");
             Assert.False(page.Get<Button>("m_ButtonAccept").Enabled);
             Assert.Equal("", page.Get<TextBox>("m_TextBoxRecCutVolume").Text);
+        }
+
+        [Fact]
+        public void ACutVolumeDisabledWhileThePageIsEnteredAgainKeepsOneStep()
+        {
+            var session = Open(Plain, EditMode.Wizard);
+            var page = session.Enter("Inject");
+            SetMode(page, "PushPartial");
+            SetMode(page, "UserProg");
+            session.LeavePage(page, PageEventContext.Navigation);
+            session.EnterPage(page, PageEventContext.Navigation);
+            SetMode(page, "PushPartial");
+            Assert.Single(session.Steps(SeparationMethodStage.InitialConditions), s => s.StartsWith("Sampler.PartialCutVolume"));
+        }
+
+        [Fact]
+        public void TheStartWritesNoBareWaitAndAMixCycleCountOutOfRangeKeepsInsertDisabled()
+        {
+            var session = Open(Plain, EditMode.Wizard);
+            Assert.Empty(session.Steps(SyncStage));
+            var page = session.Enter("Sample Preparation");
+            var commands = page.Get<ComboBox>("m_ComboBoxCommands");
+            commands.SelectedItem = commands.Items.Cast<ICommand>().Single(c => c.Name == "Mix");
+            Assert.False(page.Get<CommandStepPropertyGrid>("m_PropertyGrid").SetValue(2, "500"));
+            Assert.False(page.Get<Button>("m_ButtonInsert").Enabled);
         }
 
         [Fact]
