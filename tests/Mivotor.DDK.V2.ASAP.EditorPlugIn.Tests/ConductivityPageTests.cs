@@ -102,6 +102,7 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn.Tests
             Assert.Equal("300.0", page.Get<TextBox>("m_TextBoxVolume").Text);
             Assert.True(page.Get<CheckBox>("m_CheckBoxMeasureSample").Checked);
             Assert.True(page.Get<CheckBox>("m_CheckBoxUseConductiviy").Checked);
+            Assert.False(page.Get<CheckBox>("m_CheckBoxUsePH").Checked);
             Assert.True(page.Get<CheckBox>("m_CheckBoxUseConditionals").Checked);
         }
     }
