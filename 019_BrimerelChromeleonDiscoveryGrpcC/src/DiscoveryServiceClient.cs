@@ -86,8 +86,8 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Client
         {
             _serviceSettings = serviceSettings;
             _logger = logger;
-            _httpMessageHandler = new Lazy<HttpMessageHandler>(() => InitHandler(GetNewHandler()));
-            _httpMessageHandlerForStreaming = new Lazy<HttpMessageHandler>(() => InitHandler(GetNewHandler()));
+            _httpMessageHandler = new Lazy<HttpMessageHandler>(() => InitHandler(GetNewHandler()), LazyThreadSafetyMode.PublicationOnly);
+            _httpMessageHandlerForStreaming = new Lazy<HttpMessageHandler>(() => InitHandler(GetNewHandler()), LazyThreadSafetyMode.PublicationOnly);
         }
 
         #endregion Constructors
@@ -110,10 +110,8 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Client
         public void Dispose()
         {
             DisposeChannels();
-            // Reading Value creates the handler if it was never used. That runs the probe call in
-            // InitHandler, which can block for up to 20 seconds.
-            _httpMessageHandler.Value?.Dispose();
-            _httpMessageHandlerForStreaming.Value?.Dispose();
+            if (_httpMessageHandler.IsValueCreated) _httpMessageHandler.Value.Dispose();
+            if (_httpMessageHandlerForStreaming.IsValueCreated) _httpMessageHandlerForStreaming.Value.Dispose();
             _channelLocker?.Dispose();
         }
 
@@ -734,8 +732,8 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Client
         }
 
         /// <summary>
-        /// Chooses the protocol once per handler. The Lazy caches the result, so a failed probe
-        /// keeps gRPC-Web for the lifetime of this client.
+        /// Chooses the protocol once per handler. An unreachable server throws, which the Lazy
+        /// does not cache, so the next call checks again.
         /// </summary>
         private HttpMessageHandler InitHandler(HttpClientHandler httpClientHandler)
         {
@@ -758,10 +756,14 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Client
 
                 _logger.LogInformation("gRPC protocol used");
             }
-            catch (Exception ex)
+            catch (RpcException ex) when (ex.Status.DebugException == null)
             {
-                // Any failure switches to gRPC-Web, whether the cause is the server lacking HTTP/2
-                // or something else such as the server being unreachable.
+                // The server answered over HTTP/2 (e.g. Unauthenticated for a wrong key).
+                _logger.LogInformation("gRPC protocol used: " + ex.Status.StatusCode);
+            }
+            catch (Exception ex) when (ex is not RpcException { StatusCode: StatusCode.Unavailable })
+            {
+                // Any other failure, such as the server lacking HTTP/2, switches to gRPC-Web.
                 httpHandlerToClose = new GrpcWebHandler(httpClientHandler) { HttpVersion = System.Net.HttpVersion.Version11 };
                 _logger.LogInformation("gRPC-Web protocol used because the check failed: " + ex.Message);
             }

@@ -114,17 +114,34 @@ public class DiscoveryServiceClientTests : IClassFixture<ServerFixture>
     [Fact]
     public async Task FailedChannelsAreReplaced_AndThePoolStaysCapped()
     {
-        // Calls to a port where no server listens yet fail together on the first channel.
+        // Calls after the server has gone fail together on the first channel.
         var port = ServerProcess.FreePort();
         using var client = Client(port, maxChannels: 2);
         var pool = (ICollection)typeof(DiscoveryServiceClient).GetField("_channelsPool", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
+        using (new ServerProcess(port: port))
+        {
+            await client.GetVersionInfo(new GetVersionInfoRequestProto());
+        }
         var failures = await Task.WhenAll(Enumerable.Range(0, 6).Select(_ => Record.ExceptionAsync(() => client.GetVersionInfo(new GetVersionInfoRequestProto()))));
         Assert.All(failures, f => Assert.IsType<RpcException>(f));
         Assert.InRange(pool.Count, 1, 2);
 
-        // The probe failed too, so the client speaks gRPC-Web from now on.
-        using var server = new ServerProcess(port: port, settings: new[] { "--Kestrel:EndpointDefaults:Protocols=Http1" });
+        using var server = new ServerProcess(port: port);
         Assert.NotEmpty((await client.GetVersionInfo(new GetVersionInfoRequestProto())).ServerId);
+    }
+
+    [Fact]
+    public async Task AFirstCallBeforeTheServerIsUp_KeepsGrpc()
+    {
+        var port = ServerProcess.FreePort();
+        using var client = Client(port);
+        await Assert.ThrowsAsync<RpcException>(() => client.GetVersionInfo(new GetVersionInfoRequestProto()));
+
+        // Started as the README has it: HTTP/2 only. A wrong key shows as such.
+        using var server = new ServerProcess(port: port);
+        Assert.NotEmpty((await client.GetVersionInfo(new GetVersionInfoRequestProto())).ServerId);
+        using var wrongKey = new DiscoveryServiceClient(new DiscoveryServiceClientSettings(port, "http://127.0.0.1") { ClientAuthKey = "wrong" }, NullLogger<DiscoveryServiceClient>.Instance);
+        Assert.Equal(StatusCode.Unauthenticated, (await Assert.ThrowsAsync<RpcException>(() => wrongKey.GetVersionInfo(new GetVersionInfoRequestProto()))).StatusCode);
     }
 
     [Fact]
