@@ -756,7 +756,7 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Client
 
                 _logger.LogInformation("gRPC protocol used");
             }
-            catch (RpcException ex) when (ex.Status.DebugException == null)
+            catch (RpcException ex) when (ex.Status.DebugException == null && ex.StatusCode != StatusCode.DeadlineExceeded)
             {
                 // The server answered over HTTP/2 (e.g. Unauthenticated for a wrong key).
                 _logger.LogInformation("gRPC protocol used: " + ex.Status.StatusCode);

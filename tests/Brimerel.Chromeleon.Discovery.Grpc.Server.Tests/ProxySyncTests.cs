@@ -1,3 +1,5 @@
+using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using Brimerel.Chromeleon.Discovery.Common;
@@ -89,6 +91,32 @@ public class ProxySyncTests
         finally
         {
             Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
+    public async Task AProxyStopsWithinSeconds_WhileItsControllerDoesNotAnswer()
+    {
+        // A controller that takes connections and never answers keeps the proxy's sync waiting.
+        var controller = new TcpListener(IPAddress.Loopback, 0);
+        controller.Start();
+        try
+        {
+            using var proxy = new ServerProcess();
+            File.WriteAllText(Path.Combine(proxy.Folder, "ProxyConfiguration.json"), $$"""
+                { "DomainControllerPath": "127.0.0.1", "DomainControllerPort": {{((IPEndPoint)controller.LocalEndpoint).Port}}, "RegionConfiguration": { "Id": "1", "ActiveProxyId": "{{IdentificationHelper.GetComputerUniqueId()}}" } }
+                """);
+            // The first check gives up after 20 s; the sync's call then waits.
+            for (var i = 0; i < 60 && !proxy.AllOutput().Contains("protocol used"); i++)
+            {
+                await Task.Delay(500);
+            }
+            await Task.Delay(1000);
+            Assert.True(proxy.Stop(TimeSpan.FromSeconds(5)), proxy.AllOutput());
+        }
+        finally
+        {
+            controller.Stop();
         }
     }
 

@@ -84,6 +84,15 @@ public sealed class ServerProcess : IDisposable
         }
     }
 
+    /// <summary>
+    /// Stops the server as Ctrl+C or SIGTERM does; true when it has exited within the given time.
+    /// </summary>
+    public bool Stop(TimeSpan within)
+    {
+        Process.Start("kill", $"-TERM {_process.Id}").WaitForExit();
+        return _process.WaitForExit(within);
+    }
+
     public void Dispose()
     {
         try

@@ -49,6 +49,7 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Server.Services
         private SemaphoreSlim _configLocker = new SemaphoreSlim(1, 1);
 
         private CancellationToken _cancellationToken;
+        private readonly CancellationTokenSource _stopping = new CancellationTokenSource();
         private ILogger<DiscoveryServiceClient> _clientLogger;
         private SemaphoreSlim _controllerLocker = new SemaphoreSlim(1, 1);
         private Timer _publisherTimer;
@@ -119,8 +120,9 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Server.Services
         public async Task StartAsync(CancellationToken cancellationToken)
         {
             _logger.LogInformation("Starting proxy service");
-            // Every later setup, poll and publish call observes this startup token.
-            _cancellationToken = cancellationToken;
+            // Every later setup, poll and publish call observes this startup token, which
+            // StopAsync cancels, so that calls to the controller end when the server stops.
+            _cancellationToken = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, _stopping.Token).Token;
             var domainConfiguration = await _configReader.ReadRegionConfiguration(cancellationToken);
             SetupProxy(domainConfiguration);
         }
@@ -129,6 +131,7 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Server.Services
         public Task StopAsync(CancellationToken cancellationToken)
         {
             _logger.LogInformation("Stopping proxy service");
+            _stopping.Cancel();
             Dispose();
             return Task.CompletedTask;
         }
@@ -268,8 +271,9 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Server.Services
         {
             // Polling and publishing share this locker. Timers with AutoReset can fire again while
             // an earlier run is still awaiting, and the locker keeps calls on the controller
-            // client one at a time.
-            await _controllerLocker?.WaitAsync(_cancellationToken);
+            // client one at a time. It is awaited without the token: a cancelled wait would throw
+            // out of this async void.
+            await _controllerLocker?.WaitAsync();
             try
             {
                 // Deleted entries are fetched too, so deletions on the controller reach the local
@@ -280,7 +284,7 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Server.Services
                 };
 
                 // Fetch all services: deleted and alive which belong to the region
-                var fetchResult = await _domainControllerServiceClient.GetServices(getServicesRequest, default);
+                var fetchResult = await _domainControllerServiceClient.GetServices(getServicesRequest, _cancellationToken);
                 // The region's member names go into the sync together with the fetched services.
                 var membersResponse = await _domainControllerServiceClient.GetRegionMembers(_domainConfiguration.RegionConfiguration.Id, _cancellationToken);
 
@@ -316,7 +320,7 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Server.Services
 
         private async void PublishDomainResources(object sender, System.Timers.ElapsedEventArgs e)
         {
-            await _controllerLocker?.WaitAsync(_cancellationToken);
+            await _controllerLocker?.WaitAsync();
             try
             {
                 var membersResponse = await _domainControllerServiceClient.GetRegionMembers(
