@@ -110,8 +110,14 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Client
         public void Dispose()
         {
             DisposeChannels();
-            if (_httpMessageHandler.IsValueCreated) _httpMessageHandler.Value.Dispose();
-            if (_httpMessageHandlerForStreaming.IsValueCreated) _httpMessageHandlerForStreaming.Value.Dispose();
+            if (_httpMessageHandler.IsValueCreated)
+            {
+                _httpMessageHandler.Value.Dispose();
+            }
+            if (_httpMessageHandlerForStreaming.IsValueCreated)
+            {
+                _httpMessageHandlerForStreaming.Value.Dispose();
+            }
             _channelLocker?.Dispose();
         }
 
