@@ -175,7 +175,7 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Server.Internals
                 {
                     // Statuses are built before mapping, and the property is ignored so this list
                     // is not replaced. `src.PublishStatuses` must not be null.
-                    dest.PublishStatuses = src.PublishStatuses.Select(ps => ps.Adapt<Data.DomainResources.PublishStatus>()).ToList();
+                    dest.PublishStatuses = src.PublishStatuses.Select(ps => ps.Adapt<Data.DomainResources.PublishStatus>(config)).ToList();
                 })
                 .Ignore(dest => dest.PublishStatuses)
                 .IgnoreNullValues()
