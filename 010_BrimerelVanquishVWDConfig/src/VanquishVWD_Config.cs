@@ -323,6 +323,8 @@ namespace Brimerel.Vanquish.VWD.Config
             // A placeholder item is shown and the combo box stays disabled until
             // GetVirtualModeFilesCompleted replaces it with the list or an error entry.
             coBo_VirtualModeFile.Enabled = false;
+            coBo_VirtualModeFile.DataSource = null;
+            coBo_VirtualModeFile.Items.Clear();
             coBo_VirtualModeFile.Items.Add(Properties.Resources.FetchFileListWait);
             coBo_VirtualModeFile.SelectedIndex = 0;
 
