@@ -66,7 +66,7 @@ namespace Brimerel.Vanquish.VWD.Config
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_Name == null ? 0 : StringComparer.CurrentCultureIgnoreCase.GetHashCode(m_Name);
         }
     }
 }
