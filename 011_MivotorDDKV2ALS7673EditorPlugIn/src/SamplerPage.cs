@@ -101,6 +101,7 @@ namespace Mivotor.DDK.V2.ALS7673.EditorPlugIn
             if (this.m_DualModeNumSymVal != null)
             {
                 this.m_DualModeNumSymVal.PropertyChanged -= this.SamplerPage_PropertyChanged;
+                this.m_DualModeNumSymVal = null;
             }
         }
 
