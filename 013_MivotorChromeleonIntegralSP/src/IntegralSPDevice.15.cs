@@ -86,7 +86,7 @@ namespace Mivotor.Chromeleon.IntegralSP
         m_SetTemperature1Property
           = m_Device.CreateProperty("SetMeasuredTemperature1",
                                      Properties.Resources.HID_Calib_Temperature_Measured1,
-                                     tempType);
+                                     measuredTempType);
         m_SetTemperature1Property.AuditLevel = AuditLevel.Device;
         m_SetTemperature1Property.Update(4);
         m_SetTemperature1Property.OnSetProperty +=
@@ -108,7 +108,7 @@ namespace Mivotor.Chromeleon.IntegralSP
         m_SetTemperature2Property
           = m_Device.CreateProperty("SetMeasuredTemperature2",
                                      Properties.Resources.HID_Calib_Temperature_Measured2,
-                                     tempType);
+                                     measuredTempType);
         m_SetTemperature2Property.AuditLevel = AuditLevel.Device;
         m_SetTemperature2Property.Update(4);
         m_SetTemperature2Property.OnSetProperty +=
