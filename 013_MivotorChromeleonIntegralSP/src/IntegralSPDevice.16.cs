@@ -590,12 +590,11 @@ namespace Mivotor.Chromeleon.IntegralSP
 
 				// No auditing for this device
 				m_Device.AuditLevel = AuditLevel.Ignore;
-				// This range covers the three transducer offset value properties; the slope value
-				// properties use the psi type below instead.
+				// This range covers the three transducer offset value properties and the three
+				// slope value properties.
 				ITypeDouble doublePTCalCurVal = ddk.CreateDouble(-838860, 838860, 1);
-				// This 10 to 5000 psi type is shared by the slope command parameter, the
-				// SetReadValue property and the current, previous and factory slope properties, so
-				// all of them get the same range and unit.
+				// This 10 to 5000 psi type is shared by the slope command parameter and the
+				// SetReadValue property, so both get the same range and unit.
 				ITypeDouble doublePTCalSetPSI = ddk.CreateDouble(10, 5000, 1);
 				doublePTCalSetPSI.Unit = "psi";
 				ITypeString stringPTCalCurDate = ddk.CreateString(32);
@@ -624,7 +623,7 @@ namespace Mivotor.Chromeleon.IntegralSP
 
 				// **** Current pressure transducer slope calibration Results start ****
 				// **** Pressure transducer slope calibration coefficient current value ****
-				m_PTSlopeCurValue = m_Device.CreateProperty("PresTransSlopeCurValue", Resources.HID_Calib_Data_Parameter, doublePTCalSetPSI);
+				m_PTSlopeCurValue = m_Device.CreateProperty("PresTransSlopeCurValue", Resources.HID_Calib_Data_Parameter, doublePTCalCurVal);
 				m_PTSlopeCurValue.AuditLevel = AuditLevel.Ignore;
 				m_PTSlopeCurValue.Update(0);
 				// **** Pressure transducer slope calibration coefficient current data ****
@@ -636,7 +635,7 @@ namespace Mivotor.Chromeleon.IntegralSP
 
 				// **** Previous pressure transducer slope calibration Results start ****
 				// **** Pressure transducer slope calibration coefficient previous value ****
-				m_PTSlopePrevValue = m_Device.CreateProperty("PresTransSlopePrevValue", Resources.HID_Calib_Prev_Data_Parameter, doublePTCalSetPSI);
+				m_PTSlopePrevValue = m_Device.CreateProperty("PresTransSlopePrevValue", Resources.HID_Calib_Prev_Data_Parameter, doublePTCalCurVal);
 				m_PTSlopePrevValue.AuditLevel = AuditLevel.Ignore;
 				m_PTSlopePrevValue.Update(0);
 				// **** Pressure transducer slope calibration coefficient previous data ****
@@ -646,7 +645,7 @@ namespace Mivotor.Chromeleon.IntegralSP
 
 				// **** Factory pressure transducer slope calibration Results start ****
 				// **** Pressure transducer slope calibration coefficient factory value ****
-				m_PTSlopeFacValue = m_Device.CreateProperty("PresTransSlopeFacValue", Resources.HID_Calib_Factory_Data_Parameter, doublePTCalSetPSI);
+				m_PTSlopeFacValue = m_Device.CreateProperty("PresTransSlopeFacValue", Resources.HID_Calib_Factory_Data_Parameter, doublePTCalCurVal);
 				m_PTSlopeFacValue.AuditLevel = AuditLevel.Ignore;
 				m_PTSlopeFacValue.Update(0);
 				// **** Pressure transducer slope calibration coefficient factory data ****
