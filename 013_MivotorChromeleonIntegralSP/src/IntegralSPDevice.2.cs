@@ -155,12 +155,12 @@ namespace Mivotor.Chromeleon.IntegralSP
                             prevCmdTime = step.Retention;
 
                             if (cmdCode > 0)
-                                WaitQueue.Enqueue(new QueueCmd_Word(prevCmdTime, cmdCode, (UInt16)ipv.Value.Value));
+                                WaitQueue.Enqueue(new QueueCmd_Word(prevCmdTime, cmdCode, (UInt16)val));
 
                             string valueName = string.Empty;
                             // A named value is shown when one exists; otherwise the raw number is
                             // logged.
-                            GetPropertyValueName((IIntProperty)ipv.Property, ipv.Value.Value, ref valueName);
+                            GetPropertyValueName((IIntProperty)ipv.Property, val, ref valueName);
                             if (valueName.Length > 0)
                             {
                                 strCommand = string.Format("Property Name:{0}, Value: {1}", ipv.Property.Name, valueName);
