@@ -79,7 +79,7 @@ namespace Mivotor.Chromeleon.IntegralSP
         {
             get
             {
-                return (m_RotaryValve1ActualPositionProperty.Value.HasValue ? m_RotaryValve1PositionProperty.Value.Value : 0);
+                return (m_RotaryValve1ActualPositionProperty.Value.HasValue ? m_RotaryValve1ActualPositionProperty.Value.Value : 0);
             }
             set
             {
@@ -115,7 +115,7 @@ namespace Mivotor.Chromeleon.IntegralSP
         {
             get
             {
-                return (m_RotaryValve2PositionProperty.Value.HasValue ? m_RotaryValve2PositionProperty.Value.Value : 0);
+                return (m_RotaryValve2ActualPositionProperty.Value.HasValue ? m_RotaryValve2ActualPositionProperty.Value.Value : 0);
             }
             set
             {
@@ -151,7 +151,7 @@ namespace Mivotor.Chromeleon.IntegralSP
         {
             get
             {
-                return (m_RotaryValve3PositionProperty.Value.HasValue ? m_RotaryValve3PositionProperty.Value.Value : 0);
+                return (m_RotaryValve3ActualPositionProperty.Value.HasValue ? m_RotaryValve3ActualPositionProperty.Value.Value : 0);
             }
             set
             {
@@ -656,9 +656,9 @@ namespace Mivotor.Chromeleon.IntegralSP
                 m_DelayTimer = null;
             }
 
+            DelayWait = true;
             // After the delay time passed by, the DelayTimeOut event will be called.
             m_DelayTimer = new Timer(delayCB, null, (int)(duration * 60 * 1000), Timeout.Infinite);
-            DelayWait = true;
         }
 
         /// <summary>
