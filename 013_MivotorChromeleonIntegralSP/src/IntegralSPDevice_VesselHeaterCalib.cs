@@ -104,7 +104,7 @@ namespace Mivotor.Chromeleon.IntegralSP
                 m_SetPoint1Property.OnSetProperty += OnSetProperty;
                 m_SetPoint1Property.OnPreflightSetProperty += OnPreflightSetProperty;
 
-                m_SetTemperature1Property = m_Device.CreateProperty("SetMeasuredTemperature1", Properties.Resources.HID_Calib_Temperature_Measured1, setTemperature);
+                m_SetTemperature1Property = m_Device.CreateProperty("SetMeasuredTemperature1", Properties.Resources.HID_Calib_Temperature_Measured1, measuredTemperature);
                 m_SetTemperature1Property.AuditLevel = Symbols.AuditLevel.CalibrationOperation |
                                                        Symbols.AuditLevel.CommandOperation |
                                                        Symbols.AuditLevel.CommandResult |
@@ -124,7 +124,7 @@ namespace Mivotor.Chromeleon.IntegralSP
                 m_SetPoint2Property.OnSetProperty += OnSetProperty;
                 m_SetPoint2Property.OnPreflightSetProperty += OnPreflightSetProperty;
 
-                m_SetTemperature2Property = m_Device.CreateProperty("SetMeasuredTemperature2", Properties.Resources.HID_Calib_Temperature_Measured2, setTemperature);
+                m_SetTemperature2Property = m_Device.CreateProperty("SetMeasuredTemperature2", Properties.Resources.HID_Calib_Temperature_Measured2, measuredTemperature);
                 m_SetTemperature2Property.AuditLevel = Symbols.AuditLevel.CalibrationOperation |
                                                        Symbols.AuditLevel.CommandOperation |
                                                        Symbols.AuditLevel.CommandResult |
