@@ -218,11 +218,16 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
          helpPage.TopicId = HelpTopicId.DetectorTimetableGridPage;
 
          // Page must be set before InitTimeGrid and UpdateVisibility, both of which read it.
+         if (Page != null)
+         {
+            Page.Component.PageEnterEvent -= Component_PageEnterEvent;
+         }
          Page = page;
          EditMethod = editMethod;
 
          // Only in wizard mode does the page follow later selection changes of the detector.
          // Otherwise Selected is read only when visibility is updated for another reason.
+         Detector.SelectedChanged -= m_Detector_SelectedChanged;
          if (EditMethod.Mode == EditMode.Wizard)
          {
             Detector.SelectedChanged += m_Detector_SelectedChanged;
@@ -271,6 +276,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
          // The grid is initialized only after filtering, so it never sees the removed channels.
          m_ChannelTimeGrid.Init(Page.Component, m_Channels, m_PropertiesToEdit);
 
+         m_ChannelTimeGrid.SelectionChanged -= ChannelTimeGrid_SelectionChanged;
+         m_ChannelTimeGrid.HasErrorChanged -= ChannelTimeGrid_HasCellValidationErrorChanged;
+         m_ChannelTimeGrid.CellValueChanged -= ChannelTimeGrid_CellValueChanged;
          m_ChannelTimeGrid.SelectionChanged += ChannelTimeGrid_SelectionChanged;
          m_ChannelTimeGrid.HasErrorChanged += ChannelTimeGrid_HasCellValidationErrorChanged;
          m_ChannelTimeGrid.CellValueChanged += ChannelTimeGrid_CellValueChanged;
@@ -402,6 +410,17 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
       /// </summary>
       protected override void Dispose(bool disposing)
       {
+         if (disposing)
+         {
+            if (Detector != null)
+            {
+               Detector.SelectedChanged -= m_Detector_SelectedChanged;
+            }
+            if (Page != null)
+            {
+               Page.Component.PageEnterEvent -= Component_PageEnterEvent;
+            }
+         }
          if (disposing && (components != null))
          {
             components.Dispose();
