@@ -88,8 +88,9 @@ namespace Brimerel.Chromeleon.ServiceHost64
                     ServiceBase.Run(servicesToRun);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogError(string.Format("Exception while running in service mode: {0} {1}{2}", ex.Message, Environment.NewLine, ex.StackTrace));
             }
         }
 
