@@ -60,6 +60,6 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Client
         }
 
         /// <summary>  Creates a new <see cref="DiscoveryServiceClientSettings"/> instance with default values.</summary>
-        public DiscoveryServiceClientSettings() : this(null, null) { }
+        public DiscoveryServiceClientSettings() : this(null, "https://localhost") { }
     }
 }
