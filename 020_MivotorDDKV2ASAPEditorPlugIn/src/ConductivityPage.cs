@@ -36,6 +36,7 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn
         #region Fields
 
         private bool m_IsCalibrateOperation;
+        private bool m_IsVolumeInitialized;
         private IEditMethod m_EditMethod;
         private string m_ErrorMessage;
         private IPage m_Page;
@@ -83,9 +84,13 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn
 
         private void OnPageEnter(object sender, PageEnterArgs e)
         {
-            // Resets the volume before edit mode reads the stored value. A new method keeps this
-            // default instead of the range maximum set in Initialize.
-            m_TextBoxVolume.Text = DefaultConductivityValue;
+            // Sets the default volume on the first entry, before edit mode reads the stored value.
+            // A new method keeps this default instead of the range maximum set in Initialize.
+            if (m_IsVolumeInitialized == false)
+            {
+                m_TextBoxVolume.Text = m_CheckBoxMeasurePh.Checked ? DefaultPhValue : DefaultConductivityValue;
+                m_IsVolumeInitialized = true;
+            }
 
             if (m_EditMethod.Mode == EditMode.Edit)
             {
@@ -145,9 +150,8 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn
         /// <param name="e"></param>
         private void OnPageValidation(object sender, PageValidationArgs e)
         {
-            // The volume error blocks the page only while conductivity measurement is checked.
-            // With only pH checked it does not.
-            if (m_CheckBoxMeasureSample.Checked && string.IsNullOrEmpty(m_ErrorMessage) == false)
+            // The volume error blocks the page while either measurement is checked.
+            if ((m_CheckBoxMeasureSample.Checked || m_CheckBoxMeasurePh.Checked) && string.IsNullOrEmpty(m_ErrorMessage) == false)
             {
                 e.Fail(m_ErrorMessage);
                 m_TextBoxVolume.Select();
