@@ -406,7 +406,7 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn
             // get the list of steps belonging to deactivated channels (children symbols of the channel container symbol)
             var stepsToRemove = new List<ISymbolStep>();
 
-            var timeTableStepCollection = this.m_EditMethod.Stages.GetStage(SeparationMethodStage.TimeTable, false).TimeSteps;
+            var timeTableStepCollection = this.m_EditMethod.Stages.GetStage(SeparationMethodStage.TimeTable, false)?.TimeSteps;
             if (timeTableStepCollection == null || timeTableStepCollection.Count == 0)
             {
                 return 0;
