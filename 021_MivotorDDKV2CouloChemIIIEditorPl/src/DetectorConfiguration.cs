@@ -99,8 +99,8 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn
                 if ((symbol.AuditLevel >= AuditLevel.ReadOnly) && IsRelayDevice(symbol))
                     ++numRelays;
             }
-            // Needs at least two readable relay devices; a single relay leaves this false.
-            if (numRelays > 1)
+            // Needs at least one readable relay device.
+            if (numRelays > 0)
             {
                 this.HasRelayDevices = true;
             }

@@ -97,13 +97,14 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
         [Fact]
         public void FeaturesNeedTheirSymbolsAndEnoughReadableChannelsAndRelays()
         {
-            // Dual cell needs two readable ECD channels, relays need two readable relay devices.
+            // Dual cell needs two readable ECD channels, relays one readable relay device.
             var config = Configuration(Constant, doc => { Edit(doc, "ECD_2", "auditLevel", "Disabled"); Remove(doc, "Relay_2"); });
-            Assert.False(config.DualCellAvailable || config.HasRelayDevices);
+            Assert.False(config.DualCellAvailable);
+            Assert.True(config.HasRelayDevices);
             config = Configuration(Constant, doc => { Remove(doc, "SecondCell"); Remove(doc, "TempCtrl"); Edit(doc, "GuardCell", "value", "NotInstalled"); });
             Assert.False(config.DualCellAvailable || config.TempControlAvailable || config.GuardCellAvailable);
             // A relay device needs both Duration and State.
-            config = Configuration(Constant, doc => doc.Descendants().Single(e => (string)e.Attribute("name") == "Relay_2").Elements().First().Remove());
+            config = Configuration(Constant, doc => { Remove(doc, "Relay_1"); doc.Descendants().Single(e => (string)e.Attribute("name") == "Relay_2").Elements().First().Remove(); });
             Assert.False(config.HasRelayDevices);
         }
 
