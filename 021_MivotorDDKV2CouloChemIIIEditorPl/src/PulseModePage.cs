@@ -191,8 +191,8 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn
 			// Re-evaluated on each entry so the temperature panel matches the current
 			// configuration.
 			m_panelTemperature.Visible = m_DetectorConfiguration.TempControlAvailable;
-            // With no channel there is nothing to query; treat it as not activated.
-            if (m_Detector.Channels.Count == 0)
+            // Without exactly one channel the check box is forced off; treat it as not activated.
+            if (m_Detector.Channels.Count != 1)
             {
                 m_bChannelActivatedInitially = false;
                 return;
