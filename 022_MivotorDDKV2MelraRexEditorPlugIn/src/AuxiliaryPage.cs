@@ -104,13 +104,16 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn
 		}
 
     /// <summary>
-    /// Needs Initialize to have run, because the editor component is only assigned there.
+    /// The editor component is only updated after Initialize, because it is only assigned there.
     /// </summary>
     private void ActivateDeactivatePage(bool state)
     {
       UpperPanel().Enabled = state;
       
-      m_EditorComponent.Enabled = state;
+      if (m_EditorComponent != null)
+      {
+        m_EditorComponent.Enabled = state;
+      }
     }
 
 	  private Control UpperPanel()
