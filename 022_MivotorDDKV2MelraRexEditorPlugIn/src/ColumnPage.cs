@@ -253,7 +253,11 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn
     /// <param name="state">The enabled state to apply</param>
     private void ActivateDeactivatePage(bool state)
     {
-      m_EditorComp.Enabled = state;
+      // Null before Initialize.
+      if (m_EditorComp != null)
+      {
+        m_EditorComp.Enabled = state;
+      }
       m_AdditionalColumParamsPanel.Enabled = state;
 
       // Null in Focus mode.
