@@ -120,8 +120,8 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn
       m_StopPurgeForControl = AdvancedControlFactory.CreateSimpleNumericPropertyControl(m_Inlet, "StopSeptumPurgeFor", GetResourceString("StopSeptumPurgeFor"));
 
       // The stop-purge control is placed under the septum purge controller and gets its enable
-      // condition only if it could be created.
-      if (m_StopPurgeForControl != null)
+      // condition only if both could be created.
+      if (m_StopPurgeForControl != null && m_ConstSeptumPurgeController != null)
       {
         m_ConstSeptumPurgeController.AddControlsOnlyToPanel(new List<Control> { m_StopPurgeForControl });
         m_ConstSeptumPurgeController.AddEnableCondition(IsNotSplitMode, new List<Control> { m_StopPurgeForControl });
