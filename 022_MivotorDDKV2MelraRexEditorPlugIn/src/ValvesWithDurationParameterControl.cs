@@ -169,7 +169,7 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn
                 runTime = 0;
             }
             var durationInSec = GetDurationInSec;
-            if (m_ParameterProp != null && m_CommandStep != null)
+            if (m_ParameterProp != null && m_CommandStep != null && !m_CommandStep.Removed)
             {
                 // A duration that does not parse is written as an empty binding value, not as
                 // zero.
@@ -297,6 +297,10 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn
         /// </summary>
         private void teboParamValue_TextChanged(object sender, EventArgs e)
         {
+            if (m_NumType == null)
+            {
+                return;
+            }
             double? curVal;
             var res = m_NumType.TryParse(teboParamValue.Text, out curVal, m_FormatInfo, false);
             if (res.Failed)
