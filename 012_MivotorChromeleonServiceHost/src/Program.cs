@@ -111,8 +111,9 @@ namespace Mivotor.Chromeleon.ServiceHost
                     ServiceBase.Run(serviceBase);
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                LogError(string.Format("Exception while running in service mode: {0} {1}{2}", ex.Message, System.Environment.NewLine, ex.StackTrace));
             }
         }
 
