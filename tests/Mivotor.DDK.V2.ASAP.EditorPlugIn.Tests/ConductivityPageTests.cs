@@ -36,6 +36,23 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn.Tests
         }
 
         [Fact]
+        public void WithOnlyPhMeasuredTheVolumeIsCheckedAndATypedVolumeSurvivesLeavingThePage()
+        {
+            var session = Open(CappedPh, EditMode.Wizard);
+            var page = Enter(session);
+            var volume = page.Get<TextBox>("m_TextBoxVolume");
+            page.Get<CheckBox>("m_CheckBoxMeasurePh").Checked = true;
+            volume.Text = "3000";
+            Assert.Equal(new[] { "The volume is out of range [1.0...2,500.0 µl]" }, session.ValidatePage(page, PageEventContext.Navigation).Errors);
+
+            volume.Text = "1500";
+            Assert.Empty(session.ValidatePage(page, PageEventContext.Navigation).Errors);
+            session.LeavePage(page, PageEventContext.Navigation);
+            session.EnterPage(page, PageEventContext.Navigation);
+            Assert.Equal("1500", volume.Text);
+        }
+
+        [Fact]
         public void WizardFinishWritesTheMeasurementWithItsConditionIntoBeforeAll()
         {
             var session = Open(CappedPh, EditMode.Wizard);

@@ -5,6 +5,7 @@ using System.Xml.Linq;
 using Mivotor.Chromeleon.DDK.V2.Host;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Xunit;
 
 namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
@@ -223,6 +224,25 @@ namespace Mivotor.DDK.V2.CouloChemIII.EditorPlugIn.Tests
             m_Session.LeavePage(page, PageEventContext.Ok);
             Assert.Contains("ECD.Autozero", Method);
             Assert.Contains("ECD.ECD_1.AcqOn", Method);
+        }
+
+        [Fact]
+        public void PulseModePageWithSeveralChannelsKeepsTheStepsOfTheActiveFirstChannelOnOk()
+        {
+            // Two pulsed channels; the method switches ECD_1 on and holds its autozero and a time table step.
+            m_Session = EditorPlugInHost.Open(typeof(PlugIn).Assembly, Pulse, EditMode.Edit, doc => Edit(doc, "ECD_2", "auditLevel", "Information"), session =>
+            {
+                session.Method.IsDeviceViewSessionOpen = true;
+                session.Method.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.Preset, true).SymbolSteps
+                    .Add(session.Method.CreateStep(session.SymbolTable.Child("ECD.Autozero"), null));
+                session.Method.Stages.GetStage(SeparationMethodStage.TimeTable, true).TimeSteps.GetOrCreateTimeStep(MethodTime.Zero).SymbolSteps
+                    .Add(session.Method.CreateStep(session.SymbolTable.Child("ECD.ECD_1.AcqOn"), null));
+                session.Store(1, "ECD.ECD_1.E2_Potential", "0.6");
+            });
+            var page = m_Session.Enter("Channels");
+            m_Session.LeavePage(page, PageEventContext.Ok);
+            Assert.Contains("ECD.Autozero", Method);
+            Assert.Contains("ECD.ECD_1.E2_Potential = 0.600", Method);
         }
 
         [Fact]

@@ -52,6 +52,26 @@ namespace Mivotor.DDK.V2.MelraRex.EditorPlugIn.Tests
         }
 
         [Fact]
+        public void GsvPageWritesTheOnStepAgainWhenTheValveIsTickedOffAndOnAtTheSameRunTime()
+        {
+            var gc = new GcSession("TQTrace.device.xml");
+            const string caption = "Gas Sampling Valves";
+            gc.Enter(caption);
+            var use = gc.Find<CheckBox>(caption, "checkBoUseValve");
+            use.Checked = true;
+            gc.Find<TextBox>(caption, "teboRunTime").Text = "2";
+            gc.Find<TextBox>(caption, "teboParamValue").Text = "30";
+            gc.Validate(caption);
+            Assert.Contains("General               2.000  GC.GSV_1.On 30", gc.Method);
+
+            use.Checked = false;
+            Assert.DoesNotContain("GSV_1", gc.Method);
+            use.Checked = true;
+            gc.Validate(caption);
+            Assert.Contains("General               2.000  GC.GSV_1.On 30", gc.Method);
+        }
+
+        [Fact]
         public void FluidicSetupHidesThePagesOfAnUnusedSide()
         {
             var gc = new GcSession("TQTrace.device.xml");
