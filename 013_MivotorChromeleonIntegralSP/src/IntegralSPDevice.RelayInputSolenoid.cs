@@ -66,14 +66,14 @@ namespace Mivotor.Chromeleon.IntegralSP
                 ITypeDouble dbPulse = ddk.CreateDouble(0.01, 59999.99, 2);
                 dbPulse.Unit = "s";
 
-                // The commands are wired to their handlers by object, not by name. "Open" sends 1
-                // now and 0 after Duration; "Closed" sends 0 now and 1 after Duration.
-                m_CmdOn = Device.CreateCommand("Open", Resources.HID_RelayActiveState);
+                // The commands are wired to their handlers by object, not by name. "Closed" sends 1
+                // now and 0 after Duration; "Open" sends 0 now and 1 after Duration.
+                m_CmdOn = Device.CreateCommand("Closed", Resources.HID_RelayActiveState);
                 m_CmdOn.OnCommand += SwitchOnCommand;
                 m_CmdOn.OnPreflightCommand += OnPreflightExecCommand;
                 m_CmdOn.AddParameter("Duration", Resources.HID_DelayDuration, dbPulse);
 
-                m_CmdOff = Device.CreateCommand("Closed", Resources.HID_RelayInactiveState);
+                m_CmdOff = Device.CreateCommand("Open", Resources.HID_RelayInactiveState);
                 m_CmdOff.OnCommand += SwitchOffCommand;
                 m_CmdOff.OnPreflightCommand += OnPreflightExecCommand;
                 m_CmdOff.AddParameter("Duration", Resources.HID_DelayDuration, dbPulse);
@@ -160,7 +160,7 @@ namespace Mivotor.Chromeleon.IntegralSP
                     {
                         throw new ArgumentException("Internal error: The expression has an undefined value.");
                     }
-                    // The mirror of the "Open" handler: 0 now, then 1 after the duration.
+                    // The mirror of the "Closed" handler: 0 now, then 1 after the duration.
                     SwitchAfter(eDurationParam.Value.GetValueOrDefault(), 1, args.RunContext.IsManual);                    
                 }
                 TaskRelSwitch(0, m_timeStamp);

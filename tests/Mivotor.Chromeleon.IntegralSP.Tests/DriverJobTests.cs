@@ -229,16 +229,22 @@ namespace Mivotor.Chromeleon.IntegralSP.Tests
         }
 
         [Fact]
-        public void RelayOpenWithDuration_SwitchesBackAfterIt()
+        public void RelayClosedWithDuration_SwitchesBackAfterIt_AndOpenOpensIt()
         {
             using (var s = new ModuleSession())
             {
                 s.Poll();
-                Assert.True(s.Execute("command Relay_1.Open Duration=0.3"));
+                Assert.True(s.Execute("command Relay_1.Closed Duration=0.3"));
                 s.Poll(2);
                 Assert.Equal(1, s.Value("Relay_1.State"));
                 Assert.Equal(1u, BitConverter.ToUInt32(s.ModuleRegister(CID.GetRelayGroupStatus), 0) & 1);
                 Thread.Sleep(600);
+                s.Poll(2);
+                Assert.Equal(0, s.Value("Relay_1.State"));
+                // "Open" is the State value 0 that its name says.
+                Assert.True(s.Execute("set Relay_1.State 1"));
+                s.Poll(2);
+                Assert.True(s.Execute("command Relay_1.Open"));
                 s.Poll(2);
                 Assert.Equal(0, s.Value("Relay_1.State"));
             }
