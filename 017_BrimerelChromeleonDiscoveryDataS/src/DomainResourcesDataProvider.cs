@@ -213,8 +213,8 @@ namespace Brimerel.Chromeleon.Discovery.Data.SQLiteProvider
                                 itemsToWrite = allItems.Skip(++index2 * WritePageSize).Take(WritePageSize);
                             }
                         }
-                        saved = true;
                         await UpdateSchemaInfoStatus("Updated");
+                        saved = true;
                         break;
                     }
                     catch (Exception e)

@@ -78,6 +78,15 @@ namespace Brimerel.Chromeleon.Discovery.Data.SQLiteProvider.Tests
 
             var loaded = Assert.Single(Assert.Single(await _provider.LoadServices()).Services);
             Assert.Equal(("Last", true, "host1-id"), (loaded.Name, loaded.IsDeleted, loaded.MachineId));
+
+            // A save whose schema status cannot be written fails, and its rows are not copied over the database.
+            using (var connection = new SQLite.SQLiteConnection(_settings.ResourcesConnectionString))
+            {
+                connection.Execute("DELETE FROM SchemaInfo");
+            }
+            _settings.PersistentActionMaxRetries = 1;
+            await _provider.SaveServices(new[] { Group(ServiceType.Unknown, Service("Lost", "Host1", "tcp://host/lost")) });
+            Assert.Equal("Last", Assert.Single(Assert.Single(await _provider.LoadServices()).Services).Name);
         }
 
         [Fact]
