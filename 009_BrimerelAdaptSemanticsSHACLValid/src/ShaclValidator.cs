@@ -44,6 +44,7 @@ namespace Brimerel.AdaptSemantics.SHACL.Validator
             catch (Exception exc)
             {
                 Console.WriteLine($"[{DateTime.Now}] EXCEPTION ON ShaclValidator.Init(): " + exc.Message);
+                throw;
             }
 
         }
