@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 using IPage = Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.IPage;
 
@@ -282,6 +283,9 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn
         private void ReadInjectVolume()
         {
             var stage = m_EditMethod.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.BeforeAll);
+            // pH measurement is restored from whether the pH value is logged. It is set before the
+            // volume is read, because switching it puts in the default volume.
+            m_CheckBoxMeasurePh.Checked = stage != null && stage.SymbolSteps.OfType<ICommandStep>().Any(s => s.Symbol.Name == "Log" && s.ParameterListExpression.Format(false) == "Sample_pH");
             var pipetStep = DDKHelper.FindStepInStage(GetSymbolPath("PipetToInjectPort"), stage) as ICommandStep;
             if (pipetStep != null)
             {
@@ -289,8 +293,7 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn
                 // Parameter 0 holds the vial.
                 m_TextBoxVolume.Text = pipetStep.Parameters[1].SymbolValue.BindingValue;
             }
-            // Conductivity measurement is restored from whether a pipetting step exists. The pH
-            // measurement box is not set here.
+            // Conductivity measurement is restored from whether a pipetting step exists.
             m_CheckBoxMeasureSample.Checked = pipetStep != null;
         }
 

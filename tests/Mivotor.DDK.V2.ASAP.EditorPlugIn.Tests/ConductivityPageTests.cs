@@ -110,6 +110,9 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn.Tests
             var pipet = (ICommandStep)session.Method.CreateStep(device.Child("PipetToInjectPort"), null);
             pipet.ParameterListExpression.Parse("CurrentVial, 300", false);
             before.SymbolSteps.Add(pipet);
+            var log = (ICommandStep)session.Method.CreateStep(session.SymbolTable.Child("Log"), null);
+            log.ParameterListExpression.Parse("Sample_pH", false);
+            before.SymbolSteps.Add(log);
             // Where the page's limit box writes it.
             var max = (IPropertyStep)session.Method.CreateStep(device.Child("MaxConductivity"), null);
             max.ValueExpression.Parse("50");
@@ -118,6 +121,7 @@ namespace Mivotor.DDK.V2.ASAP.EditorPlugIn.Tests
             var page = Enter(session);
             Assert.Equal("300.0", page.Get<TextBox>("m_TextBoxVolume").Text);
             Assert.True(page.Get<CheckBox>("m_CheckBoxMeasureSample").Checked);
+            Assert.True(page.Get<CheckBox>("m_CheckBoxMeasurePh").Checked);
             Assert.True(page.Get<CheckBox>("m_CheckBoxUseConductiviy").Checked);
             Assert.False(page.Get<CheckBox>("m_CheckBoxUsePH").Checked);
             Assert.True(page.Get<CheckBox>("m_CheckBoxUseConditionals").Checked);
