@@ -157,7 +157,7 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Server.Internals
                 {
                     // The repeated field is read-only, so entries are appended after mapping.
                     // `src.ServiceConnectionInfos` must not be null here.
-                    dest.ServiceConnectionInfos.AddRange(src.ServiceConnectionInfos.Select(s => s.Adapt<ServiceConnectionInfoProto>()));
+                    dest.ServiceConnectionInfos.AddRange(src.ServiceConnectionInfos.Select(s => s.Adapt<ServiceConnectionInfoProto>(config)));
                 })
                 .Ignore(dest => dest.ServiceConnectionInfos)
                 .IgnoreNullValues().PreserveReference();
