@@ -56,22 +56,34 @@ public class ProxySyncTests
             add.Members.Add(new RegionMemberProto { Name = "MEMBER-" + _suffix });
             Assert.True((await regions.AddOrUpdateRegionMembersAsync(add, _headers)).OperationResult.IsSuccessful);
 
-            var proxyConfiguration = $$"""
-                { "DomainControllerPath": "localhost", "DomainControllerPort": {{controller.Port}},
+            string ProxyConfiguration(int port) => $$"""
+                { "DomainControllerPath": "localhost", "DomainControllerPort": {{port}},
                   "RegionConfiguration": { "Id": "{{region.Id}}", "Name": "R-{{_suffix}}", "ActiveProxyId": "{{IdentificationHelper.GetComputerUniqueId()}}", "ProxyPollingInterval": 1, "ProxyPublishingInterval": 1 } }
                 """;
             // The proxy starts as a domain controller of its own and turns proxy when the file
-            // appears.
+            // appears. The first file names a port where nothing listens; the second, of the same
+            // region, the controller's port, which the proxy then has to use.
             using var proxy = new ServerProcess(environment: new Dictionary<string, string> { ["SSL_CERT_FILE"] = pem }, settings: certificateSettings);
             using var proxyChannel = GrpcChannel.ForAddress($"http://127.0.0.1:{proxy.Port}");
-            File.WriteAllText(Path.Combine(proxy.Folder, "ProxyConfiguration.json"), proxyConfiguration);
+            File.WriteAllText(Path.Combine(proxy.Folder, "ProxyConfiguration.json"), ProxyConfiguration(ServerProcess.FreePort()));
+            for (var i = 0; i < 60 && !proxy.AllOutput().Contains("Sync with Domain Controller started"); i++)
+            {
+                await Task.Delay(500);
+            }
+            File.WriteAllText(Path.Combine(proxy.Folder, "ProxyConfiguration.json"), ProxyConfiguration(controller.Port));
 
             // The controller's service reaches the proxy by polling; the member's service that the
-            // proxy holds reaches the controller by publishing.
+            // proxy holds reaches the controller by publishing, but not the member's service of an
+            // excluded type, nor a service of a host that is not a member.
             await Publish(controllerChannel, "on-controller-" + _suffix, "elsewhere-" + _suffix);
+            await Publish(proxyChannel, "unknown-type-" + _suffix, "MEMBER-" + _suffix, ServiceTypeProto.Unknown);
+            await Publish(proxyChannel, "stranger-" + _suffix, "stranger-" + _suffix);
             await Publish(proxyChannel, "on-proxy-" + _suffix, "MEMBER-" + _suffix);
             Assert.True(await Arrives(proxyChannel, "on-controller-" + _suffix), proxy.AllOutput());
             Assert.True(await Arrives(controllerChannel, "on-proxy-" + _suffix), proxy.AllOutput());
+            Assert.False(await Arrives(controllerChannel, "unknown-type-" + _suffix, 1));
+            // The controller keeps only members' services, but logs each service it is sent.
+            Assert.DoesNotContain("stranger-" + _suffix, controller.AllOutput());
 
             // The self-signed certificate passes only when certificate errors are ignored.
             foreach (var ignoreErrors in new[] { true, false })
@@ -120,18 +132,18 @@ public class ProxySyncTests
         }
     }
 
-    private async Task Publish(GrpcChannel channel, string name, string host)
+    private async Task Publish(GrpcChannel channel, string name, string host, ServiceTypeProto type = ServiceTypeProto.WebApi)
     {
-        var info = new ServiceConnectionInfoProto { ServiceType = ServiceTypeProto.WebApi };
+        var info = new ServiceConnectionInfoProto { ServiceType = type };
         info.Services.Add(new ServiceInfoProto { Name = name, Host = host, Address = $"http://{host}/{name}" });
         var result = await new DomainResourcesService.DomainResourcesServiceClient(channel).PublishServicesAsync(new PublishRequestProto { ServiceConnectionInfos = { info } }, _headers);
         Assert.True(result.PublishStatuses.Single().OperationResult.IsSuccessful);
     }
 
-    private async Task<bool> Arrives(GrpcChannel channel, string name)
+    private async Task<bool> Arrives(GrpcChannel channel, string name, int tries = 60)
     {
         var client = new DomainResourcesService.DomainResourcesServiceClient(channel);
-        for (var i = 0; i < 60; i++)
+        for (var i = 0; i < tries; i++)
         {
             var messages = await client.GetServices(new GetServicesRequestProto(), _headers).ResponseStream.ReadAllAsync().ToListAsync();
             if (messages.SelectMany(m => m.Services).SelectMany(s => s.ServiceConnectionInfo.Services).Any(s => s.Name == name))

@@ -173,12 +173,16 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Server.Services
                 await _configLocker?.WaitAsync(_cancellationToken);
                 try
                 {
-                    // Check for changes in the local worker config plain data
+                    // Check for changes in the local worker config plain data or in the controller's
+                    // host or port, which RegionConfiguration does not hold
+                    var addressChanged = domainConfiguration != null
+                        && (!string.Equals(_domainConfiguration?.DomainControllerPath, domainConfiguration.DomainControllerPath, StringComparison.OrdinalIgnoreCase)
+                            || _domainConfiguration?.DomainControllerPort != domainConfiguration.DomainControllerPort);
                     if (domainConfiguration?.RegionConfiguration != null
-                        && domainConfiguration.RegionConfiguration.ConfigurationEquals(_domainConfiguration?.RegionConfiguration) == false)
+                        && (addressChanged || domainConfiguration.RegionConfiguration.ConfigurationEquals(_domainConfiguration?.RegionConfiguration) == false))
                     {
                         // Check for config changes related to the DC service client replacement  
-                        var controllerChanged = !string.Equals(_domainConfiguration?.RegionConfiguration?.ActiveProxyId,
+                        var controllerChanged = addressChanged || !string.Equals(_domainConfiguration?.RegionConfiguration?.ActiveProxyId,
                             domainConfiguration.RegionConfiguration?.ActiveProxyId);
 
                         // Stored before the active-proxy check, so a configuration that does not
@@ -200,10 +204,10 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Server.Services
                             _logger.LogInformation("Setting-up/updating proxy server");
 
                             // The client is only replaced, with an immediate sync, when
-                            // ActiveProxyId differs from the stored one (ordinal, case-sensitive).
-                            // On first setup the stored value is null, so any non-null ID counts
-                            // as a change. Other changes reuse the existing client and only
-                            // rebuild the timers.
+                            // ActiveProxyId differs from the stored one (ordinal, case-sensitive)
+                            // or the controller's host or port does. On first setup the stored
+                            // values are null, so any non-null ID counts as a change. Other
+                            // changes reuse the existing client and only rebuild the timers.
                             if (controllerChanged)
                             {
                                 // Init service client to access the controller for download
@@ -335,12 +339,12 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Server.Services
                     // Also filtering services which belong to other members
                     var services = serviceConnectionInfo.Services.Where(s =>
                         Brimerel.Chromeleon.Discovery.DomainResources.Server.ServerExtensions.SyncIncludeTypes.Contains(serviceConnectionInfo.ServiceType)
-                        || membersResponse.Members.Any(member => s.Host.Equals(member.Name, StringComparison.OrdinalIgnoreCase)));
+                        && membersResponse.Members.Any(member => s.Host.Equals(member.Name, StringComparison.OrdinalIgnoreCase)));
 
                     // services is a deferred query. Any, Min and Select each re-run the filter
                     // against membersResponse. Because the type test is on the whole group, an
-                    // included type keeps all its entries whatever their host. Other types keep
-                    // only entries whose host names a region member, compared case-insensitively.
+                    // excluded type keeps no entry. Included types keep only entries whose host
+                    // names a region member, compared case-insensitively.
                     if (services.Any())
                     {
                         // OldestRecordTime is the earliest LastUpdated among the kept entries.
