@@ -234,6 +234,15 @@ namespace Brimerel.Chromeleon.Discovery.Grpc.Server.Internals
                 .IgnoreNullValues()
                 .PreserveReference();
 
+            // The nested items of a publish request, mapped as the paged form below maps them.
+            config.NewConfig<ServiceConnectionInfo, ServiceConnectionInfoProto>()
+                .AfterMapping((src, dest) => dest.Services.AddRange(src.Services.Select(s => s.Adapt<ServiceInfoProto>(sipConfig.Config))))
+                .Ignore(dest => dest.Services)
+                .Map(dest => dest.OldestRecordTime, src => Google.Protobuf.WellKnownTypes.Timestamp.FromDateTimeOffset(src.OldestRecordTime))
+                .Map(dest => dest.ServiceType, src => src.ServiceType.ToServiceTypeProto())
+                .IgnoreNullValues()
+                .PreserveReference();
+
             config.NewConfig<ServiceConnectionInfoPaged, ServiceConnectionInfoPagedProto>()
                 .BeforeMapping((src, dest) =>
                 {
