@@ -290,6 +290,15 @@ namespace Brimerel.LegacyMSDriver.Tests
             {
                 stream.Write(new byte[] { 7, 8 }, 0, 2);
             }
+            using (Storage other = storage.CreateStorage("other"))
+            using (Stream stream = other.CreateStream("values"))
+            {
+                stream.Write(new byte[] { 5 }, 0, 1);
+            }
+            // A name that is taken is refused and both children are kept.
+            Assert.Throws<ArgumentException>(() => storage.Rename("other", "child"));
+            Assert.Equal(new byte[] { 5 }, ((MemoryStorage)storage.OpenStorage("other", FileAccess.Read)).GetStreamData("values"));
+            storage.Rename("other", "renamed");
             MemoryStream buffer = new MemoryStream();
             storage.Serialize(buffer);
             buffer.Position = 0;
@@ -298,6 +307,7 @@ namespace Brimerel.LegacyMSDriver.Tests
             MemoryStorage copy = new MemoryStorage("copy2");
             back.CopyTo(copy);
             Assert.Equal(new byte[] { 7, 8 }, ((MemoryStorage)copy.OpenStorage("child", FileAccess.Read)).GetStreamData("values"));
+            Assert.Equal(new byte[] { 5 }, ((MemoryStorage)back.OpenStorage("renamed", FileAccess.Read)).GetStreamData("values"));
         }
 
         [Fact]

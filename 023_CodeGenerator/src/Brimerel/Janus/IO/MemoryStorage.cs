@@ -328,14 +328,15 @@ namespace Brimerel.Janus.IO
 			if ( ContainsStorage( oldName ) )
 			{
 				var storage = m_storages[oldName];
-				m_storages.Remove( oldName );
 				m_storages.Add( newName, storage );
+				m_storages.Remove( oldName );
+				storage.Name = newName;
 			}
 			else if ( ContainsStream( oldName ) )
 			{
 				var stream = m_streams[oldName];
-				m_streams.Remove( oldName );
 				m_streams.Add( newName, stream );
+				m_streams.Remove( oldName );
 			}
 			else throw new Exception( "Storage or stream does not exist." );
 		}
