@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Xml;
 using AcquisitionServiceEmulation;
 using AcquisitionServiceEmulation.FileIOAccess;
@@ -28,9 +29,9 @@ namespace Brimerel.LegacyMSDriver.Tests
             return f;
         }
 
-        private static MSDriverFixture WithVI(string more = "")
+        private static MSDriverFixture WithVI(string more = "", string progId = "VIDriverDomain.VIDriver")
         {
-            MSDriverFixture f = new MSDriverFixture(more, "TestMS" + Guid.NewGuid().ToString("N").Substring(0, 8), "VirDev", "VIDriverDomain.VIDriver", "Vacuum", 5);
+            MSDriverFixture f = new MSDriverFixture(more, "TestMS" + Guid.NewGuid().ToString("N").Substring(0, 8), "VirDev", progId, "Vacuum", 5);
             Directory.CreateDirectory(Path.Combine(f.Folder, "MSDevice"));
             return f;
         }
@@ -249,6 +250,39 @@ namespace Brimerel.LegacyMSDriver.Tests
         }
 
         [Fact]
+        public void TheQueueReadsTheStatusOncePerSecond()
+        {
+            using (MSDriverFixture f = WithVI(progId: typeof(TestVI).FullName))
+            {
+                f.Start();
+                Assert.True(Ready(f));
+                TestVI.StatusCalls = 0;
+                Thread.Sleep(3000);
+                Assert.InRange(TestVI.StatusCalls, 1, 5);
+            }
+        }
+
+        [Fact]
+        public void AVIThatCannotBeCreatedOnConnectIsAuditedAsAControllerFailure()
+        {
+            MSDriverFixture f = WithVI(progId: typeof(TestVI).FullName);
+            f.Start();
+            Assert.True(f.Session.Execute("disconnect"));
+            TestVI.Fail = true;
+            // The queue's worker thread cannot create the VI. If the worker dies of it, Connect
+            // waits forever holding the driver, and f is left undisposed.
+            Thread connect = new Thread(() => Record.Exception(() => f.Driver.Connect())) { IsBackground = true };
+            connect.Start();
+            bool returned = connect.Join(10000);
+            TestVI.Fail = false;
+            Assert.True(returned);
+            using (f)
+            {
+                Assert.True(f.Audited(string.Format(Resources.errCommandCannotbeExecutedControllerFailure, "ViInitializeCommand")));
+            }
+        }
+
+        [Fact]
         public void AMethodFileIsACompoundFileWhoseHeaderChecksumIsCheckedOnLoad()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".meth");
@@ -332,6 +366,27 @@ namespace Brimerel.LegacyMSDriver.Tests
             {
                 Directory.Delete(folder, true);
             }
+        }
+    }
+
+    /// <summary>The VI stand-in counting its status reads; while Fail is set it cannot be created.</summary>
+    public class TestVI : VIDRIVERDOMAINLib.VIDriver
+    {
+        public static bool Fail;
+        public static int StatusCalls;
+
+        public TestVI()
+        {
+            if (Fail)
+            {
+                throw new InvalidOperationException("The VI cannot start");
+            }
+        }
+
+        public new long GetStatus()
+        {
+            Interlocked.Increment(ref StatusCalls);
+            return base.GetStatus();
         }
     }
 }

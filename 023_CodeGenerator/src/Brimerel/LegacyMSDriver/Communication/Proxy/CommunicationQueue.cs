@@ -136,8 +136,16 @@ namespace Brimerel.LegacyMSDriver.Communication.Proxy
             m_status = DeviceStatus.NotInstantiated;
             if (m_simulationMode == SimulationMode.None)
             {
-                m_viController = new VIController(this, m_parentDevice, m_progID, m_isCommunicationLogged);
-                m_fileIOProxy = new AcquisitionServiceEmulation.FileIOAccess.FileIOProxy();
+                // A VI that cannot be created leaves the controller null; commands then report
+                // ControllerNotInstanciated instead of the exception ending this thread.
+                try
+                {
+                    m_viController = new VIController(this, m_parentDevice, m_progID, m_isCommunicationLogged);
+                    m_fileIOProxy = new AcquisitionServiceEmulation.FileIOAccess.FileIOProxy();
+                }
+                catch (Exception)
+                {
+                }
             }
             else
             {
@@ -176,11 +184,15 @@ namespace Brimerel.LegacyMSDriver.Communication.Proxy
         {
             KeepRunning = false;
             m_WorkerThread.Abort();
+            m_WorkerThread.Join();
             m_WorkerThread = null;
             if (m_viController != null)
             {
                 m_viController.Dispose();
+                m_viController = null;
             }
+
+            Dispose();
         }
 
         public void Dispose()
@@ -197,6 +209,7 @@ namespace Brimerel.LegacyMSDriver.Communication.Proxy
                 if (m_WorkerThread != null)
                 {
                     m_WorkerThread.Abort();
+                    m_WorkerThread.Join();
                 }
 
                 m_WorkerThread = null;
@@ -241,6 +254,7 @@ namespace Brimerel.LegacyMSDriver.Communication.Proxy
         {
             if (DateTime.Now.Subtract(m_LastUpdate) > m_UpdateInterval)
             {
+                m_LastUpdate = DateTime.Now;
                 if (m_GetStatusCommand.CmdState != CommandState.QUEUED)
                 {
                     PostCommand(m_GetStatusCommand);
